@@ -1,0 +1,18 @@
+using UnityEngine;
+
+/// <summary>
+/// Frozen stack whose capacity is read lazily from its ToolData maxAmount.
+/// </summary>
+public class KorokkeFrozenStack : StackableItemBase<KorokkeSingle>
+{
+    private ToolItemBase toolItemBase;
+    public override int MaxAmount
+    {
+        get
+        {
+            if (toolItemBase == null)
+                toolItemBase = GetComponent<ToolItemBase>();
+            return toolItemBase.ToolData.maxAmount;
+        }
+    }
+}

@@ -1,0 +1,96 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Single sheet: merges with sheets and stacks, takes sheets from a bag, or wraps an unfinished
+/// rice ball.
+/// </summary>
+public class NoriSheet : InteractableBase
+{
+	private ItemStatus itemStatus;
+
+	private void Awake()
+	{
+		itemStatus = GetComponent<ItemStatus>();
+	}
+
+	public override void OnPointed(GrabbableItem grabbedItem)
+	{
+		base.OnPointed(grabbedItem);
+		itemStatus.InteractKeyIfItemGrabbed = "";
+		if (grabbedItem == null)
+		{
+			return;
+		}
+		if (grabbedItem.GetComponent<NoriSheet>() != null)
+		{
+			itemStatus.InteractKeyIfItemGrabbed = "guide.place_on_top";
+		}
+		// Later check wins, so wrapping overrides the place-on-top hint.
+		if (grabbedItem.TryGetComponent<BaseOnigiri>(out var component) && !component.isComplete)
+		{
+			itemStatus.InteractKeyIfItemGrabbed = "guide.wrap";
+		}
+	}
+
+	public override void Interact(GrabbableItem grabbedItem)
+	{
+		base.Interact(grabbedItem);
+		if (grabbedItem == null)
+		{
+			return;
+		}
+		if (grabbedItem.TryGetComponent<NoriSheet>(out var _))
+		{
+			grabbedItem.Destroy();
+			GameObject obj = UnityEngine.Object.Instantiate(SingletonMonoBehaviour<ResourceManager>.Instance.noriStackPf, base.transform.position, base.transform.rotation);
+			// Pointed sheet plus held sheet starts the new stack at 2.
+			obj.GetComponent<NoriStack>().SetAmount(2);
+			obj.GetComponent<NoriStack>().PlayPutInSound();
+			UnityEngine.Object.Destroy(base.gameObject);
+		}
+		else if (grabbedItem.TryGetComponent<NoriStack>(out var component))
+		{
+			if (component.CurrentAmount >= component.MaxAmount)
+			{
+				SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText("msg.is_full_stack"), true);
+				return;
+			}
+			component.AddAmount(1);
+			// Short release block so the same press does not drop the stack.
+			grabbedItem.DisableRelease(0.06f);
+			UnityEngine.Object.Destroy(base.gameObject);
+		}
+		else if (grabbedItem.TryGetComponent<NoriBag>(out var component2))
+		{
+			if (component2.CurrentAmount <= 0)
+			{
+				return;
+			}
+			GameObject obj2 = UnityEngine.Object.Instantiate(SingletonMonoBehaviour<ResourceManager>.Instance.noriStackPf, base.transform.position, base.transform.rotation);
+			// The new stack counts this sheet plus bag sheets up to its maximum; e.g. bag 10, max
+			// 5 gives 5 and takes 4.
+			int num = Mathf.Min(component2.CurrentAmount + 1, obj2.GetComponent<ToolItemBase>().ToolData.maxAmount);
+			obj2.GetComponent<NoriStack>().SetAmount(num);
+			// Subtracts num minus the one sheet already on the table.
+			component2.AddAmount(-num + 1);
+			SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShot(obj2.GetComponent<GrabbableItem>().releaseSound);
+			UnityEngine.Object.Destroy(base.gameObject);
+		}
+		else
+		{
+			if (!grabbedItem.TryGetComponent<BaseOnigiri>(out var component3))
+			{
+				return;
+			}
+			// Completed rice balls are left alone and this sheet stays.
+			if (component3.isComplete)
+			{
+				return;
+			}
+			component3.SetNori();
+			grabbedItem.DisableRelease(0.06f);
+			UnityEngine.Object.Destroy(base.gameObject);
+		}
+	}
+}

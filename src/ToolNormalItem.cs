@@ -1,0 +1,6 @@
+/// <summary>
+/// 何でも良いやつ
+/// </summary>
+public class ToolNormalItem : ToolItemBase
+{
+}
