@@ -3,11 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
-using EnumExt;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
-using static EnumExt.InteractableItemTag;
 
 /// <summary>
 /// Holds the running state of a play session and the per-day statistics shown at day end.

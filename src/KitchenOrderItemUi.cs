@@ -21,8 +21,8 @@ public class KitchenOrderItemUi : MonoBehaviour
         }
         itemIcon.sprite = menuItem.icon;
         itemNameText.SetLocalizedText(menuItem.itemNameKey);
-        // Ingredient and nori hints apply only to ramen; other types hide the hint block.
-        if (menuItem.itemType == OrderItemType.Ramen)
+        // Ingredient and nori hints apply only to rice balls; other types hide the hint block.
+        if (menuItem.itemType == OrderMenuItemType.Onigiri)
         {
             hintRootObj.SetActive(true);
             if (menuItem.ingredientIcon == null)

@@ -136,7 +136,7 @@ public class PauseManager : SingletonMonoBehaviour<PauseManager>
         timeScaleBeforePause = Time.timeScale;
 
         // オフライン状態の時のみ時間を止める
-        if (SingletonMonoBehaviour<GeneralGameManager>.Instance.onlineMode == OnlineMode.Offline)
+        if (SingletonMonoBehaviour<GeneralGameManager>.Instance.onlineMode == GeneralGameManager.OnlineMode.Single)
         {
             // Online play keeps running while paused; only offline play freezes time.
             Time.timeScale = 0f;

@@ -511,7 +511,7 @@ public class PlayerGrabber : MonoBehaviour
         }
 
         // The grab point depends on size type. Any size not listed uses the small grab point.
-        if (grabbedItem.grabPosType == GrabbableItem.GrabPosType.NormalSizeItem)
+        if (grabbedItem.grabPosType == GrabbableItem.GrabPosType.DefaultSizeItem)
         {
             grabbedItem.transform.SetParent(grabPosTf);
         }

@@ -1,4 +1,3 @@
-using StarterAssets;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

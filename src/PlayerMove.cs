@@ -3,7 +3,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using Unity.Cinemachine;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using Utility;
 
 public class PlayerMove : MonoBehaviour
 {

@@ -1,5 +1,3 @@
-using Cooking;
-using PlayerActions;
 using UnityEngine;
 
 [RequireComponent(typeof(GrabbableItem))]

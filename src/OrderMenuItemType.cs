@@ -1,0 +1,9 @@
+/// <summary>
+/// Category of an order menu item.
+/// </summary>
+public enum OrderMenuItemType
+{
+    Onigiri,
+    Side,
+    Drink
+}

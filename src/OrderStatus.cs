@@ -1,0 +1,7 @@
+/// <summary>
+/// State of an order sheet.
+/// </summary>
+public enum OrderStatus
+{
+    Waiting
+}

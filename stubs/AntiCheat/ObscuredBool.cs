@@ -1,0 +1,30 @@
+// Stand-in for CodeStage.AntiCheat.ObscuredTypes.ObscuredBool: a plain bool (nothing is hidden).
+using System;
+using CodeStage.AntiCheat.Common;
+using UnityEngine;
+
+namespace CodeStage.AntiCheat.ObscuredTypes
+{
+    [Serializable]
+    public struct ObscuredBool : IObscuredType, IEquatable<ObscuredBool>
+    {
+        [SerializeField] bool value;
+
+        ObscuredBool(bool value)
+        {
+            this.value = value;
+        }
+
+        public static implicit operator ObscuredBool(bool value) => new ObscuredBool(value);
+
+        public static implicit operator bool(ObscuredBool value) => value.value;
+
+        public bool Equals(ObscuredBool other) => value == other.value;
+
+        public override bool Equals(object obj) => obj is ObscuredBool o && Equals(o);
+
+        public override int GetHashCode() => value.GetHashCode();
+
+        public override string ToString() => value.ToString();
+    }
+}

@@ -1,0 +1,38 @@
+// Stand-in for CodeStage.AntiCheat.ObscuredTypes.ObscuredInt: a plain int (nothing is hidden).
+using System;
+using CodeStage.AntiCheat.Common;
+using UnityEngine;
+
+namespace CodeStage.AntiCheat.ObscuredTypes
+{
+    [Serializable]
+    public struct ObscuredInt : IObscuredType, IEquatable<ObscuredInt>
+    {
+        [SerializeField] int value;
+
+        ObscuredInt(int value)
+        {
+            this.value = value;
+        }
+
+        public static implicit operator ObscuredInt(int value) => new ObscuredInt(value);
+
+        public static implicit operator int(ObscuredInt value) => value.value;
+
+        public static implicit operator ObscuredFloat(ObscuredInt value) => value.value;
+
+        public static ObscuredInt operator ++(ObscuredInt input) => input.value + 1;
+
+        public static ObscuredInt operator --(ObscuredInt input) => input.value - 1;
+
+        public bool Equals(ObscuredInt other) => value == other.value;
+
+        public override bool Equals(object obj) => obj is ObscuredInt o && Equals(o);
+
+        public override int GetHashCode() => value.GetHashCode();
+
+        public override string ToString() => value.ToString();
+
+        public string ToString(string format) => value.ToString(format);
+    }
+}

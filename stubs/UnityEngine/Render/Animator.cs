@@ -1,0 +1,55 @@
+// Stand-in for UnityEngine.Animator and AvatarIKGoal: keeps the parameters and IK goals set on it;
+// nothing is animated.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum AvatarIKGoal
+    {
+        LeftFoot = 0,
+        RightFoot = 1,
+        LeftHand = 2,
+        RightHand = 3,
+    }
+
+    public class Animator : Behaviour
+    {
+        [NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+        [NonSerialized] readonly Dictionary<AvatarIKGoal, Vector3> ikPositions = new Dictionary<AvatarIKGoal, Vector3>();
+        [NonSerialized] readonly Dictionary<AvatarIKGoal, Quaternion> ikRotations = new Dictionary<AvatarIKGoal, Quaternion>();
+        [NonSerialized] readonly Dictionary<AvatarIKGoal, float> ikPositionWeights = new Dictionary<AvatarIKGoal, float>();
+        [NonSerialized] readonly Dictionary<AvatarIKGoal, float> ikRotationWeights = new Dictionary<AvatarIKGoal, float>();
+
+        // Host side: the last look-at values set.
+        [NonSerialized] public float lookAtWeight;
+        [NonSerialized] public Vector3 lookAtPosition;
+
+        public void SetBool(string name, bool value) => bools[name] = value;
+
+        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
+
+        public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) => ikPositions[goal] = goalPosition;
+
+        public Vector3 GetIKPosition(AvatarIKGoal goal) => ikPositions.TryGetValue(goal, out Vector3 v) ? v : Vector3.zero;
+
+        public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) => ikRotations[goal] = goalRotation;
+
+        public Quaternion GetIKRotation(AvatarIKGoal goal) => ikRotations.TryGetValue(goal, out Quaternion v) ? v : Quaternion.identity;
+
+        public void SetIKPositionWeight(AvatarIKGoal goal, float value) => ikPositionWeights[goal] = value;
+
+        public float GetIKPositionWeight(AvatarIKGoal goal) => ikPositionWeights.TryGetValue(goal, out float v) ? v : 0f;
+
+        public void SetIKRotationWeight(AvatarIKGoal goal, float value) => ikRotationWeights[goal] = value;
+
+        public float GetIKRotationWeight(AvatarIKGoal goal) => ikRotationWeights.TryGetValue(goal, out float v) ? v : 0f;
+
+        public void SetLookAtPosition(Vector3 lookAtPosition) => this.lookAtPosition = lookAtPosition;
+
+        public void SetLookAtWeight(float weight, float bodyWeight = 0f, float headWeight = 1f, float eyesWeight = 0f, float clampWeight = 0.5f)
+        {
+            lookAtWeight = weight;
+        }
+    }
+}
