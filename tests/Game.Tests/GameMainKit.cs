@@ -1,0 +1,198 @@
+// The game scene's common part as a test builds it: the managers every kitchen job needs and the
+// player (controller, input, camera, interact, grabber, release guide), on a floor, with the save
+// initialised behind the ownership check. Jobs add their own objects with Item().
+using System;
+using TMPro;
+using Unity.Cinemachine;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using UnityEngine.UI;
+
+namespace Game.Tests
+{
+    public class GameMain
+    {
+        public const int ItemLayer = 6;
+        public static readonly LayerMask Mask = (1 << 0) | (1 << ItemLayer);
+
+        public GameObject Player;
+        public PlayerInput Input;
+        public PlayerInteract Interact;
+        public PlayerGrabber Grabber;
+        public Camera Camera;
+        public ActiveGameManager Game;
+        public ItemDetailUi Detail;
+
+        public InputAction Action(string name) => Input.actions.FindAction(name);
+
+        // A press and release on the next frame, as a tap.
+        public void Tap(string action)
+        {
+            Action(action).Press();
+            Engine.Step();
+            Action(action).Release();
+            Engine.Step();
+        }
+
+        // Holds the action down for the seconds given, then lets go.
+        public void Hold(string action, float seconds)
+        {
+            Action(action).Press();
+            Engine.RunSeconds(seconds);
+            Action(action).Release();
+            Engine.Step();
+        }
+
+        // Turns the view to a world point, as the player does with the mouse, and lets the
+        // raycasts pick it up.
+        public void LookAt(Vector3 point)
+        {
+            Vector3 flat = point - Player.transform.position;
+            flat.y = 0f;
+            if (flat.sqrMagnitude > 0f) Player.transform.rotation = Quaternion.LookRotation(flat);
+            Camera.transform.LookAt(point);
+            // The grabber waits 0.06 s after the selection changes.
+            Engine.RunSeconds(0.2f);
+        }
+
+        public void LookAt(Component target) => LookAt(target.transform.position);
+
+        // Builds the scene and starts the day: the save is initialised with the test's player
+        // ID, then frames run until ActiveGameManager has started the game.
+        public static GameMain Start(Action addObjects = null)
+        {
+            var main = new GameMain();
+            Engine.Build(() =>
+            {
+                Kit.Make<PlatformManager>("PlatformManager").playerID = "76561190000000001";
+                Kit.Make<GeneralGameManager>("GeneralGameManager").gameObject.AddComponent<AudioSource>();
+                Kit.Resources();
+                Kit.Sound();
+                Kit.EventSystemObject();
+                Kit.Dialogs();
+                Kit.Loader();
+                Kit.Make<MousePointerManager>("MousePointerManager");
+                Settings();
+                Kit.Make<StatusUi>("StatusUi");
+
+                var floor = new GameObject("Floor");
+                floor.transform.position = new Vector3(0f, -0.45f, 0f);
+                floor.AddComponent<BoxCollider>().size = new Vector3(40f, 1f, 40f);
+
+                main.Game = Kit.Make<ActiveGameManager>("ActiveGameManager");
+                main.Game.spawnPosTf = new GameObject("SpawnPos").transform;
+                main.Game.releaseDisablePosTf = new GameObject("ReleaseDisablePos").transform;
+                main.Game.releaseDisablePosTf.position = new Vector3(100f, 0f, 0f);
+
+                var reticle = Kit.Make<ReticleManager>("Reticle");
+                main.Detail = reticle.gameObject.AddComponent<ItemDetailUi>();
+                Engine.FillReferences(main.Detail);
+                Engine.SetField(main.Detail, "layerMask", Mask);
+                Engine.FillReferences(reticle.gameObject.AddComponent<KeyGuideUi>());
+
+                main.BuildPlayer();
+                addObjects?.Invoke();
+            });
+            SaveDataBridge.Initialize();
+            Engine.RunUntil(() => main.Game.isGameActive, 600);
+            Engine.Step(10);
+            return main;
+        }
+
+        void BuildPlayer()
+        {
+            Player = new GameObject("Player");
+            var controller = Player.AddComponent<CharacterController>();
+            controller.height = 1.7f;
+            controller.center = new Vector3(0f, 0.9f, 0f);
+            Input = Player.AddComponent<PlayerInput>();
+            Player.AddComponent<PlayerInputHandler>();
+            Player.AddComponent<PlayerManager>();
+
+            var cam = new GameObject("Main Camera");
+            cam.tag = "MainCamera";
+            cam.transform.SetParent(Player.transform, false);
+            cam.transform.localPosition = new Vector3(0f, 1.6f, 0.3f);
+            Camera = cam.AddComponent<Camera>();
+            var vcam = cam.AddComponent<CinemachineCamera>();
+            var axis = cam.AddComponent<CinemachineInputAxisController>();
+            // The body turns with PlayerMove; the camera only tilts.
+            axis.Controllers[1].Input.InputAction = Input.actions.FindAction("Look");
+            var playerCamera = cam.AddComponent<PlayerCamera>();
+            Engine.SetField(playerCamera, "cinemachineCam", vcam);
+            Engine.SetField(playerCamera, "axisController", axis);
+
+            var move = Player.AddComponent<PlayerMove>();
+            Engine.SetField(move, "camTf", cam.transform);
+            Interact = Player.AddComponent<PlayerInteract>();
+            Engine.SetField(Interact, "layerMask", Mask);
+
+            Grabber = Player.AddComponent<PlayerGrabber>();
+            Engine.SetField(Grabber, "defaultLayerMask", Mask);
+            Engine.SetField(Grabber, "toolLayerMask", Mask);
+            foreach (var (field, pos) in new[] { ("grabPosTf", 0.5f), ("largeItemGrabPosTf", 0.6f), ("middleItemGrabPosTf", 0.45f), ("smallItemGrabPosTf", 0.4f) })
+            {
+                var tf = new GameObject(field).transform;
+                tf.SetParent(cam.transform, false);
+                tf.localPosition = new Vector3(0f, -0.3f, pos);
+                Engine.SetField(Grabber, field, tf);
+            }
+
+            // The guide is on the Ignore Raycast layer; its trigger box reaches it through its
+            // Rigidbody.
+            var guide = new GameObject("ReleaseGuide") { layer = 2 };
+            guide.AddComponent<Rigidbody>();
+            var releaseGuide = guide.AddComponent<ReleaseGuide>();
+            var guideMesh = new GameObject("GuideMesh") { layer = 2 };
+            guideMesh.transform.SetParent(guide.transform, false);
+            guideMesh.AddComponent<MeshFilter>();
+            var guideRenderer = guideMesh.AddComponent<MeshRenderer>();
+            guideMesh.AddComponent<BoxCollider>().isTrigger = true;
+            Engine.SetField(releaseGuide, "guideMeshObj", guideMesh);
+            Engine.SetField(Grabber, "releaseGuideObj", guide);
+            Engine.SetField(Grabber, "releaseGuideMeshRenderer", guideRenderer);
+        }
+
+        // The settings screen the player scripts read (sensitivity, FOV, invert), with the
+        // slider ranges a scene gives them.
+        static SettingManager Settings()
+        {
+            var settings = Kit.Make<SettingManager>("SettingManager");
+            Engine.SetField(settings, "settingCanvasRoot", Kit.Panel("SettingCanvas", settings.transform));
+            foreach (var (field, max) in new[] { ("musicVolumeSlider", 10f), ("seVolumeSlider", 10f), ("envVolumeSlider", 10f), ("qualitySlider", 3f), ("fpsLimitSlider", 3f), ("brightnessSlider", 10f), ("fovSlider", 100f), ("sensitivitySlider", 30f) })
+            {
+                var slider = (Slider)Engine.GetField(settings, field);
+                slider.maxValue = max;
+                slider.wholeNumbers = true;
+            }
+            return settings;
+        }
+
+        // An item as the scenes hold one: the scripts on a root on the item layer, with a child
+        // box collider (the interact and grab rays take the collider's parent) listed as the
+        // grabbable's colliders, and a mesh whose bounds the release guide takes.
+        public static GameObject Item(string name, Vector3 position, params Type[] components)
+        {
+            var root = new GameObject(name) { layer = ItemLayer };
+            root.transform.position = position;
+            var col = new GameObject("Col") { layer = ItemLayer };
+            col.transform.SetParent(root.transform, false);
+            var box = col.AddComponent<BoxCollider>();
+            box.center = new Vector3(0f, 0.1f, 0f);
+            box.size = new Vector3(0.2f, 0.2f, 0.2f);
+            var mesh = col.AddComponent<MeshFilter>();
+            mesh.sharedMesh = new Mesh { name = name, bounds = new Bounds(box.center, box.size) };
+            foreach (var t in components)
+            {
+                var c = root.AddComponent(t);
+                Engine.FillReferences(c);
+                if (c is GrabbableItem g)
+                {
+                    Engine.SetField(g, "cols", new Collider[] { box });
+                    g.meshFilters = new[] { mesh };
+                }
+            }
+            return root;
+        }
+    }
+}
