@@ -1,46 +1,17 @@
-using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The full-screen fade, over a CanvasGroup's alpha.
+/// The full-screen fade, through the CanvasGroupAlpha on the fade canvas.
 /// </summary>
 public class ScreenFade : SingletonMonoBehaviour<ScreenFade>
 {
-    [SerializeField] private CanvasGroup canvasGroup;
-
-    private Coroutine fadeRoutine;
+    [SerializeField] private CanvasGroupAlpha canvasAlpha;
 
     /// <summary>
-    /// Fades from one alpha to another in the given seconds (unscaled time); 0 seconds sets it at
-    /// once.
+    /// Fades from one alpha to another in the given seconds; 0 seconds sets it at once.
     /// </summary>
     public void StartFade(float from, float to, float seconds)
     {
-        if (fadeRoutine != null)
-        {
-            StopCoroutine(fadeRoutine);
-            fadeRoutine = null;
-        }
-
-        if (seconds <= 0f)
-        {
-            canvasGroup.alpha = to;
-            return;
-        }
-
-        canvasGroup.alpha = from;
-        fadeRoutine = StartCoroutine(FadeRoutine(from, to, seconds));
-    }
-
-    private IEnumerator FadeRoutine(float from, float to, float seconds)
-    {
-        float time = 0f;
-        while (time < seconds)
-        {
-            yield return null;
-            time += Time.unscaledDeltaTime;
-            canvasGroup.alpha = Mathf.Lerp(from, to, time / seconds);
-        }
-        fadeRoutine = null;
+        canvasAlpha.SetAlpha(from, to, seconds);
     }
 }
