@@ -10,10 +10,9 @@ public class CurrentLangText : MonoBehaviour
     TextMeshProUGUI currentLangText = default;
 
     /// <summary>
-    /// Starts at the enum's default value, so the label is not drawn on the first frame if the
-    /// language equals that value.
+    /// Starts at None, which no language step reaches, so the label is drawn on the first frame.
     /// </summary>
-    private GeneralGameManager.LanguageType preLang;
+    private GeneralGameManager.LanguageType preLang = GeneralGameManager.LanguageType.None;
 
     /// <summary>
     /// Editor-only hook: fills the reference from this object when the component is added.
