@@ -6,7 +6,6 @@ using TMPro;
 using Unity.Cinemachine;
 using UnityEngine;
 using UnityEngine.InputSystem;
-using UnityEngine.UI;
 
 namespace Game.Tests
 {
@@ -72,7 +71,7 @@ namespace Game.Tests
                 Kit.Dialogs();
                 Kit.Loader();
                 Kit.Make<MousePointerManager>("MousePointerManager");
-                Settings();
+                TitleScene.Settings();
                 Kit.Make<StatusUi>("StatusUi");
 
                 var floor = new GameObject("Floor");
@@ -151,21 +150,6 @@ namespace Game.Tests
             Engine.SetField(releaseGuide, "guideMeshObj", guideMesh);
             Engine.SetField(Grabber, "releaseGuideObj", guide);
             Engine.SetField(Grabber, "releaseGuideMeshRenderer", guideRenderer);
-        }
-
-        // The settings screen the player scripts read (sensitivity, FOV, invert), with the
-        // slider ranges a scene gives them.
-        static SettingManager Settings()
-        {
-            var settings = Kit.Make<SettingManager>("SettingManager");
-            Engine.SetField(settings, "settingCanvasRoot", Kit.Panel("SettingCanvas", settings.transform));
-            foreach (var (field, max) in new[] { ("musicVolumeSlider", 10f), ("seVolumeSlider", 10f), ("envVolumeSlider", 10f), ("qualitySlider", 3f), ("fpsLimitSlider", 3f), ("brightnessSlider", 10f), ("fovSlider", 100f), ("sensitivitySlider", 30f) })
-            {
-                var slider = (Slider)Engine.GetField(settings, field);
-                slider.maxValue = max;
-                slider.wholeNumbers = true;
-            }
-            return settings;
         }
 
         // An item as the scenes hold one: the scripts on a root on the item layer, with a child
