@@ -34,9 +34,10 @@ public class LoanPlan : ScriptableObject
     {
         get
         {
+            // Rounded up so the days cover the total: 5,250,000 over 180 days pays 29,167 a day.
             // A period of zero or fewer days makes the whole total due at once.
             return repaymentPeriodDays > 0
-                ? Mathf.CeilToInt(TotalRepaymentAmount / (int)repaymentPeriodDays)
+                ? Mathf.CeilToInt((float)TotalRepaymentAmount / (int)repaymentPeriodDays)
                 : TotalRepaymentAmount;
         }
     }
