@@ -173,15 +173,24 @@ namespace Game.Tests
         // grabbable's colliders, and a mesh whose bounds the release guide takes.
         public static GameObject Item(string name, Vector3 position, params Type[] components)
         {
-            var root = new GameObject(name) { layer = ItemLayer };
+            var root = new GameObject(name);
             root.transform.position = position;
+            return Item(root, components);
+        }
+
+        // The same item as a prefab under a Resources path (ToolData.toolPrefab, Instantiate).
+        public static GameObject Prefab(string path, params Type[] components) => Engine.Prefab(path, root => Item(root, components));
+
+        static GameObject Item(GameObject root, Type[] components)
+        {
+            root.layer = ItemLayer;
             var col = new GameObject("Col") { layer = ItemLayer };
             col.transform.SetParent(root.transform, false);
             var box = col.AddComponent<BoxCollider>();
             box.center = new Vector3(0f, 0.1f, 0f);
             box.size = new Vector3(0.2f, 0.2f, 0.2f);
             var mesh = col.AddComponent<MeshFilter>();
-            mesh.sharedMesh = new Mesh { name = name, bounds = new Bounds(box.center, box.size) };
+            mesh.sharedMesh = new Mesh { name = root.name, bounds = new Bounds(box.center, box.size) };
             foreach (var t in components)
             {
                 var c = root.AddComponent(t);
