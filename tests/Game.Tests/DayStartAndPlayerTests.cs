@@ -195,7 +195,7 @@ namespace Game.Tests
             Engine.Step();
             main.Action("Look").SetValue(Vector2.zero);
             Assert.Equal(0.96f, main.Player.transform.eulerAngles.y, 3);
-            Assert.NotEqual(0f, main.Camera.transform.localEulerAngles.x);
+            Assert.Equal(355f, main.Camera.transform.localEulerAngles.x, 1);
 
             // Locked control or an open settings screen: no walking, turning, steps or grabbing.
             var item = GameMain.Item("Item", main.Player.transform.position + main.Player.transform.forward, typeof(ItemStatus), typeof(GrabbableItem));
