@@ -1,0 +1,196 @@
+// Job 10: customers and registers. The shop as the game scene holds it: the shutter, the day
+// clock, a spawner with a customer prefab walking through the register search area and the door
+// chime, one register lane with its screen and bag drop, the kitchen monitor, the order manager
+// with the menu from Resources, and the bonus manager with a lucky cat.
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using UnityEngine.AI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class CustomerTests : GameTest
+    {
+        GameMain main;
+        ShopShutter shutter;
+        RegisterLane lane;
+        RegisterUi register;
+        PaperBagSubmitPos submitPos;
+        KitchenMonitorUi monitor;
+        AudioSource chime;
+
+        void BuildShop()
+        {
+            main = GameMain.Start(() =>
+            {
+                Engine.Prefab("Prefabs/Customers/Customer", root =>
+                {
+                    root.AddComponent<NavMeshAgent>();
+                    var animator = root.AddComponent<Animator>();
+                    root.AddComponent<Rigidbody>();
+                    var box = root.AddComponent<BoxCollider>();
+                    box.center = new Vector3(0f, 0.9f, 0f);
+                    box.size = new Vector3(0.5f, 1.8f, 0.5f);
+                    var ik = root.AddComponent<CustomerIkControl>();
+                    Engine.FillReferences(ik);
+                    var customer = root.AddComponent<CustomerController>();
+                    Engine.SetField(customer, "animator", animator);
+                    Engine.SetField(customer, "customerIkControl", ik);
+                    Engine.FillReferences(customer);
+                });
+
+                Kit.Make<DayTimeManager>("DayTimeManager");
+                Kit.Make<BonusManager>("BonusManager");
+                Kit.Make<Manekineko>("Manekineko");
+                shutter = GameMain.Item("Shutter", new Vector3(-0.7f, 0.8f, 1.2f), typeof(ItemStatus), typeof(ShopShutter)).GetComponent<ShopShutter>();
+
+                // Customers come in at x 4, pass the search area and the door, and leave at x -4.
+                var spawner = Kit.Make<CustomerSpawner>("CustomerSpawner");
+                Engine.SetField(spawner, "customerPfs", new[] { Resources.Load<GameObject>("Prefabs/Customers/Customer") });
+                Engine.SetField(spawner, "spawnPosTf", new[] { Point("Spawn", 4f, 8f) });
+                Engine.SetField(spawner, "leavePosTf", new[] { Point("Leave", -4f, 8f) });
+                var area = Point("RegisterSearchArea", 2f, 8f).gameObject;
+                area.tag = "RegisterSearchArea";
+                Trigger(area);
+                var door = Kit.Make<EnterShopSound>("Door");
+                door.transform.position = new Vector3(1f, 0f, 7f);
+                Trigger(door.gameObject).size = new Vector3(0.6f, 2f, 0.6f);
+                chime = (AudioSource)Engine.GetField(door, "audioSource");
+
+                lane = Kit.Make<RegisterLane>("RegisterLane");
+                lane.transform.position = new Vector3(0f, 0f, 6f);
+                submitPos = GameMain.Item("PaperBagSubmitPos", new Vector3(0f, 0.8f, 1.2f), typeof(ItemStatus), typeof(ToolReleaseFixedPos), typeof(PaperBagSubmitPos)).GetComponent<PaperBagSubmitPos>();
+                submitPos.submittedPaperBag = null;
+                var fixedPos = submitPos.GetComponent<ToolReleaseFixedPos>();
+                fixedPos.targetToolData = Resources.Load<ToolData>("Tool_PaperBag");
+                fixedPos.releasePosTf.localPosition = new Vector3(0f, 0.2f, 0f);
+                Engine.SetField(submitPos, "targetLane", lane);
+                lane.paperBagSubmitPos = submitPos;
+
+                register = GameMain.Item("Register", new Vector3(0.7f, 0.8f, 1.2f), typeof(ItemStatus), typeof(RegisterUi)).GetComponent<RegisterUi>();
+                Engine.SetField(register, "targetLane", lane);
+                Engine.SetField(register, "orderItemUis", Enumerable.Range(0, 3).Select(i => Kit.Make<OrderItemUi>("OrderItem" + i, register.transform)).ToList());
+
+                var orders = Kit.Make<CustomerOrderManager>("CustomerOrderManager");
+                Engine.SetField(orders, "masterMenuList", Resources.LoadAll<OrderMenuItem>("OrderMenu").ToList());
+                Engine.SetField(orders, "registerLanes", new System.Collections.Generic.List<RegisterLane> { lane });
+
+                monitor = Kit.Make<KitchenMonitorUi>("KitchenMonitor");
+                var row = Kit.Make<KitchenMonitorLaneUi>("LaneRow", monitor.transform);
+                Engine.SetField(row, "orderItemOriginObj", Kit.Make<KitchenOrderItemUi>("OrderItem", row.transform).gameObject);
+                row.gameObject.SetActive(false);
+                Engine.SetField(monitor, "kitchenMonitorLaneUiOriginObj", row.gameObject);
+            });
+        }
+
+        static Transform Point(string name, float x, float z)
+        {
+            var tf = new GameObject(name).transform;
+            tf.position = new Vector3(x, 0f, z);
+            return tf;
+        }
+
+        static BoxCollider Trigger(GameObject go)
+        {
+            var box = go.AddComponent<BoxCollider>();
+            box.isTrigger = true;
+            box.center = new Vector3(0f, 1f, 0f);
+            box.size = new Vector3(1f, 2f, 1f);
+            return box;
+        }
+
+        static string Text(object owner, string field) => ((TextMeshProUGUI)Engine.GetField(owner, field)).text;
+
+        static CustomerController[] Customers() => Object.FindObjectsByType<CustomerController>(FindObjectsSortMode.None);
+
+        void OpenShop()
+        {
+            main.LookAt(shutter);
+            main.Tap("Interact");
+        }
+
+        // Opens the shop and waits for the first customer to hand over an order.
+        void WaitForOrder()
+        {
+            OpenShop();
+            Assert.True(Engine.RunUntil(() => lane.CurrentStatus == LaneStatus.PendingConfirmation, 900));
+        }
+
+        void Accept()
+        {
+            main.LookAt(register);
+            main.Tap("Interact");
+        }
+
+        // A paper bag on the counter with one pack per menu item placed in it, then grabbed and
+        // handed over at the bag drop.
+        PaperBag HandOverBag(params OrderMenuItem[] items)
+        {
+            var bagObj = GameMain.Item("PaperBag", new Vector3(-0.35f, 0.8f, 1.2f), typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject), typeof(ToolNormalItem), typeof(PaperBag));
+            var tool = Resources.Load<ToolData>("Tool_PaperBag");
+            bagObj.GetComponent<SavableObject>().toolData = tool;
+            Engine.SetField(bagObj.GetComponent<ToolNormalItem>(), "toolData", tool);
+            Engine.Step(2);
+            var bag = bagObj.GetComponent<PaperBag>();
+            foreach (var item in items)
+            {
+                var pack = GameMain.Item("Pack", new Vector3(0f, 0f, 2f), typeof(ItemStatus), typeof(GrabbableItem), typeof(OrderMenuItemHolder));
+                pack.GetComponent<OrderMenuItemHolder>().menuItem = item;
+                Engine.Step();
+                bag.PutItemInBag(pack.GetComponent<GrabbableItem>());
+            }
+            main.LookAt(bag);
+            main.Tap("Interact");
+            Assert.Same(bag.GetComponent<GrabbableItem>(), main.Grabber.grabbedItem);
+            main.LookAt(submitPos);
+            main.Tap("Interact");
+            return bag;
+        }
+
+        [Fact]
+        public void CustomerOrdersAtTheRegisterAndPaysForTheBagWithTheLuckyCatBonus()
+        {
+            BuildShop();
+            WaitForOrder();
+            Assert.True(DayTimeManager.Instance.isDayTimeActive);
+            Assert.Equal("tool.shutter_close", shutter.GetComponent<ItemStatus>().InteractKey);
+            Assert.Single(chime.playedClips);
+            Assert.Equal(1, (int)main.Game.totalCustomer);
+            var customer = (CustomerController)Engine.GetField(lane, "currentUser");
+
+            var order = lane.CurrentOrder ?? (OrderSheet)Engine.GetField(lane, "pendingOrder");
+            var item = Assert.Single(order.requestedOrderItems);
+            Assert.Equal(OrderMenuItemType.Onigiri, item.itemType);
+            Assert.Equal("Confirm the order", Text(register, "currentStatusText"));
+            Assert.Equal($"Total ￥{(int)item.price:N0}", Text(register, "totalPriceText"));
+            Assert.Equal(item.LocalizedName, Text(register.GetComponentInChildren<OrderItemUi>(), "itemNameText"));
+            var row = Assert.Single(monitor.GetComponentsInChildren<KitchenMonitorLaneUi>());
+            Assert.Equal("Register 1", Text(row, "laneIdText"));
+            Engine.Step();
+            Assert.Equal("01:59", Text(row, "timeRemainText"));
+
+            Accept();
+            Assert.Equal(LaneStatus.OrderInProgress, lane.CurrentStatus);
+            Assert.Equal("Preparing", Text(register, "currentStatusText"));
+            Assert.Equal("Preparing", Text(row, "statusText"));
+
+            int cash = SaveDataBridge.CurrentCash;
+            var bag = HandOverBag(item);
+            Engine.RunSeconds(1f);
+            int paid = Mathf.CeilToInt(item.price * 1.5f);
+            Assert.Equal(cash + paid, (int)SaveDataBridge.CurrentCash);
+            Assert.Equal($"+￥{paid:#,0}", Text(StatusUi.Instance, "cashPopupText"));
+            Assert.Equal("+10", Text(StatusUi.Instance, "expPopupText"));
+            Assert.Equal("+0.02", Text(StatusUi.Instance, "ratingPopupText"));
+            Assert.Equal(2.02f, SaveDataBridge.CurrentRating, 3);
+            Assert.Equal("Lv.1", Text(StatusUi.Instance, "shopLvText"));
+            Assert.Equal(0.1f, ((UnityEngine.UI.Image)Engine.GetField(StatusUi.Instance, "shopExpGauge")).fillAmount, 3);
+            Assert.Empty(monitor.GetComponentsInChildren<KitchenMonitorLaneUi>());
+
+            Assert.True(Engine.RunUntil(() => bag == null && customer == null, 900));
+            Assert.Equal(LaneStatus.Available, lane.CurrentStatus);
+            Assert.Empty(Engine.Exceptions);
+        }
+    }
+}
