@@ -102,9 +102,11 @@ namespace Game.Tests
 
         static string Text(object owner, string field) => ((TextMeshProUGUI)Engine.GetField(owner, field)).text;
 
+        static string CenterMsg() => Text(Engine.GetField(DialogManager.Instance, "centerMsgText"), "msgText");
+
         static CustomerController[] Customers() => Object.FindObjectsByType<CustomerController>(FindObjectsSortMode.None);
 
-        void OpenShop()
+        void PressShutter()
         {
             main.LookAt(shutter);
             main.Tap("Interact");
@@ -113,7 +115,7 @@ namespace Game.Tests
         // Opens the shop and waits for the first customer to hand over an order.
         void WaitForOrder()
         {
-            OpenShop();
+            PressShutter();
             Assert.True(Engine.RunUntil(() => lane.CurrentStatus == LaneStatus.PendingConfirmation, 900));
         }
 
@@ -159,12 +161,12 @@ namespace Game.Tests
             Assert.Equal(1, (int)main.Game.totalCustomer);
             var customer = (CustomerController)Engine.GetField(lane, "currentUser");
 
-            var order = lane.CurrentOrder ?? (OrderSheet)Engine.GetField(lane, "pendingOrder");
-            var item = Assert.Single(order.requestedOrderItems);
+            // The player reads the order off the register's screen.
+            string shown = Text(Assert.Single(register.GetComponentsInChildren<OrderItemUi>()), "itemNameText");
+            var item = Resources.LoadAll<OrderMenuItem>("OrderMenu").Single(i => i.LocalizedName == shown);
             Assert.Equal(OrderMenuItemType.Onigiri, item.itemType);
             Assert.Equal("Confirm the order", Text(register, "currentStatusText"));
             Assert.Equal($"Total ￥{(int)item.price:N0}", Text(register, "totalPriceText"));
-            Assert.Equal(item.LocalizedName, Text(register.GetComponentInChildren<OrderItemUi>(), "itemNameText"));
             var row = Assert.Single(monitor.GetComponentsInChildren<KitchenMonitorLaneUi>());
             Assert.Equal("Register 1", Text(row, "laneIdText"));
             Engine.Step();
@@ -191,6 +193,125 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => bag == null && customer == null, 900));
             Assert.Equal(LaneStatus.Available, lane.CurrentStatus);
             Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void WrongBagIsGivenBackAndTheShutterStaysOpenWhileTheLaneIsBusy()
+        {
+            BuildShop();
+            PressShutter();
+            Engine.RunSeconds(2f);
+            Assert.Equal("09:03", DayTimeManager.Instance.CurrentTimeString);
+            Assert.True(Engine.RunUntil(() => lane.CurrentStatus == LaneStatus.PendingConfirmation, 900));
+            var customer = (CustomerController)Engine.GetField(lane, "currentUser");
+
+            // Another customer finds no free lane and walks out.
+            CustomerController passer = null;
+            Assert.True(Engine.RunUntil(() => (passer = Customers().FirstOrDefault(c => c != customer && c.CurrentState == CustomerState.Leaving)) != null, 900));
+            Assert.True(Engine.RunUntil(() => passer == null, 600));
+            Assert.Equal(1, (int)main.Game.totalCustomer);
+
+            Engine.RunUntil(() => shutter.IsEnable);
+            PressShutter();
+            Assert.True(main.Game.isShopOpen);
+            Assert.Equal("You can't close the shop while customers are still here.", CenterMsg());
+
+            Accept();
+            var ordered = lane.CurrentOrder.requestedOrderItems[0];
+            int cash = SaveDataBridge.CurrentCash;
+            var bag = HandOverBag(Resources.LoadAll<OrderMenuItem>("OrderMenu").First(i => i != ordered));
+            Engine.Step();
+            Assert.Equal("This doesn't match the order.", CenterMsg());
+            Assert.Equal("-0.05", Text(StatusUi.Instance, "ratingPopupText"));
+            Assert.Equal(1.95f, SaveDataBridge.CurrentRating, 3);
+            Assert.Equal(cash, (int)SaveDataBridge.CurrentCash);
+            Assert.Equal(LaneStatus.Available, lane.CurrentStatus);
+            Assert.Equal(CustomerState.Leaving, customer.CurrentState);
+            Assert.False(bag.isLocked);
+
+            main.LookAt(bag);
+            main.Tap("Interact");
+            Assert.Same(bag.GetComponent<GrabbableItem>(), main.Grabber.grabbedItem);
+            Assert.Null(submitPos.submittedPaperBag);
+
+            Assert.True(Engine.RunUntil(() => customer == null, 600));
+            Engine.RunUntil(() => shutter.IsEnable);
+            PressShutter();
+            Assert.False(main.Game.isShopOpen);
+            Assert.Equal("tool.shutter_open", shutter.GetComponent<ItemStatus>().InteractKey);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void RejectionsAndTimeOutsLowerTheRatingAndClearTheScreens()
+        {
+            BuildShop();
+            var balance = ResourceManager.Instance.CurrentGameBalance;
+            balance.confirmTimeLimit = 2f;
+            balance.waitTimeLimit = 2f;
+            balance.comingShopInterval = balance.minComingShopInterval = 1f;
+            var orderDisplay = (GameObject)Engine.GetField(register, "orderDisplayRoot");
+
+            // Refused with the cancel key at the register.
+            WaitForOrder();
+            var customer = (CustomerController)Engine.GetField(lane, "currentUser");
+            main.LookAt(register);
+            main.Tap("CancelAction");
+            Assert.Equal(CustomerState.Leaving, customer.CurrentState);
+            Assert.Equal("-0.05", Text(StatusUi.Instance, "ratingPopupText"));
+            Assert.False(orderDisplay.activeSelf);
+            Assert.Empty(monitor.GetComponentsInChildren<KitchenMonitorLaneUi>());
+            Assert.Single(((AudioSource)Engine.GetField(register, "audioSource")).playedClips);
+
+            // Left unconfirmed past the confirmation limit.
+            Assert.True(Engine.RunUntil(() => lane.CurrentStatus == LaneStatus.PendingConfirmation, 900));
+            customer = (CustomerController)Engine.GetField(lane, "currentUser");
+            Engine.RunSeconds(2.1f);
+            Assert.Equal(CustomerState.Leaving, customer.CurrentState);
+            Assert.False(orderDisplay.activeSelf);
+
+            // Accepted but not served within the order's limit.
+            Assert.True(Engine.RunUntil(() => lane.CurrentStatus == LaneStatus.PendingConfirmation, 900));
+            customer = (CustomerController)Engine.GetField(lane, "currentUser");
+            Accept();
+            Assert.Equal("00:01", Text(monitor.GetComponentInChildren<KitchenMonitorLaneUi>(), "timeRemainText"));
+            Engine.RunSeconds(2f);
+            Assert.Equal(CustomerState.Leaving, customer.CurrentState);
+            Assert.Equal(LaneStatus.Available, lane.CurrentStatus);
+            Assert.False(orderDisplay.activeSelf);
+            Assert.Empty(monitor.GetComponentsInChildren<KitchenMonitorLaneUi>());
+
+            Assert.Equal(1.85f, SaveDataBridge.CurrentRating, 3);
+            Assert.Equal(-0.15f, main.Game.ratingChangeInDay, 3);
+            Assert.Equal(3, (int)main.Game.totalCustomer);
+            Assert.Empty(Engine.Exceptions);
+        }
+
+        [Fact]
+        public void OrdersTakeUnlockedItemsLedByARiceBallInCountsFromTheLevelsWeights()
+        {
+            BuildShop();
+            var orders = CustomerOrderManager.Instance;
+            var unlocked = new[] { "OnigiriPlain", "OnigiriUme", "Water" };
+            var counts = new int[4];
+            Random.InitState(12);
+            foreach (var (lv, draws) in new[] { (1, 60), (6, 300) })
+            {
+                main.Game.shopLvOnDayStart = lv;
+                for (int i = 0; i < draws; i++)
+                {
+                    var items = orders.GenerateRandomOrder().requestedOrderItems;
+                    Assert.Equal(OrderMenuItemType.Onigiri, items[0].itemType);
+                    Assert.All(items, item => Assert.Contains(item.name, unlocked));
+                    if (lv == 1) Assert.Single(items);
+                    else counts[items.Count]++;
+                }
+            }
+            // Weights 3, 4, 3 at level 6 and above.
+            Assert.InRange(counts[1], 65, 115);
+            Assert.InRange(counts[2], 95, 145);
+            Assert.InRange(counts[3], 65, 115);
+            Assert.Equal(360 + counts[2] + 2 * counts[3], main.Game.GetItemOrderServeStats().Sum(s => s.ordered));
         }
     }
 }
