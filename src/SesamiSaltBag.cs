@@ -57,7 +57,9 @@ public class SesamiSaltBag : StackableItemBase<SesamiSaltBag>
 
     public override void Interact(GrabbableItem playerGrabbedItem)
     {
-        base.Interact(playerGrabbedItem);
+        // The base takes a held bag as one more unit and destroys it, so it only gets the empty
+        // hand.
+        if (playerGrabbedItem == null) base.Interact(playerGrabbedItem);
 
         if (playerGrabbedItem == null) return;
 

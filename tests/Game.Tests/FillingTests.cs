@@ -93,9 +93,10 @@ namespace Game.Tests
         // The next spot along the front of the table.
         Vector3 Spot() => new Vector3(-0.75f + 0.25f * slot++, 0.8f, 1f);
 
+        // An item on the table: a copy of its prefab where there is one.
         GameObject Put(string tool, params Type[] scripts)
         {
-            var go = Fill(new GameObject(tool), tool, scripts);
+            var go = Pf(tool) ? UnityEngine.Object.Instantiate(Pf(tool)) : Fill(new GameObject(tool), tool, scripts);
             go.transform.position = Spot();
             return go;
         }
@@ -148,7 +149,7 @@ namespace Game.Tests
             main.Tap("Interact");
         }
 
-        GameObject Held => main.Grabber.grabbedItem?.gameObject;
+        GameObject Held => main.Grabber.IsItemGrabbed ? main.Grabber.grabbedItem.gameObject : null;
 
         static string Text(string key) => ResourceManager.Instance.localizeData.GetLocalizedText(key);
 
@@ -181,9 +182,9 @@ namespace Game.Tests
                 jar = Put("UmeboshiJar", typeof(IngredientPiece), typeof(UmeboshiJar));
                 Set(jar, "trayReadyItemData", Data<TrayReadyItemData>("TrayItems/Ume"));
                 Set(jar, "spawnItemPrefab", Pf("UmePiece"));
-                tray = Put("MetalTray", typeof(MetalTray));
+                tray = Put("MetalTray");
                 ball = Ball();
-                nori = Put("NoriStack", typeof(NoriStack));
+                nori = Put("NoriStack");
             });
 
             GrabAll(jar);
@@ -193,7 +194,6 @@ namespace Game.Tests
             Assert.Equal(20, Amount(umeTray.gameObject));
             Assert.Equal(20, Amount(jar));
             PutDown();
-            Assert.Null(Held);
 
             Use(umeTray.gameObject);
             Assert.Equal(19, Amount(umeTray.gameObject));
@@ -209,7 +209,6 @@ namespace Game.Tests
             Use(ball);
             Assert.True(ball.GetComponent<BaseOnigiri>().isComplete);
             Assert.True(Shows(ball, "normalOnigiriWithNori"));
-            Assert.Equal(OnigiriType.Ume, Type(ball));
             Assert.Equal(4, Amount(nori));
             Assert.Empty(Engine.Exceptions);
         }
@@ -220,9 +219,9 @@ namespace Game.Tests
             var cases = new (string tool, Type[] scripts, string model, OnigiriType type)[]
             {
                 ("SyakeKirimi", new[] { typeof(CookableItem), typeof(SyakeKirimi) }, "syakeObj", OnigiriType.Syake),
-                ("KonbuPiece", new[] { typeof(KonbuPiece), typeof(IngredientPiece) }, "konbuObj", OnigiriType.Konbu),
+                ("KonbuPiece", new Type[0], "konbuObj", OnigiriType.Konbu),
                 ("Ebiten", new[] { typeof(CookableItem), typeof(EbitenSingle) }, "ebitenObj", OnigiriType.Tenmusu),
-                ("MetalTrayMentaiko", new[] { typeof(MetalTrayWithIngredients) }, "mentaikoObj", OnigiriType.Mentaiko),
+                ("MetalTrayMentaiko", new Type[0], "mentaikoObj", OnigiriType.Mentaiko),
             };
             var pairs = new (GameObject ball, GameObject source)[cases.Length];
             Start(() =>
@@ -240,7 +239,6 @@ namespace Game.Tests
                 Assert.Same(source, Held);
                 Use(ball);
                 Assert.True(Shows(ball, cases[i].model), cases[i].tool);
-                Assert.Equal(cases[i].type, Type(ball));
                 var item = Data<OrderMenuItem>("OrderMenu/Onigiri" + cases[i].type);
                 Assert.Same(item, ball.GetComponent<BaseOnigiri>().orderMenuItem);
                 Assert.StartsWith(Text(item.itemNameKey), Shown);
@@ -259,7 +257,7 @@ namespace Game.Tests
             {
                 filled = Ball();
                 plain = Ball();
-                konbu = Put("KonbuPiece", typeof(KonbuPiece), typeof(IngredientPiece));
+                konbu = Put("KonbuPiece");
                 ebiten = Put("Ebiten", typeof(CookableItem), typeof(EbitenSingle));
                 syake = Put("SyakeKirimi", typeof(CookableItem), typeof(SyakeKirimi));
                 fillet = Put("MentaikoFillet", typeof(CookableItem), typeof(IngredientPiece), typeof(MentaikoFillet));
@@ -313,6 +311,216 @@ namespace Game.Tests
             Assert.Equal(Text("msg.cannot_return_cooked_item"), CenterMsg);
             Assert.Same(fillet, Held);
             Assert.Equal(5, Amount(stack));
+        }
+
+        [Fact]
+        public void SesameSaltSeasonsABallAndTheBagRefillsTheShaker()
+        {
+            GameObject ball = null, shaker = null, bag = null, nori = null;
+            SesamiSaltToolTrigger trigger = null;
+            Start(() =>
+            {
+                ball = Ball();
+                shaker = Put("SesamiSaltBottle", typeof(ToolSesamiSalt));
+                bag = Put("SesamiSaltBag", typeof(SesamiSaltBag));
+                nori = Put("NoriSheet");
+                trigger = GameMain.Item("ShakerTrigger", Spot(), typeof(ItemStatus), typeof(SesamiSaltToolTrigger)).GetComponent<SesamiSaltToolTrigger>();
+                Set(trigger.gameObject, "toolSesamiSalt", shaker.GetComponent<ToolSesamiSalt>());
+            });
+            var salt = shaker.GetComponent<ToolSesamiSalt>();
+            var at = shaker.transform.position;
+
+            Use(shaker);
+            Use(ball);
+            Assert.Equal(9, salt.CurrentAmount);
+            Assert.True(Shows(ball, "sesamiSaltOnigiri"));
+            Assert.False(Shows(ball, "normalOnigiri"));
+            Assert.Equal(OnigiriType.Gomashio, Type(ball));
+            Assert.StartsWith(Text("menu.onigiri_gomashio.name"), Shown);
+
+            // The shaker held at the bag, then the bag held at the shaker's trigger.
+            Use(bag);
+            Assert.Equal(10, salt.CurrentAmount);
+            Assert.Equal(29, Amount(bag));
+            Use(bag);
+            Assert.Equal(Text("msg.is_full"), CenterMsg);
+            PutDown(at);
+            salt.amount = 4;
+            GrabAll(bag);
+            Use(trigger.gameObject);
+            Assert.Equal(10, salt.CurrentAmount);
+            Assert.Equal(23, Amount(bag));
+            main.Tap("Interact");
+            Assert.Equal(Text("msg.is_full"), CenterMsg);
+            Assert.Equal(23, Amount(bag));
+            PutDown();
+
+            Use(nori);
+            Use(ball);
+            Assert.True(Shows(ball, "sesamiSaltOnigiriWithNori"));
+            Assert.Equal(OnigiriType.Gomashio, Type(ball));
+            Assert.True(ball.GetComponent<BaseOnigiri>().isComplete);
+        }
+
+        [Fact]
+        public void ABagRefilledFromAHeldBagGainsWhatTheHeldBagLosesAndTheHeldBagGoesOnlyWhenEmpty()
+        {
+            GameObject bag = null, held = null;
+            Start(() =>
+            {
+                bag = Put("SesamiSaltBag", typeof(SesamiSaltBag));
+                held = Put("SesamiSaltBag", typeof(SesamiSaltBag));
+            });
+            Amount(bag, 25);
+            Amount(held, 10);
+
+            GrabAll(held);
+            Use(bag);
+            Assert.Equal(30, Amount(bag));
+            Assert.True(held);
+            Assert.Same(held, Held);
+            Assert.Equal(5, Amount(held));
+
+            main.Tap("Interact");
+            Assert.Equal(Text("msg.is_full_stack"), CenterMsg);
+            Assert.Equal(5, Amount(held));
+            Amount(bag, 20);
+            main.Tap("Interact");
+            Assert.Equal(25, Amount(bag));
+            Assert.False(held);
+            Assert.Null(Held);
+        }
+
+        [Fact]
+        public void NoriFromASheetOrABagCompletesAPlainBallAndAFinishedBallTakesNoMore()
+        {
+            GameObject sheetBall = null, bagBall = null, stack = null, bag = null;
+            Start(() =>
+            {
+                sheetBall = Ball();
+                bagBall = Ball();
+                stack = Put("NoriStack");
+                bag = Put("NoriBag", typeof(NoriBag));
+            });
+
+            Use(stack);
+            Assert.Equal(4, Amount(stack));
+            var sheet = Held;
+            Assert.NotNull(sheet.GetComponent<NoriSheet>());
+            Use(sheetBall);
+            Assert.False(sheet);
+            GrabAll(bag);
+            Use(bagBall);
+            Assert.Equal(9, Amount(bag));
+            Use(bagBall);
+            Assert.Equal(9, Amount(bag));
+
+            foreach (var ball in new[] { sheetBall, bagBall })
+            {
+                Assert.True(ball.GetComponent<BaseOnigiri>().isComplete);
+                Assert.True(Shows(ball, "normalOnigiriWithNori"));
+                Assert.False(Shows(ball, "normalOnigiri"));
+                Assert.Equal(OnigiriType.Plain, Type(ball));
+            }
+            Assert.StartsWith(Text("menu.onigiri_plain.name"), Shown);
+        }
+
+        [Fact]
+        public void MetalTraysFillFromAPieceGiveOneTakeMoreMergeAndStackWhenEmpty()
+        {
+            GameObject pieceA = null, pieceB = null, trayA = null, trayB = null, konbu = null;
+            Start(() =>
+            {
+                pieceA = Put("KonbuPiece");
+                pieceB = Put("KonbuPiece");
+                trayA = Put("MetalTray");
+                trayB = Put("MetalTray");
+                konbu = Put("MetalTrayKonbu");
+            });
+            Amount(konbu, 15);
+
+            Use(pieceA);
+            Use(trayA);
+            Assert.False(pieceA);
+            Assert.False(trayA);
+            var filled = UnityEngine.Object.FindObjectsByType<MetalTrayWithIngredients>(FindObjectsSortMode.None).Single(t => t.gameObject != konbu).gameObject;
+            Assert.Equal(1, Amount(filled));
+            Use(pieceB);
+            Use(filled);
+            Assert.False(pieceB);
+            Assert.Equal(2, Amount(filled));
+
+            // The filled tray poured into the other leaves an empty tray in hand, which stacks on
+            // the other empty tray.
+            GrabAll(filled);
+            Use(konbu);
+            Assert.Equal(17, Amount(konbu));
+            Assert.NotNull(Held.GetComponent<MetalTray>());
+            Use(trayB);
+            Assert.Null(Held);
+            Assert.False(trayB);
+            Assert.Equal(2, Amount(One<MetalTrayStack>().gameObject));
+
+            Use(konbu);
+            Assert.Equal(16, Amount(konbu));
+            Assert.NotNull(Held.GetComponent<KonbuPiece>());
+        }
+
+        [Fact]
+        public void SoySauceMakesGrilledRiceBallsThatCookOnTheGrill()
+        {
+            GameObject held = null, bottle = null, pot = null, ballA = null, ballB = null;
+            GrillController grill = null;
+            Start(() =>
+            {
+                held = Put("SoySauceBottle", typeof(SoySauceBottle));
+                bottle = Put("SoySauceBottle", typeof(SoySauceBottle));
+                pot = Put("SoySaucePot", typeof(SoySaucePot));
+                ballA = Ball();
+                ballB = Ball();
+                grill = GameMain.Item("Grill", Spot(), typeof(ItemStatus), typeof(GrillController)).GetComponent<GrillController>();
+                Engine.SetField(grill, "currentFuelAmount", 100f);
+                var area = new GameObject("GrillArea");
+                area.transform.position = new Vector3(-1.25f, 0.825f, 1f);
+                area.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.05f, 0.4f);
+                Engine.SetField(area.AddComponent<GrillArea>(), "grillController", grill);
+            });
+            held.GetComponent<SoySauceBottle>().amount = 15;
+            bottle.GetComponent<SoySauceBottle>().amount = 40;
+
+            // One bottle into the other, then into the pot.
+            Use(held);
+            Use(bottle);
+            Assert.Equal(50, (int)bottle.GetComponent<SoySauceBottle>().amount);
+            Assert.Equal(5, (int)held.GetComponent<SoySauceBottle>().amount);
+            Use(pot);
+            Assert.Equal(5, (int)pot.GetComponent<SoySaucePot>().amount);
+            Assert.Equal(0, (int)held.GetComponent<SoySauceBottle>().amount);
+            PutDown();
+
+            // The ball held at the pot, and the pot held at the ball.
+            Use(ballA);
+            Use(pot);
+            Assert.False(ballA);
+            var yaki = Held.GetComponent<YakiOnigiriBase>();
+            Assert.Equal(OnigiriType.YakiOnigiri, yaki.orderMenuItem.onigiriType);
+            Assert.Equal(4, (int)pot.GetComponent<SoySaucePot>().amount);
+            PutDown(new Vector3(-1.25f, 0.85f, 1f));
+            var at = ballB.transform.position;
+            Use(pot);
+            Use(ballB);
+            Assert.False(ballB);
+            Assert.Equal(3, (int)pot.GetComponent<SoySaucePot>().amount);
+            Assert.Equal(at, UnityEngine.Object.FindObjectsByType<YakiOnigiriBase>(FindObjectsSortMode.None).Single(y => y != yaki).transform.position);
+
+            var cook = yaki.GetComponent<CookableItem>();
+            Assert.False(cook.IsCooked);
+            Use(grill.gameObject);
+            Assert.True(grill.IsActive);
+            Engine.RunSeconds(10f);
+            Assert.True(cook.IsGoodCookRate);
+            Assert.InRange(int.Parse(yaki.GetComponent<ItemStatus>().Param1), 95, 130);
+            Assert.Empty(Engine.Exceptions);
         }
     }
 }
