@@ -35,5 +35,15 @@ namespace UnityEngine
         }
 
         internal override bool hasShape => true;
+
+        // Rays meet the box as it is turned, in its own space.
+        internal override bool RayEnter(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+        {
+            Vector3 o = transform.InverseTransformPoint(origin);
+            Vector3 d = transform.InverseTransformPoint(origin + direction) - o;
+            bool hit = Physics.Enter(new Bounds(m_Center, m_Size), o, d, out distance, out normal);
+            normal = transform.TransformDirection(normal).normalized;
+            return hit;
+        }
     }
 }

@@ -27,5 +27,9 @@ namespace UnityEngine
 
         // Only colliders with a shape take part in rays, overlaps and triggers.
         internal virtual bool hasShape => false;
+
+        // Where a ray (origin, direction) enters this collider, and the face's normal.
+        internal virtual bool RayEnter(Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
+            => Physics.Enter(bounds, origin, direction, out distance, out normal);
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Physics: gravity, Raycast and OverlapSphere against the colliders' world
-// bounds, and trigger messages (OnTriggerEnter/Stay/Exit) sent once a frame. No bodies move.
+// Stand-in for UnityEngine.Physics: gravity, Raycast against the boxes as turned and OverlapSphere
+// against the colliders' world bounds, and trigger messages (OnTriggerEnter/Stay/Exit) sent once a frame. No bodies move.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -45,7 +45,7 @@ namespace UnityEngine
             foreach (var c in Colliders())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                if (!Enter(c.bounds, ray, out float d, out Vector3 n)) continue;
+                if (!c.RayEnter(ray.origin, ray.direction, out float d, out Vector3 n)) continue;
                 if (d > maxDistance || (found && d >= hitInfo.distance)) continue;
                 hitInfo = new RaycastHit(c, ray.GetPoint(d), n, d);
                 found = true;
@@ -58,7 +58,7 @@ namespace UnityEngine
             => Colliders().Where(c => c.bounds.SqrDistance(position) <= radius * radius).ToArray();
 
         // Where the ray enters the box and the face's normal; false when it misses or starts inside.
-        static bool Enter(Bounds b, Ray ray, out float distance, out Vector3 normal)
+        internal static bool Enter(Bounds b, Vector3 origin, Vector3 direction, out float distance, out Vector3 normal)
         {
             distance = 0f;
             normal = Vector3.zero;
@@ -67,7 +67,7 @@ namespace UnityEngine
             float sign = 0f;
             for (int i = 0; i < 3; i++)
             {
-                float o = Get(ray.origin, i), d = Get(ray.direction, i), lo = Get(b.min, i), hi = Get(b.max, i);
+                float o = Get(origin, i), d = Get(direction, i), lo = Get(b.min, i), hi = Get(b.max, i);
                 if (Mathf.Abs(d) < 1e-9f)
                 {
                     if (o < lo || o > hi) return false;
