@@ -413,7 +413,7 @@ public static class SaveDataBridge
 			//最大値に到達している場合は1.0を返す
             if (ShopLv >= GameDefines.SHOP_LV_EXP.Length - 1) return 1;
 			
-			return (float)(CurrentExp - GameDefines.SHOP_LV_EXP[ShopLv - 1]) / (GameDefines.SHOP_LV_EXP[ShopLv + 1] - GameDefines.SHOP_LV_EXP[ShopLv]);
+			return (float)(CurrentExp - GameDefines.SHOP_LV_EXP[ShopLv - 1]) / (GameDefines.SHOP_LV_EXP[ShopLv] - GameDefines.SHOP_LV_EXP[ShopLv - 1]);
 		}
 	}
 

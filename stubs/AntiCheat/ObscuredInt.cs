@@ -6,7 +6,7 @@ using UnityEngine;
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
     [Serializable]
-    public struct ObscuredInt : IObscuredType, IEquatable<ObscuredInt>
+    public struct ObscuredInt : IObscuredType, IEquatable<ObscuredInt>, IComparable<ObscuredInt>
     {
         [SerializeField] int value;
 
@@ -26,6 +26,8 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static ObscuredInt operator --(ObscuredInt input) => input.value - 1;
 
         public bool Equals(ObscuredInt other) => value == other.value;
+
+        public int CompareTo(ObscuredInt other) => value.CompareTo(other.value);
 
         public override bool Equals(object obj) => obj is ObscuredInt o && Equals(o);
 

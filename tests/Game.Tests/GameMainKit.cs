@@ -57,11 +57,12 @@ namespace Game.Tests
         public void LookAt(Component target) => LookAt(target.transform.position);
 
         // Builds the scene and starts the day: the save is initialised with the test's player
-        // ID, then frames run until ActiveGameManager has started the game.
-        public static GameMain Start(Action addObjects = null)
+        // ID, then frames run until ActiveGameManager has started the game. A scene name registers
+        // the builder under it, so the game's own reload of the scene builds it again.
+        public static GameMain Start(Action addObjects = null, string scene = null)
         {
             var main = new GameMain();
-            Engine.Build(() =>
+            Action build = () =>
             {
                 Kit.Make<PlatformManager>("PlatformManager").playerID = "76561190000000001";
                 Kit.Make<GeneralGameManager>("GeneralGameManager").gameObject.AddComponent<AudioSource>();
@@ -91,7 +92,13 @@ namespace Game.Tests
 
                 main.BuildPlayer();
                 addObjects?.Invoke();
-            });
+            };
+            if (scene == null) Engine.Build(build);
+            else
+            {
+                Engine.RegisterScene(scene, build);
+                Engine.LoadScene(scene);
+            }
             SaveDataBridge.Initialize();
             Engine.RunUntil(() => main.Game.isGameActive, 600);
             Engine.Step(10);
