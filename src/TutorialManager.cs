@@ -236,7 +236,7 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
         // Only the first matching task is completed per event, so two identical tasks need two
         // separate events.
         TutorialTask matchedTask =
-            activeTasks.FirstOrDefault(task => task.conditionType == TutorialTaskCondition.GrabItem && task.requiredGrabbableItem == grabbedItem);
+            activeTasks.FirstOrDefault(task => task.conditionType == TutorialTaskCondition.GrabItem && task.requiredGrabbableItem.name == grabbedItem.name.Replace("(Clone)", ""));
 
         if (matchedTask != null)
         {

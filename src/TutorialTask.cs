@@ -22,8 +22,8 @@ public class TutorialTask : ScriptableObject
     [Tooltip("条件達成に必要なStoreItemData")]
     public StoreItemData requiredStoreItemData;
     /// <summary>
-    /// Of the four requirement fields only this one is matched by ID string rather than by asset
-    /// reference.
+    /// Matched by the prefab's name, as the grabbed item is a copy of the prefab in the scene (a
+    /// clone's name ends in "(Clone)").
     /// </summary>
     [Tooltip("条件に必要なGrabbableItem")]
     public GrabbableItem requiredGrabbableItem;
