@@ -16,11 +16,7 @@ public static class TitleScene
 
     public static void Build(bool steam = true)
     {
-        Kit.Make<PlatformManager>("PlatformManager");
-        if (steam) Kit.Make<SteamPlatform>("SteamPlatform");
-        var gm = Kit.Make<GeneralGameManager>("GeneralGameManager");
-        gm.gameObject.AddComponent<AudioSource>();
-        Kit.Resources();
+        Persistent(steam);
         Kit.Sound();
         Kit.EventSystemObject();
         Kit.Dialogs();
@@ -34,6 +30,17 @@ public static class TitleScene
         volume.gameObject.AddComponent<ExposureApply>();
         SaveSlots();
         Menu();
+    }
+
+    // The objects kept across scenes: PlatformManager marks its object DontDestroyOnLoad, and the
+    // managers under it go along (a second copy, as when the title loads again, destroys itself).
+    public static PlatformManager Persistent(bool steam = true)
+    {
+        var system = Kit.Make<PlatformManager>("System");
+        if (steam) Kit.Make<SteamPlatform>("SteamPlatform", system.transform);
+        Kit.Make<GeneralGameManager>("GeneralGameManager", system.transform).gameObject.AddComponent<AudioSource>();
+        Kit.Resources(system.transform);
+        return system;
     }
 
     // The difficulty choice, hidden until opened, with a button for each difficulty; Normal is

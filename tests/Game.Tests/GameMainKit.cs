@@ -64,9 +64,9 @@ namespace Game.Tests
             var main = new GameMain();
             Action build = () =>
             {
-                Kit.Make<PlatformManager>("PlatformManager").playerID = "76561190000000001";
-                Kit.Make<GeneralGameManager>("GeneralGameManager").gameObject.AddComponent<AudioSource>();
-                Kit.Resources();
+                // In the game the system objects come from the title; a test starting here makes
+                // them once, and a reload of the scene keeps them.
+                if (PlatformManager.instance == null) TitleScene.Persistent(false).playerID = "76561190000000001";
                 Kit.Sound();
                 Kit.EventSystemObject();
                 Kit.Dialogs();

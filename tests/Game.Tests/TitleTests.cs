@@ -151,8 +151,6 @@ namespace Game.Tests
             // In the game (no title menu) the difficulty the save was loaded with comes back.
             Engine.RegisterScene("GameMain", () =>
             {
-                Kit.Make<GeneralGameManager>("GeneralGameManager");
-                Kit.Resources();
                 Kit.EventSystemObject();
                 TitleScene.Difficulty();
             });

@@ -269,10 +269,10 @@ namespace UnityEngine
         static List<Behaviour> Live()
         {
             var list = new List<Behaviour>();
-            foreach (var go in objects.ToList())
+            foreach (var go in objects.ToArray())
             {
                 if (go.destroyed || !go.activeInHierarchy) continue;
-                foreach (var c in go.components.ToList())
+                foreach (var c in go.components)
                 {
                     if (c is Behaviour b && !b.destroyed && b.enabled && b.awoken && b.started) list.Add(b);
                 }
@@ -454,21 +454,24 @@ namespace UnityEngine
             else SendDisable(b);
         }
 
-        internal static IEnumerable<T> FindAll<T>(bool includeInactive) where T : Object
+        internal static List<T> FindAll<T>(bool includeInactive) where T : Object
         {
-            foreach (var go in objects.ToList())
+            var found = new List<T>();
+            for (int i = 0; i < objects.Count; i++)
             {
+                GameObject go = objects[i];
                 if (go.destroyed || (!includeInactive && !go.activeInHierarchy)) continue;
                 if (go is T g)
                 {
-                    yield return g;
+                    found.Add(g);
                     continue;
                 }
-                foreach (var c in go.components.ToList())
+                foreach (var c in go.components)
                 {
-                    if (!c.destroyed && c is T t) yield return t;
+                    if (!c.destroyed && c is T t) found.Add(t);
                 }
             }
+            return found;
         }
 
         internal static void QueueDestroy(Object obj, float delay)
