@@ -84,13 +84,14 @@ namespace Game.Tests
                 main.Game.releaseDisablePosTf = new GameObject("ReleaseDisablePos").transform;
                 main.Game.releaseDisablePosTf.position = new Vector3(100f, 0f, 0f);
 
+                // The player's pointing runs before the detail panel reads the pointed item.
+                main.BuildPlayer();
                 var reticle = Kit.Make<ReticleManager>("Reticle");
                 main.Detail = reticle.gameObject.AddComponent<ItemDetailUi>();
                 Engine.FillReferences(main.Detail);
                 Engine.SetField(main.Detail, "layerMask", Mask);
                 Engine.FillReferences(reticle.gameObject.AddComponent<KeyGuideUi>());
 
-                main.BuildPlayer();
                 addObjects?.Invoke();
             };
             if (scene == null) Engine.Build(build);
