@@ -103,6 +103,8 @@ namespace Game.Tests
                 Engine.SetField(fryer, "usedOilToolHolder", holder);
 
                 korokkeStack = Make<KorokkeFrozenStack>(new Vector3(-0.6f, 0.8f, 1.3f), "KorokkeFrozenStack", "korokke_frozen_stack");
+                // A tap on a stack takes a piece; the whole stack comes with GrabAll.
+                korokkeStack.GetComponent<GrabbableItem>().enableGrab = false;
                 korokkeStack.GetComponent<GrabbableItem>().enableGrabAll = true;
                 Engine.SetField(korokkeStack, "spawnItemPrefab", korokkePf);
                 trays = new[] { Tray(new Vector3(-0.3f, 0.8f, 1.3f)), Tray(new Vector3(-1f, 0.8f, 0.9f)), Tray(new Vector3(-1f, 0.8f, 0.3f)) };
@@ -120,6 +122,7 @@ namespace Game.Tests
                 charcoal = Make<CharcoalBox>(new Vector3(-0.4f, 0.8f, -1.3f), "CharcoalBox", "charcoal_box", typeof(SavableObject));
                 charcoal.amount = 2500f;
                 syakeStack = Make<SyakeFrozenStack>(new Vector3(-0.8f, 0.8f, -1.3f), "SyakeFrozenStack", "syake_frozen_stack");
+                syakeStack.GetComponent<GrabbableItem>().enableGrab = false;
                 Engine.SetField(syakeStack, "spawnItemPrefab", syakePf);
 
                 waste = Make<WasteBin>(new Vector3(1.3f, 0.3f, 0f), null, "waste_bin");
