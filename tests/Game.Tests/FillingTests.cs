@@ -39,27 +39,16 @@ namespace Game.Tests
         // tool data); prefab references start empty for the builder to set.
         static GameObject Fill(GameObject root, string tool, Type[] scripts)
         {
-            root.layer = GameMain.ItemLayer;
-            var col = new GameObject("Col") { layer = GameMain.ItemLayer };
-            col.transform.SetParent(root.transform, false);
-            var box = col.AddComponent<BoxCollider>();
-            box.center = new Vector3(0f, 0.1f, 0f);
-            box.size = Vector3.one * 0.2f;
-            var mesh = col.AddComponent<MeshFilter>();
-            mesh.sharedMesh = new Mesh { name = root.name, bounds = new Bounds(box.center, box.size) };
             var types = new[] { typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject) }.Concat(scripts);
             if (!scripts.Any(typeof(ToolItemBase).IsAssignableFrom)) types = types.Append(typeof(ToolNormalItem));
-            foreach (var t in types)
+            GameMain.Item(root, types.ToArray());
+            foreach (var c in root.GetComponents<MonoBehaviour>())
             {
-                var c = root.AddComponent(t);
-                Engine.FillReferences(c);
-                for (var ty = t; ty != typeof(MonoBehaviour); ty = ty.BaseType)
+                for (var ty = c.GetType(); ty != typeof(MonoBehaviour); ty = ty.BaseType)
                     foreach (var f in ty.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
                         if (f.FieldType == typeof(GameObject) && (f.Name.Contains("Pf") || f.Name.Contains("Prefab"))) f.SetValue(c, null);
             }
             var grab = root.GetComponent<GrabbableItem>();
-            Engine.SetField(grab, "cols", new Collider[] { box });
-            grab.meshFilters = new[] { mesh };
             // Stacks and trays are taken whole with GrabAll.
             grab.enableGrabAll = root.GetComponent<IStackableItem>() != null;
             Engine.SetField(root.GetComponent<ToolItemBase>(), "toolData", Data<ToolData>("Tool_" + tool));

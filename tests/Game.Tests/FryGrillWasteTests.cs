@@ -37,22 +37,6 @@ namespace Game.Tests
             return go.GetComponent<T>();
         }
 
-        // A prefab laid out as GameMain.Item lays out a scene item.
-        static GameObject Pf(string path, params Type[] types) => Engine.Prefab(path, root =>
-        {
-            root.layer = GameMain.ItemLayer;
-            var col = new GameObject("Col") { layer = GameMain.ItemLayer };
-            col.transform.SetParent(root.transform, false);
-            var box = col.AddComponent<BoxCollider>();
-            box.center = new Vector3(0f, 0.1f, 0f);
-            box.size = Vector3.one * 0.2f;
-            var mesh = col.AddComponent<MeshFilter>();
-            mesh.sharedMesh = new Mesh { name = root.name, bounds = new Bounds(box.center, box.size) };
-            foreach (var t in types) Engine.FillReferences(root.AddComponent(t));
-            Engine.SetField(root.GetComponent<GrabbableItem>(), "cols", new Collider[] { box });
-            root.GetComponent<GrabbableItem>().meshFilters = new[] { mesh };
-        });
-
         // A cooking area: the basket or the grate, a box whose top takes the pieces.
         static T Area<T>(string name, Vector3 top) where T : Component
         {
@@ -74,13 +58,13 @@ namespace Game.Tests
         // two bins and a masu, around the player at counter height.
         void Build()
         {
-            var korokkePf = Pf("Prefabs/Tools/Korokke", With(typeof(KorokkeSingle), typeof(FryableItem)));
+            var korokkePf = GameMain.Prefab("Prefabs/Tools/Korokke", With(typeof(KorokkeSingle), typeof(FryableItem)));
             Cookable(Set<FryableItem>(korokkePf, "Korokke", "korokke"), CookableItem.CookingType.Fry, "fry");
-            var syakePf = Pf("Prefabs/Tools/SyakeKirimi", With(typeof(SyakeKirimi), typeof(GrillableItem)));
+            var syakePf = GameMain.Prefab("Prefabs/Tools/SyakeKirimi", With(typeof(SyakeKirimi), typeof(GrillableItem)));
             Cookable(Set<GrillableItem>(syakePf, "SyakeKirimi", "syake_kirimi"), CookableItem.CookingType.Grill, "grill");
-            var usedPf = Pf("Prefabs/Tools/UsedOilCan", With(typeof(UsedOilCan)));
+            var usedPf = GameMain.Prefab("Prefabs/Tools/UsedOilCan", With(typeof(UsedOilCan)));
             Set<UsedOilCan>(usedPf, "UsedOilCan", "used_oil_can");
-            var trayStackPf = Pf("Prefabs/Tools/FriedFoodTrayStack", With(typeof(FriedFoodTrayStack)));
+            var trayStackPf = GameMain.Prefab("Prefabs/Tools/FriedFoodTrayStack", With(typeof(FriedFoodTrayStack)));
             Set<FriedFoodTrayStack>(trayStackPf, "FriedFoodTrayStack", "fried_food_tray_stack");
 
             main = GameMain.Start(() =>

@@ -173,7 +173,7 @@ namespace Game.Tests
         // The same item as a prefab under a Resources path (ToolData.toolPrefab, Instantiate).
         public static GameObject Prefab(string path, params Type[] components) => Engine.Prefab(path, root => Item(root, components));
 
-        static GameObject Item(GameObject root, Type[] components)
+        public static GameObject Item(GameObject root, Type[] components)
         {
             root.layer = ItemLayer;
             var col = new GameObject("Col") { layer = ItemLayer };
