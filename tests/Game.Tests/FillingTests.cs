@@ -417,9 +417,10 @@ namespace Game.Tests
         [Fact]
         public void MetalTraysFillFromAPieceGiveOneTakeMoreMergeAndStackWhenEmpty()
         {
-            GameObject pieceA = null, pieceB = null, trayA = null, trayB = null, konbu = null;
+            GameObject pieceA = null, pieceB = null, trayA = null, trayB = null, konbu = null, bin = null;
             Start(() =>
             {
+                bin = GameMain.Item("WasteBin", new Vector3(-1.3f, 0.05f, 0.3f), typeof(ItemStatus), typeof(WasteBin));
                 pieceA = Put("KonbuPiece");
                 pieceB = Put("KonbuPiece");
                 trayA = Put("MetalTray");
@@ -453,6 +454,14 @@ namespace Game.Tests
             Use(konbu);
             Assert.Equal(16, Amount(konbu));
             Assert.NotNull(Held.GetComponent<KonbuPiece>());
+
+            // A hold at the waste bin empties a held tray into a plain empty tray, still in hand.
+            PutDown();
+            GrabAll(konbu);
+            Look(bin);
+            main.Hold("Interact", 0.8f);
+            Assert.False(konbu);
+            Assert.NotNull(Held.GetComponent<MetalTray>());
         }
 
         [Fact]

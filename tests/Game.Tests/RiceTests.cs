@@ -383,5 +383,38 @@ namespace Game.Tests
             Assert.Equal(1500, (int)pot.rawRiceAmount);
             Assert.Empty(Engine.Exceptions);
         }
+    
+        [Fact]
+        public void AHoldAtTheWasteBinEmptiesThePotThePaddlesAndTheMouldWhichStayInHand()
+        {
+            Build();
+            WasteBin bin = null;
+            Engine.Build(() => bin = Tool(GameMain.Item("WasteBin", new Vector3(-1.2f, 0.05f, 0.2f), typeof(ItemStatus), typeof(WasteBin)), null, "waste_bin").GetComponent<WasteBin>());
+            pot.AddRawRice(300);
+            paddle.ActivateRice();
+            largePaddle.AddRice(300);
+            mould.ActivateOnigiri(0, false);
+            var tools = new (Component tool, System.Func<bool> empty)[]
+            {
+                (pot, () => pot.IsAllEmpty),
+                (paddle, () => !paddle.isRiceBallActive),
+                (largePaddle, () => largePaddle.IsEmpty),
+                (mould, () => !mould.IsAnyOnigiriActive),
+            };
+            foreach (var (tool, empty) in tools)
+            {
+                Vector3 from = tool.transform.position + new Vector3(0f, 0.005f, 0f);
+                Use(tool);
+                Assert.Same(tool.gameObject, Held.gameObject);
+                Assert.False(empty());
+                main.LookAt(bin.transform.position + new Vector3(0f, 0.1f, 0f));
+                main.Hold("Interact", 0.8f);
+                Assert.True(empty(), tool.name);
+                Assert.Same(tool.gameObject, Held.gameObject);
+                PutDown(from);
+                Assert.Null(Held);
+            }
+            Assert.Empty(Engine.Exceptions);
+        }
     }
 }
