@@ -6,7 +6,7 @@ using UnityEngine;
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
     [Serializable]
-    public struct ObscuredBool : IObscuredType, IEquatable<ObscuredBool>
+    public struct ObscuredBool : IObscuredType
     {
         [SerializeField] bool value;
 
@@ -18,13 +18,5 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredBool(bool value) => new ObscuredBool(value);
 
         public static implicit operator bool(ObscuredBool value) => value.value;
-
-        public bool Equals(ObscuredBool other) => value == other.value;
-
-        public override bool Equals(object obj) => obj is ObscuredBool o && Equals(o);
-
-        public override int GetHashCode() => value.GetHashCode();
-
-        public override string ToString() => value.ToString();
     }
 }

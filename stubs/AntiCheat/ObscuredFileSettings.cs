@@ -5,8 +5,6 @@ namespace CodeStage.AntiCheat.Storage
     public enum DeviceLockLevel
     {
         None,
-        Soft,
-        Strict,
     }
 
     public enum DeviceLockTamperingSensitivity

@@ -6,7 +6,7 @@ using UnityEngine;
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
     [Serializable]
-    public struct ObscuredFloat : IObscuredType, IEquatable<ObscuredFloat>
+    public struct ObscuredFloat : IObscuredType
     {
         [SerializeField] float value;
 
@@ -18,14 +18,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static implicit operator ObscuredFloat(float value) => new ObscuredFloat(value);
 
         public static implicit operator float(ObscuredFloat value) => value.value;
-
-        public bool Equals(ObscuredFloat other) => value.Equals(other.value);
-
-        public override bool Equals(object obj) => obj is ObscuredFloat o && Equals(o);
-
-        public override int GetHashCode() => value.GetHashCode();
-
-        public override string ToString() => value.ToString();
 
         public string ToString(string format) => value.ToString(format);
     }

@@ -6,7 +6,7 @@ using UnityEngine;
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
     [Serializable]
-    public struct ObscuredInt : IObscuredType, IEquatable<ObscuredInt>, IComparable<ObscuredInt>
+    public struct ObscuredInt : IObscuredType, IComparable<ObscuredInt>
     {
         [SerializeField] int value;
 
@@ -25,13 +25,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 
         public static ObscuredInt operator --(ObscuredInt input) => input.value - 1;
 
-        public bool Equals(ObscuredInt other) => value == other.value;
-
         public int CompareTo(ObscuredInt other) => value.CompareTo(other.value);
-
-        public override bool Equals(object obj) => obj is ObscuredInt o && Equals(o);
-
-        public override int GetHashCode() => value.GetHashCode();
 
         public override string ToString() => value.ToString();
 

@@ -16,8 +16,6 @@ namespace Steamworks
         {
             m_AppId = value;
         }
-
-        public override string ToString() => m_AppId.ToString();
     }
 
     public struct CSteamID
@@ -97,12 +95,6 @@ namespace Steamworks
         public static bool SetAchievement(string pchName)
         {
             achievements.Add(pchName);
-            return true;
-        }
-
-        public static bool GetAchievement(string pchName, out bool pbAchieved)
-        {
-            pbAchieved = achievements.Contains(pchName);
             return true;
         }
 

@@ -13,12 +13,6 @@ namespace UnityEngine.AI
         [NonSerialized] Vector3 m_Destination;
         [NonSerialized] Vector3 m_Velocity;
 
-        public float speed
-        {
-            get => m_Speed;
-            set => m_Speed = value;
-        }
-
         public float stoppingDistance
         {
             get => m_StoppingDistance;
@@ -29,12 +23,6 @@ namespace UnityEngine.AI
         {
             get => m_IsStopped;
             set => m_IsStopped = value;
-        }
-
-        public Vector3 destination
-        {
-            get => m_Destination;
-            set => SetDestination(value);
         }
 
         // Paths are straight lines, ready at once.

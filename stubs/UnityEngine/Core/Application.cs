@@ -39,8 +39,6 @@ namespace UnityEngine
 
         public static bool isFocused { get; internal set; } = true;
 
-        public static bool isPlaying => true;
-
         // Read from the OS culture unless the host or a test sets it.
         public static SystemLanguage systemLanguage { get; set; } = FromCulture(CultureInfo.CurrentUICulture);
 

@@ -24,17 +24,9 @@ namespace UnityEngine
             }
         }
 
-        public string tag
-        {
-            get => gameObjectField.tag;
-            set => gameObjectField.tag = value;
-        }
-
         public bool CompareTag(string tag) => gameObjectField.CompareTag(tag);
 
         public T GetComponent<T>() => gameObjectField.GetComponent<T>();
-
-        public Component GetComponent(Type type) => gameObjectField.GetComponent(type);
 
         public bool TryGetComponent<T>(out T component) => gameObjectField.TryGetComponent(out component);
 
@@ -44,19 +36,11 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() => gameObjectField.GetComponentInChildren<T>(false);
 
-        public T GetComponentInChildren<T>(bool includeInactive) => gameObjectField.GetComponentInChildren<T>(includeInactive);
-
         public T[] GetComponentsInChildren<T>() => gameObjectField.GetComponentsInChildren<T>(false);
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObjectField.GetComponentsInChildren<T>(includeInactive);
 
         public T GetComponentInParent<T>() => gameObjectField.GetComponentInParent<T>(false);
 
         public T GetComponentInParent<T>(bool includeInactive) => gameObjectField.GetComponentInParent<T>(includeInactive);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObjectField.GetComponentsInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName, object value = null) => gameObjectField.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -98,18 +82,8 @@ namespace UnityEngine
             if (routine != null) Engine.StopCoroutine(routine);
         }
 
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutine(this, routine);
-
         public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
-
-        public void CancelInvoke() => Engine.CancelInvoke(this, null);
-
-        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
-
-        public bool IsInvoking(string methodName) => Engine.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -15,7 +15,6 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal bool done;
         internal Coroutine waitingOn;
-        internal Coroutine parent;
         internal Kind kind;
         internal float resumeTime;
         internal int yieldFrame;
@@ -62,15 +61,6 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) => this.predicate = predicate;
 
         public override bool keepWaiting => !predicate();
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate) => this.predicate = predicate;
-
-        public override bool keepWaiting => predicate();
     }
 
     public class AsyncOperation : YieldInstruction

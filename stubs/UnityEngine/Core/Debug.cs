@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Debug: messages go to Engine.Log and the console.
-using System;
-
 namespace UnityEngine
 {
     public static class Debug
@@ -10,12 +8,5 @@ namespace UnityEngine
         public static void LogWarning(object message) => Engine.Write("Warning", message);
 
         public static void LogError(object message) => Engine.Write("Error", message);
-
-        public static void LogException(Exception exception) => Engine.Write("Exception", exception);
-
-        public static void Assert(bool condition, object message = null)
-        {
-            if (!condition) Engine.Write("Assert", message);
-        }
     }
 }

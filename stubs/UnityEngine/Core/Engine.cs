@@ -725,11 +725,6 @@ namespace UnityEngine
             for (Coroutine c = co; c != null && !c.done; c = c.waitingOn) Finish(c, false);
         }
 
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in coroutines.Where(c => c.owner == owner && c.routine == routine).ToList()) StopCoroutine(co);
-        }
-
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
             foreach (var co in coroutines.Where(c => ReferenceEquals(c.owner, owner)).ToList()) Finish(co, false);
@@ -740,9 +735,6 @@ namespace UnityEngine
 
         internal static void CancelInvoke(MonoBehaviour owner, string method)
             => invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-            => invokes.Any(i => ReferenceEquals(i.owner, owner) && i.method == method);
 
         // Runs the completion on the next frame.
         internal static void AddAsync(AsyncOperation op, Action complete) => asyncs.Add((complete, Time.frameCount));

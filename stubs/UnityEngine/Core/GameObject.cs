@@ -25,15 +25,6 @@ namespace UnityEngine
         {
         }
 
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (var t in components)
-            {
-                if (t == typeof(RectTransform)) ReplaceTransform(new RectTransform());
-                else if (t != typeof(Transform)) AddComponent(t);
-            }
-        }
-
         // A copy made by Instantiate starts outside the prefab scope and gets its messages later.
         internal GameObject(string name, bool forClone)
         {
@@ -59,8 +50,6 @@ namespace UnityEngine
                 return p == null || p.gameObject.activeInHierarchy;
             }
         }
-
-        public UnityEngine.SceneManagement.Scene scene => new UnityEngine.SceneManagement.Scene(SceneManagement.SceneManager.activeSceneName);
 
         public bool CompareTag(string tag) => this.tag == tag;
 
@@ -170,12 +159,8 @@ namespace UnityEngine
             return default;
         }
 
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-
         public T[] GetComponentsInChildren<T>(bool includeInactive)
             => Hierarchy(this, includeInactive).SelectMany(go => go.GetComponents<T>()).ToArray();
-
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
 
         public T GetComponentInParent<T>(bool includeInactive)
         {
@@ -186,17 +171,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return default;
-        }
-
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (Transform t = transformField; t != null; t = t.parentField)
-            {
-                if (!includeInactive && !t.gameObject.activeInHierarchy) continue;
-                list.AddRange(t.gameObject.GetComponents<T>());
-            }
-            return list.ToArray();
         }
 
         // Depth first, this object first; inactive objects are skipped unless asked for.
@@ -218,11 +192,5 @@ namespace UnityEngine
                 if (c is Behaviour b) Engine.Send(b, methodName, value);
             }
         }
-
-        public static GameObject Find(string name)
-            => Engine.FindAll<GameObject>(false).FirstOrDefault(g => g.name == name);
-
-        public static GameObject FindWithTag(string tag)
-            => Engine.FindAll<GameObject>(false).FirstOrDefault(g => g.tag == tag);
     }
 }

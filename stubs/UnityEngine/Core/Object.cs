@@ -9,7 +9,6 @@ namespace UnityEngine
     public enum FindObjectsSortMode
     {
         None,
-        InstanceID,
     }
 
     public enum FindObjectsInactive
@@ -75,9 +74,6 @@ namespace UnityEngine
         public static T[] FindObjectsByType<T>(FindObjectsInactive findObjectsInactive, FindObjectsSortMode sortMode) where T : Object
             => Engine.FindAll<T>(findObjectsInactive == FindObjectsInactive.Include).ToArray();
 
-        public static T FindFirstObjectByType<T>() where T : Object
-            => Engine.FindAll<T>(false).FirstOrDefault();
-
         public static T Instantiate<T>(T original) where T : Object
             => Instantiate(original, null, false);
 
@@ -91,9 +87,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
             => (T)Cloner.Clone(original, null, false, position, rotation);
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-            => (T)Cloner.Clone(original, parent, false, position, rotation);
 
         public static AsyncInstantiateOperation<T> InstantiateAsync<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {

@@ -88,15 +88,6 @@ namespace UnityEngine
 
         public IEnumerator GetEnumerator() => new List<Transform>(children).GetEnumerator();
 
-        public Transform Find(string n)
-        {
-            foreach (var c in children)
-            {
-                if (c.name == n) return c;
-            }
-            return null;
-        }
-
         public bool IsChildOf(Transform p)
         {
             for (Transform t = this; t != null; t = t.parentField)
@@ -106,8 +97,6 @@ namespace UnityEngine
             return false;
         }
 
-        public int GetSiblingIndex() => parentField != null ? parentField.children.IndexOf(this) : 0;
-
         public void SetSiblingIndex(int index)
         {
             if (parentField == null) return;
@@ -116,8 +105,6 @@ namespace UnityEngine
         }
 
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public void SetParent(Transform p) => SetParent(p, true);
 
@@ -184,8 +171,6 @@ namespace UnityEngine
 
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
-        public void Translate(Vector3 translation) => localPositionField += localRotationField * translation;
-
         public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
 
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
@@ -194,16 +179,12 @@ namespace UnityEngine
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
 
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
             Quaternion q = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self) localRotationField = localRotationField * q;
             else rotation = q * rotation;
         }
-
-        public void LookAt(Transform target) => LookAt(target.position);
 
         public void LookAt(Vector3 worldPosition)
         {

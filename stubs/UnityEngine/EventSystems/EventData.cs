@@ -17,20 +17,10 @@ namespace UnityEngine.EventSystems
 
     public class BaseEventData : AbstractEventData
     {
-        readonly EventSystem m_EventSystem;
-
-        public BaseEventData(EventSystem eventSystem)
-        {
-            m_EventSystem = eventSystem;
-        }
     }
 
     public class AxisEventData : BaseEventData
     {
         public MoveDirection moveDir { get; set; } = MoveDirection.None;
-
-        public AxisEventData(EventSystem eventSystem) : base(eventSystem)
-        {
-        }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the UnityEngine.EventSystems handler interfaces: markers, as nothing dispatches
-// pointer, drag or select events here; IMoveHandler carries the OnMove the sliders use.
+// pointer, drag, move or select events here.
 namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler
@@ -8,7 +8,6 @@ namespace UnityEngine.EventSystems
 
     public interface IMoveHandler : IEventSystemHandler
     {
-        void OnMove(AxisEventData eventData);
     }
 
     public interface ISelectHandler : IEventSystemHandler

@@ -80,10 +80,6 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
-        public void AddListener(UnityAction call) => runtimeCalls.Add(call);
-
-        public void RemoveListener(UnityAction call) => runtimeCalls.Remove(call);
-
         public void Invoke() => InvokeAll(Array.Empty<object>(), d => ((UnityAction)d)());
     }
 
@@ -91,8 +87,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => runtimeCalls.Add(call);
-
-        public void RemoveListener(UnityAction<T0> call) => runtimeCalls.Remove(call);
 
         public void Invoke(T0 arg0) => InvokeAll(new object[] { arg0 }, d => ((UnityAction<T0>)d)(arg0));
     }

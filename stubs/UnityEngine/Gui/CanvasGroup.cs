@@ -1,12 +1,11 @@
-// Stand-in for UnityEngine.CanvasGroup: keeps alpha, interactable and blocksRaycasts; Selectables
-// below a non-interactable group are not interactable.
+// Stand-in for UnityEngine.CanvasGroup: keeps alpha and interactable; Selectables below a
+// non-interactable group are not interactable.
 namespace UnityEngine
 {
     public sealed class CanvasGroup : Behaviour
     {
         float m_Alpha = 1f;
         bool m_Interactable = true;
-        bool m_BlocksRaycasts = true;
 
         public float alpha
         {
@@ -18,12 +17,6 @@ namespace UnityEngine
         {
             get => m_Interactable;
             set => m_Interactable = value;
-        }
-
-        public bool blocksRaycasts
-        {
-            get => m_BlocksRaycasts;
-            set => m_BlocksRaycasts = value;
         }
     }
 }

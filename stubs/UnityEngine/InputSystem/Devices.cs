@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.InputSystem.InputDevice, Keyboard, Pointer, Mouse and Gamepad: the
-// controls the game reads. Keyboard and mouse are always present; a gamepad only once the host
-// connects one (Gamepad.Connect).
+// controls the game reads. Keyboard and mouse are always present; no gamepad is connected.
 using UnityEngine.InputSystem.Controls;
 
 namespace UnityEngine.InputSystem
@@ -46,11 +45,6 @@ namespace UnityEngine.InputSystem
     public class Gamepad : InputDevice
     {
         public static Gamepad current => InputState.gamepad;
-
-        // Host side: plug a gamepad in (it becomes current) or pull it out.
-        public static Gamepad Connect() => InputState.gamepad = new Gamepad();
-
-        public static void Disconnect() => InputState.gamepad = null;
 
         public StickControl leftStick { get; } = new StickControl();
         public StickControl rightStick { get; } = new StickControl();

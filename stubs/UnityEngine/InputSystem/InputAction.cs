@@ -33,8 +33,6 @@ namespace UnityEngine.InputSystem
 
         public void Enable() => enabled = true;
 
-        public void Disable() => enabled = false;
-
         public bool IsPressed() => pressed;
 
         public bool WasPressedThisFrame() => pressFrame == Time.frameCount;
@@ -147,8 +145,6 @@ namespace UnityEngine.InputSystem
             }
 
             public InputAction action { get; }
-
-            public TValue ReadValue<TValue>() where TValue : struct => action.ReadValue<TValue>();
         }
     }
 }

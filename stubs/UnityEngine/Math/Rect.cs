@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Rect: position and size of a 2D rectangle.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -18,12 +17,6 @@ namespace UnityEngine
             this.y = y;
             this.width = width;
             this.height = height;
-        }
-
-        public override string ToString()
-        {
-            CultureInfo c = CultureInfo.InvariantCulture;
-            return "(x:" + x.ToString("F2", c) + ", y:" + y.ToString("F2", c) + ", width:" + width.ToString("F2", c) + ", height:" + height.ToString("F2", c) + ")";
         }
     }
 }

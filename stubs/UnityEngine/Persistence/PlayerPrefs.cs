@@ -69,11 +69,5 @@ namespace UnityEngine
             s.strings[key] = value ?? "";
             Write();
         }
-
-        public static bool HasKey(string key)
-        {
-            var s = Current;
-            return s.ints.ContainsKey(key) || s.strings.ContainsKey(key);
-        }
     }
 }

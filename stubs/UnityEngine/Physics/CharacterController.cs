@@ -9,8 +9,6 @@ namespace UnityEngine
     public enum CollisionFlags
     {
         None = 0,
-        Sides = 1,
-        Above = 2,
         Below = 4,
     }
 
@@ -28,12 +26,6 @@ namespace UnityEngine
         {
             get => m_Height;
             set => m_Height = value;
-        }
-
-        public float radius
-        {
-            get => m_Radius;
-            set => m_Radius = value;
         }
 
         public Vector3 center

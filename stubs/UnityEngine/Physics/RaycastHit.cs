@@ -24,7 +24,5 @@ namespace UnityEngine
         public Vector3 normal => m_Normal;
 
         public float distance => m_Distance;
-
-        public Transform transform => m_Collider != null ? m_Collider.transform : null;
     }
 }

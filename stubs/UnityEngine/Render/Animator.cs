@@ -7,8 +7,6 @@ namespace UnityEngine
 {
     public enum AvatarIKGoal
     {
-        LeftFoot = 0,
-        RightFoot = 1,
         LeftHand = 2,
         RightHand = 3,
     }
@@ -27,23 +25,13 @@ namespace UnityEngine
 
         public void SetBool(string name, bool value) => bools[name] = value;
 
-        public bool GetBool(string name) => bools.TryGetValue(name, out bool v) && v;
-
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) => ikPositions[goal] = goalPosition;
-
-        public Vector3 GetIKPosition(AvatarIKGoal goal) => ikPositions.TryGetValue(goal, out Vector3 v) ? v : Vector3.zero;
 
         public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) => ikRotations[goal] = goalRotation;
 
-        public Quaternion GetIKRotation(AvatarIKGoal goal) => ikRotations.TryGetValue(goal, out Quaternion v) ? v : Quaternion.identity;
-
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) => ikPositionWeights[goal] = value;
 
-        public float GetIKPositionWeight(AvatarIKGoal goal) => ikPositionWeights.TryGetValue(goal, out float v) ? v : 0f;
-
         public void SetIKRotationWeight(AvatarIKGoal goal, float value) => ikRotationWeights[goal] = value;
-
-        public float GetIKRotationWeight(AvatarIKGoal goal) => ikRotationWeights.TryGetValue(goal, out float v) ? v : 0f;
 
         public void SetLookAtPosition(Vector3 lookAtPosition) => this.lookAtPosition = lookAtPosition;
 

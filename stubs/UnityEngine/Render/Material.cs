@@ -11,12 +11,6 @@ namespace UnityEngine
         {
         }
 
-        public Material(Material source)
-        {
-            name = source.name;
-            foreach (var kv in source.colors) colors[kv.Key] = kv.Value;
-        }
-
         // The main colour, "_Color" (white until set).
         public Color color
         {

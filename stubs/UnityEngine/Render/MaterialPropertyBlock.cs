@@ -12,8 +12,6 @@ namespace UnityEngine
         {
         }
 
-        public bool isEmpty => colors.Count == 0 && floats.Count == 0;
-
         public void Clear()
         {
             colors.Clear();
@@ -29,10 +27,6 @@ namespace UnityEngine
         public Color GetColor(string name) => GetColor(Shader.PropertyToID(name));
 
         public void SetFloat(int nameID, float value) => floats[nameID] = value;
-
-        public float GetFloat(int nameID) => floats.TryGetValue(nameID, out float f) ? f : 0f;
-
-        public float GetFloat(string name) => GetFloat(Shader.PropertyToID(name));
 
         internal void CopyFrom(MaterialPropertyBlock other)
         {

@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public static void SetQualityLevel(int index) => level = index;
 
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = index;
-
         public static int GetQualityLevel() => level;
     }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine
         public uint denominator;
 
         public double value => denominator == 0 ? 0.0 : (double)numerator / denominator;
-
-        public override string ToString() => value.ToString("0.##");
     }
 
     public struct Resolution
@@ -19,7 +17,5 @@ namespace UnityEngine
         public int width { get; set; }
         public int height { get; set; }
         public RefreshRate refreshRateRatio { get; set; }
-
-        public override string ToString() => $"{width} x {height} @ {refreshRateRatio}Hz";
     }
 }

@@ -12,7 +12,5 @@ namespace UnityEngine
             while (m_BlendShapeWeights.Count <= index) m_BlendShapeWeights.Add(0f);
             m_BlendShapeWeights[index] = value;
         }
-
-        public float GetBlendShapeWeight(int index) => index < m_BlendShapeWeights.Count ? m_BlendShapeWeights[index] : 0f;
     }
 }

@@ -10,8 +10,6 @@ namespace UnityEngine.SceneManagement
         }
 
         public string name { get; }
-
-        public bool IsValid() => name != null;
     }
 
     public static class SceneManager
@@ -22,8 +20,6 @@ namespace UnityEngine.SceneManagement
 
         // The switch happens at the end of the current frame.
         public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName, null);
-
-        public static void LoadScene(int sceneBuildIndex) => Engine.RequestScene(sceneBuildIndex.ToString(), null);
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {

@@ -1,14 +1,7 @@
-// Stand-in for UnityEngine.UI.Text (legacy text): keeps its string and colour; nothing is drawn.
+// Stand-in for UnityEngine.UI.Text (legacy text): a Graphic the game only names; nothing is drawn.
 namespace UnityEngine.UI
 {
     public class Text : MaskableGraphic, ILayoutElement
     {
-        string m_Text = "";
-
-        public virtual string text
-        {
-            get => m_Text;
-            set => m_Text = value ?? "";
-        }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.InputSystem.Controls (AxisControl, ButtonControl, KeyControl,
-// Vector2Control, StickControl): values the host sets with Press/Release or SetValue.
+// Vector2Control, StickControl): buttons the host presses and releases; the others stay at zero.
 namespace UnityEngine.InputSystem.Controls
 {
     public class AxisControl : InputControl<float>
@@ -10,14 +10,11 @@ namespace UnityEngine.InputSystem.Controls
     public class ButtonControl : AxisControl
     {
         int pressFrame = -1;
-        int releaseFrame = -1;
 
         public bool isPressed => IsPressed();
 
         // A press made between frames counts for the next frame.
         public bool wasPressedThisFrame => pressFrame == Time.frameCount;
-
-        public bool wasReleasedThisFrame => releaseFrame == Time.frameCount;
 
         // Host side: press the button (value 1).
         public void Press()
@@ -32,7 +29,6 @@ namespace UnityEngine.InputSystem.Controls
         {
             if (!isPressed) return;
             Set(0f);
-            releaseFrame = InputState.Frame;
         }
     }
 
@@ -43,9 +39,6 @@ namespace UnityEngine.InputSystem.Controls
     public class Vector2Control : InputControl<Vector2>
     {
         internal override float magnitude => ReadValue().magnitude;
-
-        // Host side: a stick position or a pointer position.
-        public void SetValue(Vector2 v) => Set(v);
     }
 
     public class StickControl : Vector2Control
