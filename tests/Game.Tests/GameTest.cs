@@ -1,6 +1,7 @@
 // Each test starts a fresh session: the engine stand-in reset, its own data folder, and the game's
 // static state as at a new play. The engine is one per process, so tests run one at a time.
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -16,6 +17,9 @@ namespace Game.Tests
         {
             Engine.Reset();
             Application.persistentDataPath = DataPath;
+            // Texts and numbers as on an English system, whatever this machine's language.
+            Application.systemLanguage = SystemLanguage.English;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             GeneralGameManager.isLockControl = false;
             GeneralGameManager.isEventRunning = false;
             GeneralGameManager.isTitleMenuEnableDelayed = false;

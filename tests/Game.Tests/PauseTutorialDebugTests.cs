@@ -22,7 +22,6 @@ namespace Game.Tests
         // with its panel and sequences, the day clock and the debug panel; days sets the save's day.
         void Start(int days = 0, System.Action extra = null)
         {
-            Application.systemLanguage = SystemLanguage.English;
             main = GameMain.Start(() =>
             {
                 TitleScene.Difficulty();

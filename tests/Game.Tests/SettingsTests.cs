@@ -16,7 +16,6 @@ namespace Game.Tests
         // The title scene behind the ownership check, first started in English.
         private static void StartTitle()
         {
-            Application.systemLanguage = SystemLanguage.English;
             TitleScene.Register(steam: false);
             Engine.LoadScene(TitleScene.Name);
             PlatformManager.instance.playerID = "76561190000000001";
@@ -102,7 +101,6 @@ namespace Game.Tests
         [Fact]
         public void SettingsFromThePauseMenuReturnToItAndSetTheCameraOnClose()
         {
-            Application.systemLanguage = SystemLanguage.English;
             PauseManager pause = null;
             PlayerCamera playerCamera = null;
             Engine.Build(() =>

@@ -15,7 +15,6 @@ namespace Game.Tests
         // GameMain to switch to.
         private static void StartTitle(string playerId = "76561190000000001")
         {
-            Application.systemLanguage = SystemLanguage.English;
             TitleScene.Register(steam: false);
             Engine.RegisterScene("GameMain", () => new GameObject("GameMainRoot"));
             Engine.LoadScene(TitleScene.Name);
