@@ -102,7 +102,7 @@ namespace Game.Tests
 
         static string Text(object owner, string field) => ((TextMeshProUGUI)Engine.GetField(owner, field)).text;
 
-        static string CenterMsg() => Text(Engine.GetField(DialogManager.Instance, "centerMsgText"), "msgText");
+        static string CenterMsg() => GameMain.CenterMsgText.text;
 
         static CustomerController[] Customers() => Object.FindObjectsByType<CustomerController>(FindObjectsSortMode.None);
 

@@ -20,7 +20,7 @@ namespace Game.Tests
         CanvasGroup fade;
 
         static T Load<T>(string path) where T : Object => Resources.Load<T>(path);
-        static string CenterMsg => Engine.GetField<TextMeshProUGUI>(Engine.GetField<CenterMsgText>(DialogManager.Instance, "centerMsgText"), "msgText").text;
+        static string CenterMsg => GameMain.CenterMsgText.text;
         string Line(string field) => Engine.GetField<TextMeshProUGUI>(report, field).text;
         static OrderMenuItem Menu(string name) => Load<OrderMenuItem>("OrderMenu/" + name);
 

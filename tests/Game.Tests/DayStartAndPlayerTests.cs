@@ -28,31 +28,20 @@ namespace Game.Tests
 
         static GameObject Spawn(string path, Vector3 pos, float yaw = 0f) => Object.Instantiate(Engine.GetPrefab(path), pos, Quaternion.Euler(0f, yaw, 0f));
 
-        // Names the item and links its ToolData, as the prefab or scene object holds them.
-        static GameObject Data(GameObject item, string tool, string key)
-        {
-            var data = Resources.Load<ToolData>("Tool_" + tool);
-            if (item.TryGetComponent(out SavableObject savable)) savable.toolData = data;
-            if (item.TryGetComponent(out ToolItemBase toolItem)) Engine.SetField(toolItem, "toolData", data);
-            item.GetComponent<ItemStatus>().NameKey = $"item.{key}.name";
-            item.GetComponent<ItemStatus>().DetailKey = $"item.{key}.detail";
-            return item;
-        }
-
         // The prefabs the ToolData and StoreItemData name, registered before anything loads them.
         static void Prefabs()
         {
             Type[] stack = { typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject), typeof(ToolItemBase) };
             var single = GameMain.Prefab("Prefabs/Tools/Ajifry", typeof(ItemStatus), typeof(GrabbableItem));
             var thawed = GameMain.Prefab("Prefabs/Tools/Thawed", typeof(ItemStatus), typeof(GrabbableItem));
-            var bag = Data(GameMain.Prefab("Prefabs/Tools/RiceBag", stack.Append(typeof(RiceBag)).ToArray()), "RiceBag", "rice_bag");
+            var bag = GameMain.Named(GameMain.Prefab("Prefabs/Tools/RiceBag", stack.Append(typeof(RiceBag)).ToArray()), "RiceBag", "rice_bag");
             bag.GetComponent<GrabbableItem>().grabPosType = GrabbableItem.GrabPosType.LargeSizeItem;
             var box = GameMain.Prefab("Prefabs/Delivery/Rice", typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject), typeof(DeliveryBox));
-            Data(box, "Delivery_Rice", "delivery_box");
+            GameMain.Named(box, "Delivery_Rice", "delivery_box");
             Engine.SetField(box.GetComponent<DeliveryBox>(), "storeItemData", Resources.Load<StoreItemData>("StoreItems/Rice"));
             foreach (var (name, type) in new[] { ("Ajifry", typeof(AjifryFrozenStack)), ("Ebiten", typeof(EbitenFrozenStack)) })
             {
-                var frozen = Data(GameMain.Prefab($"Prefabs/Tools/{name}FrozenStack", stack.Append(type).ToArray()), name + "FrozenStack", "ajifry_frozen_stack");
+                var frozen = GameMain.Named(GameMain.Prefab($"Prefabs/Tools/{name}FrozenStack", stack.Append(type).ToArray()), name + "FrozenStack", "ajifry_frozen_stack");
                 frozen.GetComponent<GrabbableItem>().enableGrab = false;
                 frozen.GetComponent<GrabbableItem>().enableGrabAll = true;
                 Engine.SetField(frozen.GetComponent(type), "spawnItemPrefab", single);
@@ -78,7 +67,7 @@ namespace Game.Tests
                 keyHelp = Kit.Make<KeyHelp>("KeyHelp");
                 Engine.SetField(keyHelp, "canvasRoot", Kit.Panel("KeyHelpCanvas", keyHelp.transform));
 
-                pot = Data(GameMain.Item("Kama", new Vector3(0.5f, 0.05f, 1f), typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject), typeof(ToolKama)), "Kama", "kama").GetComponent<ToolKama>();
+                pot = GameMain.Named(GameMain.Item("Kama", new Vector3(0.5f, 0.05f, 1f), typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject), typeof(ToolKama)), "Kama", "kama").GetComponent<ToolKama>();
                 Engine.SetField(pot.GetComponent<SavableObject>(), "uniqueId", "kama");
                 holder = GameMain.Item("KamaHolder", new Vector3(-0.5f, 0.05f, 1.4f), typeof(ToolHolder)).GetComponent<ToolHolder>();
                 holder.targetToolData = Resources.Load<ToolData>("Tool_Kama");
@@ -230,7 +219,7 @@ namespace Game.Tests
                 shelf.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.6f, 0.2f);
             });
             var bag = Spawn("Prefabs/Tools/RiceBag", new Vector3(-0.3f, 0.05f, 1f), 90f).GetComponent<RiceBag>();
-            var text = (TMPro.TextMeshProUGUI)Engine.GetField(main.Detail, "itemStatusText");
+            var text = main.DetailText;
             var keyGuide = main.Detail.GetComponent<KeyGuideUi>();
             var helpRoot = (GameObject)Engine.GetField(keyHelp, "canvasRoot");
 

@@ -140,11 +140,11 @@ namespace Game.Tests
 
         GameObject Held => main.Grabber.IsItemGrabbed ? main.Grabber.grabbedItem.gameObject : null;
 
-        static string Text(string key) => ResourceManager.Instance.localizeData.GetLocalizedText(key);
+        static string Text(string key) => GameMain.L(key);
 
-        string Shown => Engine.GetField<TextMeshProUGUI>(main.Detail, "itemStatusText").text;
+        string Shown => main.DetailText.text;
 
-        static string CenterMsg => Engine.GetField<TextMeshProUGUI>(Engine.GetField(DialogManager.Instance, "centerMsgText"), "msgText").text;
+        static string CenterMsg => GameMain.CenterMsgText.text;
 
         static int Amount(GameObject go) => go.GetComponent<IStackableItem>().CurrentAmount;
 

@@ -28,14 +28,7 @@ namespace Game.Tests
 
         static ToolData Tool(string name) => Resources.Load<ToolData>("Tool_" + name);
 
-        static T Set<T>(GameObject go, string tool, string item) where T : Component
-        {
-            if (tool != null) Engine.SetField(go.GetComponent<ToolItemBase>(), "toolData", Tool(tool));
-            var status = go.GetComponent<ItemStatus>();
-            status.NameKey = $"item.{item}.name";
-            status.DetailKey = $"item.{item}.detail";
-            return go.GetComponent<T>();
-        }
+        static T Set<T>(GameObject go, string tool, string item) where T : Component => GameMain.Named(go, tool, item).GetComponent<T>();
 
         // A cooking area: the basket or the grate, a box whose top takes the pieces.
         static T Area<T>(string name, Vector3 top) where T : Component
@@ -154,10 +147,10 @@ namespace Game.Tests
             return tray;
         }
 
-        TextMeshProUGUI MsgText => Engine.GetField<TextMeshProUGUI>(Engine.GetField<CenterMsgText>(DialogManager.Instance, "centerMsgText"), "msgText");
-        string Shown => Engine.GetField<TextMeshProUGUI>(main.Detail, "itemStatusText").text;
+        TextMeshProUGUI MsgText => GameMain.CenterMsgText;
+        string Shown => main.DetailText.text;
         GrabbableItem Held => main.Grabber.grabbedItem;
-        static string L(string key) => ResourceManager.Instance.localizeData.GetLocalizedText(key);
+        static string L(string key) => GameMain.L(key);
         static string Detail(string item, params object[] args) => L($"item.{item}.name") + "\n" + string.Format(L($"item.{item}.detail"), args);
         static Vector3 Top(Component c) => c.transform.position + Vector3.up * 0.035f;
         static float Rate(CookableItem piece) => Engine.GetField<ObscuredFloat>(piece, "currentCookRate");

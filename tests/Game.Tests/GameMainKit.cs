@@ -24,6 +24,14 @@ namespace Game.Tests
 
         public InputAction Action(string name) => Input.actions.FindAction(name);
 
+        // What the player reads: a key's text in the current language, the centre message and the
+        // pointed item's detail panel.
+        public static string L(string key) => ResourceManager.Instance.localizeData.GetLocalizedText(key);
+
+        public static TextMeshProUGUI CenterMsgText => Engine.GetField<TextMeshProUGUI>(Engine.GetField(DialogManager.Instance, "centerMsgText"), "msgText");
+
+        public TextMeshProUGUI DetailText => Engine.GetField<TextMeshProUGUI>(Detail, "itemStatusText");
+
         // A press and release on the next frame, as a tap.
         public void Tap(string action)
         {
@@ -168,6 +176,20 @@ namespace Game.Tests
             var root = new GameObject(name);
             root.transform.position = position;
             return Item(root, components);
+        }
+
+        // Names the item for the reticle (item.<key>.name and .detail) and links its ToolData, as
+        // the scene or prefab holds them; with no tool the data is left alone.
+        public static GameObject Named(GameObject item, string tool, string key)
+        {
+            var status = item.GetComponent<ItemStatus>();
+            status.NameKey = $"item.{key}.name";
+            status.DetailKey = $"item.{key}.detail";
+            if (tool == null) return item;
+            var data = Resources.Load<ToolData>("Tool_" + tool);
+            foreach (var t in item.GetComponents<ToolItemBase>()) Engine.SetField(t, "toolData", data);
+            if (item.TryGetComponent(out SavableObject savable)) savable.toolData = data;
+            return item;
         }
 
         // The same item as a prefab under a Resources path (ToolData.toolPrefab, Instantiate).

@@ -19,7 +19,7 @@ namespace Game.Tests
         const float Top = 1.1f;
 
         static OrderMenuItem Menu(string name) => Resources.Load<OrderMenuItem>("OrderMenu/" + name);
-        static string Loc(string key) => ResourceManager.Instance.localizeData.GetLocalizedText(key);
+        static string Loc(string key) => GameMain.L(key);
         static Vector3 At(float x, float z = 1.2f) => new Vector3(x, Top, z);
 
         // An item as its prefab holds it: status with its name, grabbable, savable and tool data.
@@ -166,12 +166,12 @@ namespace Game.Tests
         }
 
         GrabbableItem Held => main.Grabber.grabbedItem;
-        string Detail => Engine.GetField<TextMeshProUGUI>(main.Detail, "itemStatusText").text;
+        string Detail => main.DetailText.text;
 
         // The centre message last shown, cleared for the next check.
         string Msg()
         {
-            var text = Engine.GetField<TextMeshProUGUI>(Engine.GetField(DialogManager.Instance, "centerMsgText"), "msgText");
+            var text = GameMain.CenterMsgText;
             string shown = text.text;
             text.text = "";
             return shown;

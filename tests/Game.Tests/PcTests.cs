@@ -31,7 +31,7 @@ namespace Game.Tests
 
         static T Load<T>(string path) where T : UnityEngine.Object => Resources.Load<T>(path);
         static string Text(Component c, string field) => ((TextMeshProUGUI)Engine.GetField(c, field)).text;
-        static string CenterMsg => Text((Component)Engine.GetField(SingletonMonoBehaviour<DialogManager>.Instance, "centerMsgText"), "msgText");
+        static string CenterMsg => GameMain.CenterMsgText.text;
 
         [Fact]
         public void BuyingSuppliesOnThePcBringsBoxesThatOpenAndGiveTheirItems()

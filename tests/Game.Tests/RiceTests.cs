@@ -27,10 +27,10 @@ namespace Game.Tests
         OnigiriMoldToolTrigger[] holes;
         MeshRenderer led;
 
-        static string Text(string key) => ResourceManager.Instance.localizeData.GetLocalizedText(key);
-        TextMeshProUGUI MsgText => Engine.GetField<TextMeshProUGUI>(Engine.GetField(DialogManager.Instance, "centerMsgText"), "msgText");
+        static string Text(string key) => GameMain.L(key);
+        TextMeshProUGUI MsgText => GameMain.CenterMsgText;
         string CenterMsg => MsgText.text;
-        string DetailText => Engine.GetField<TextMeshProUGUI>(main.Detail, "itemStatusText").text;
+        string DetailText => main.DetailText.text;
         GrabbableItem Held => main.Grabber.grabbedItem;
 
         void Use(Component target, string action = "Interact")
@@ -46,20 +46,8 @@ namespace Game.Tests
         }
 
         // An item as the scene holds one, with its reticle keys and, for a tool, its ToolData.
-        static GameObject Tool(GameObject go, string data, string key)
-        {
-            var status = go.GetComponent<ItemStatus>();
-            status.NameKey = $"item.{key}.name";
-            status.DetailKey = $"item.{key}.detail";
-            if (data == null) return go;
-            var toolData = Resources.Load<ToolData>("Tool_" + data);
-            foreach (var tool in go.GetComponents<ToolItemBase>()) Engine.SetField(tool, "toolData", toolData);
-            if (go.TryGetComponent(out SavableObject savable)) savable.toolData = toolData;
-            return go;
-        }
-
         static GameObject Item(string name, Vector3 pos, string data, string key, params Type[] scripts)
-            => Tool(GameMain.Item(name, pos, new[] { typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject) }.Concat(scripts).ToArray()), data, key);
+            => GameMain.Named(GameMain.Item(name, pos, new[] { typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject) }.Concat(scripts).ToArray()), data, key);
 
         // Objects made in a prefab builder are prefabs: no messages until instantiated.
         static GameObject Prefab(string name, string data, string key, params Type[] scripts)
@@ -113,14 +101,14 @@ namespace Game.Tests
                 Engine.SetField(kama.GetComponent<KamaControl>(), "toolKama", pot);
 
                 sink = Holder("SinkHolder", SinkPos);
-                valve = Tool(GameMain.Item("WaterValve", new Vector3(0.35f, 0.85f, 1.45f), typeof(ItemStatus), typeof(WaterValve)), null, "water_valve").GetComponent<WaterValve>();
+                valve = GameMain.Named(GameMain.Item("WaterValve", new Vector3(0.35f, 0.85f, 1.45f), typeof(ItemStatus), typeof(WaterValve)), null, "water_valve").GetComponent<WaterValve>();
                 valve.GetComponent<ItemStatus>().InteractKey = "guide.open_faucet";
                 Engine.SetField(valve, "kamaToolData", Resources.Load<ToolData>("Tool_Kama"));
                 Engine.SetField(valve, "toolHolder", sink);
 
                 cookerHolder = Holder("CookerHolder", CookerPos);
-                cooker = Tool(GameMain.Item("RiceCooker", new Vector3(1.1f, 0.75f, 1.2f), typeof(ItemStatus), typeof(RiceCooker)), null, "rice_cooker").GetComponent<RiceCooker>();
-                lid = Tool(GameMain.Item("RiceCookerLid", new Vector3(0.7f, 1.05f, 1.5f), typeof(ItemStatus), typeof(RiceCookerLid)), null, "rice_cooker_lid").GetComponent<RiceCookerLid>();
+                cooker = GameMain.Named(GameMain.Item("RiceCooker", new Vector3(1.1f, 0.75f, 1.2f), typeof(ItemStatus), typeof(RiceCooker)), null, "rice_cooker").GetComponent<RiceCooker>();
+                lid = GameMain.Named(GameMain.Item("RiceCookerLid", new Vector3(0.7f, 1.05f, 1.5f), typeof(ItemStatus), typeof(RiceCookerLid)), null, "rice_cooker_lid").GetComponent<RiceCookerLid>();
                 led = new GameObject("Led").AddComponent<MeshRenderer>();
                 led.transform.SetParent(cooker.transform, false);
                 Engine.SetField(cooker, "lidInteractable", lid);
@@ -154,7 +142,7 @@ namespace Game.Tests
                 hole.transform.SetParent(go.transform, false);
                 hole.transform.localPosition = new Vector3(-0.2f + 0.1f * i, 0f, 0f);
                 hole.AddComponent<ItemStatus>();
-                holes[i] = Tool(hole, null, "onigiri_mold").AddComponent<OnigiriMoldToolTrigger>();
+                holes[i] = GameMain.Named(hole, null, "onigiri_mold").AddComponent<OnigiriMoldToolTrigger>();
                 var col = new GameObject("HoleCol") { layer = GameMain.ItemLayer }.AddComponent<BoxCollider>();
                 col.transform.SetParent(hole.transform, false);
                 col.center = new Vector3(0f, 0.045f, 0f);
@@ -389,7 +377,7 @@ namespace Game.Tests
         {
             Build();
             WasteBin bin = null;
-            Engine.Build(() => bin = Tool(GameMain.Item("WasteBin", new Vector3(-1.2f, 0.05f, 0.2f), typeof(ItemStatus), typeof(WasteBin)), null, "waste_bin").GetComponent<WasteBin>());
+            Engine.Build(() => bin = GameMain.Named(GameMain.Item("WasteBin", new Vector3(-1.2f, 0.05f, 0.2f), typeof(ItemStatus), typeof(WasteBin)), null, "waste_bin").GetComponent<WasteBin>());
             pot.AddRawRice(300);
             paddle.ActivateRice();
             largePaddle.AddRice(300);
