@@ -18,11 +18,7 @@ public static class Kit
     }
 
     // A panel root with a CanvasGroup, as the scripts' canvases carry one.
-    public static GameObject Panel(string name, Transform parent = null)
-    {
-        var panel = Make<CanvasGroup>(name, parent).gameObject;
-        return panel;
-    }
+    public static GameObject Panel(string name, Transform parent = null) => Make<CanvasGroup>(name, parent).gameObject;
 
     // A selectable menu button that changes its text colour when selected.
     public static ChangeSelect Button(string name, Transform parent = null)
