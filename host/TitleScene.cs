@@ -59,33 +59,36 @@ public static class TitleScene
         return ui;
     }
 
-    // The settings screen: whole-number sliders with their ranges, the handlers their value
-    // changes call (vsync applies on closing), and the FPS and language labels on its canvas.
+    // The settings screen: whole-number sliders with their ranges and the starting values LoadPref
+    // defaults to (set before the handlers, so a saved value that differs raises its change), the
+    // handlers their value changes call (vsync applies on closing), and the FPS and language
+    // labels on its canvas.
     public static SettingManager Settings()
     {
         var sm = Kit.Make<SettingManager>("SettingManager");
         var root = Engine.GetField<GameObject>(sm, "settingCanvasRoot");
         root.AddComponent<CanvasGroup>();
-        Range(sm, "musicVolumeSlider", 0, 10, v => sm.ApplyMusicVolume());
-        Range(sm, "seVolumeSlider", 0, 10, v => sm.ApplySeVolume());
-        Range(sm, "envVolumeSlider", 0, 10, v => sm.ApplyEnvVolume());
-        Range(sm, "qualitySlider", 0, 2, v => sm.ApplyQuality());
-        Range(sm, "fpsLimitSlider", 0, 5, v => sm.ApplyFpsLimit());
-        Range(sm, "brightnessSlider", -4, 4, null);
-        Range(sm, "fovSlider", 40, 100, null);
-        Range(sm, "sensitivitySlider", 1, 20, null);
+        Range(sm, "musicVolumeSlider", 0, 10, 8, v => sm.ApplyMusicVolume());
+        Range(sm, "seVolumeSlider", 0, 10, 8, v => sm.ApplySeVolume());
+        Range(sm, "envVolumeSlider", 0, 10, 8, v => sm.ApplyEnvVolume());
+        Range(sm, "qualitySlider", 0, 2, 2, v => sm.ApplyQuality());
+        Range(sm, "fpsLimitSlider", 0, 5, 1, v => sm.ApplyFpsLimit());
+        Range(sm, "brightnessSlider", -4, 4, 0, null);
+        Range(sm, "fovSlider", 40, 100, 60, null);
+        Range(sm, "sensitivitySlider", 1, 20, 10, null);
         Engine.GetField<Toggle>(sm, "screenToggle").onValueChanged.AddListener(v => sm.ApplyScreenMode());
         Kit.Make<FpsLimitSetting>("FpsLimitSetting", root.transform);
         Kit.Make<CurrentLangText>("CurrentLangText", root.transform);
         return sm;
     }
 
-    static void Range(SettingManager sm, string field, float min, float max, UnityAction<float> onChanged)
+    static void Range(SettingManager sm, string field, float min, float max, float start, UnityAction<float> onChanged)
     {
         var slider = Engine.GetField<Slider>(sm, field);
         slider.wholeNumbers = true;
         slider.maxValue = max;
         slider.minValue = min;
+        slider.value = start;
         if (onChanged != null) slider.onValueChanged.AddListener(onChanged);
     }
 

@@ -61,6 +61,7 @@ namespace Game.Tests
             Assert.Equal("60 FPS", Label<FpsLimitSetting>("currentValueText").text);
             Assert.False(fpsAnchor.activeSelf);
             Assert.Equal(0f, Mixer("SE"));
+            Assert.Equal(0f, Mixer("Music"));
 
             Slider("seVolumeSlider").value = 4;
             Slider("envVolumeSlider").value = 0;
@@ -94,6 +95,7 @@ namespace Game.Tests
             Assert.False(sm.vsyncToggle.isOn);
             Assert.False(ScreenToggle().isOn);
             Assert.Equal(-20f, Mixer("SE"));
+            Assert.Equal(-80f, Mixer("Env"));
             Assert.Equal(-1, Application.targetFrameRate);
             Assert.Empty(Engine.Exceptions);
         }
