@@ -287,6 +287,25 @@ namespace Game.Tests
             Assert.Empty(Engine.Exceptions);
         }
 
+        // Only a gain is checked, against the clamped rating: reaching 4 unlocks one achievement,
+        // a gain clamped at 5 the other, and a loss while at 4 or more unlocks none.
+        [Fact]
+        public void RatingGainsReachingFourAndFiveUnlockTheirAchievements()
+        {
+            GameMain.Start();
+            SaveDataBridge.CurrentRating = 4.5f;
+            SaveDataBridge.AddRating(-0.05f);
+            Assert.Empty(GameMain.Achievements);
+
+            SaveDataBridge.CurrentRating = 3.99f;
+            SaveDataBridge.AddRating(0.02f);
+            Assert.Equal(new[] { "fourstar_shop" }, GameMain.Achievements);
+            SaveDataBridge.AddRating(1f);
+            Assert.Equal(5f, (float)SaveDataBridge.CurrentRating);
+            Assert.Equal(new[] { "fivestar_shop", "fourstar_shop" }, GameMain.Achievements);
+            Assert.Empty(Engine.Exceptions);
+        }
+
         [Fact]
         public void OrdersTakeUnlockedItemsLedByARiceBallInCountsFromTheLevelsWeights()
         {

@@ -2,6 +2,7 @@
 // player (controller, input, camera, interact, grabber, release guide), on a floor, with the save
 // initialised behind the ownership check. Jobs add their own objects with Item().
 using System;
+using System.Linq;
 using TMPro;
 using Unity.Cinemachine;
 using UnityEngine;
@@ -29,6 +30,10 @@ namespace Game.Tests
         public static string L(string key) => ResourceManager.Instance.localizeData.GetLocalizedText(key);
 
         public static TextMeshProUGUI CenterMsgText => Engine.GetField<TextMeshProUGUI>(Engine.GetField(DialogManager.Instance, "centerMsgText"), "msgText");
+
+        // The achievements the Steamworks stand-in keeps, in order.
+        public static string[] Achievements => ((System.Collections.Generic.HashSet<string>)typeof(Steamworks.SteamUserStats)
+            .GetField("achievements", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).OrderBy(a => a).ToArray();
 
         public TextMeshProUGUI DetailText => Engine.GetField<TextMeshProUGUI>(Detail, "itemStatusText");
 
@@ -73,8 +78,17 @@ namespace Game.Tests
             Action build = () =>
             {
                 // In the game the system objects come from the title; a test starting here makes
-                // them once, and a reload of the scene keeps them.
-                if (PlatformManager.instance == null) TitleScene.Persistent(false).playerID = "76561190000000001";
+                // them once, and a reload of the scene keeps them. SteamPlatform stands as it does
+                // once past its check: on an inactive object, whose Start (the check) never runs.
+                if (PlatformManager.instance == null)
+                {
+                    var system = TitleScene.Persistent(false);
+                    system.playerID = "76561190000000001";
+                    var steam = new GameObject("SteamPlatform");
+                    steam.SetActive(false);
+                    steam.transform.SetParent(system.transform, false);
+                    steam.AddComponent<SteamPlatform>();
+                }
                 Kit.Sound();
                 Kit.EventSystemObject();
                 Kit.Dialogs();

@@ -177,13 +177,6 @@ namespace Game.Tests
             return shown;
         }
 
-        // Closing a filled pack asks SteamPlatform for its achievement; test scenes hold none (they
-        // begin behind the ownership check), so that call, and only that, fails.
-        static void AssertOnlyAchievementCallsFailed()
-        {
-            Assert.All(Engine.Exceptions, e => Assert.Contains("CheckSteamAchievement", e.StackTrace));
-        }
-
         [Fact]
         public void RiceBallIsPackedClosedWithItsLabelAndBaggedThenTakenOut()
         {
@@ -213,6 +206,7 @@ namespace Game.Tests
             Engine.GetField<MeshRenderer>(pack, "packNameRenderer").GetPropertyBlock(block);
             Assert.Equal(Menu("OnigiriUme").labelColor, block.GetColor("_BaseColor"));
             Assert.Equal("", pack.GetComponent<ItemStatus>().SubInteractKey);
+            Assert.Equal(new[] { "pack_onigiri_ume" }, GameMain.Achievements);
 
             Use(pack);
             Assert.Equal(pack.GetComponent<GrabbableItem>(), Held);
@@ -226,7 +220,7 @@ namespace Game.Tests
             Assert.Equal(pack.GetComponent<GrabbableItem>(), Held);
             Assert.True(pack.gameObject.activeSelf);
             Assert.Empty(bag.inBagItems);
-            AssertOnlyAchievementCallsFailed();
+            Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
@@ -282,7 +276,7 @@ namespace Game.Tests
             Use(other);
             Assert.Equal(Loc("msg.onigiri_not_complete"), Msg());
             Assert.False(other.IsInOnigiri);
-            AssertOnlyAchievementCallsFailed();
+            Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
@@ -314,6 +308,7 @@ namespace Game.Tests
             Sub(pack);
             Assert.True(pack.isClose);
             Assert.Equal("", pack.GetComponent<ItemStatus>().SubInteractKey);
+            Assert.Equal(new[] { "pack_korokke" }, GameMain.Achievements);
 
             // An over-fried piece, then another kind in a pack that is not full yet.
             Use(burnt);
@@ -335,7 +330,8 @@ namespace Game.Tests
             Assert.Equal("tool.onigiri_pack_open", other.GetComponent<ItemStatus>().SubInteractKey);
             Sub(other);
             Assert.False(other.isClose);
-            AssertOnlyAchievementCallsFailed();
+            Assert.Equal(new[] { "pack_korokke" }, GameMain.Achievements);
+            Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
@@ -442,7 +438,7 @@ namespace Game.Tests
             Assert.Equal(tea.GetComponent<GrabbableItem>(), Held);
             Assert.Equal(2, bag.inBagItems.Count);
             Assert.Equal("", status.Param3);
-            AssertOnlyAchievementCallsFailed();
+            Assert.Empty(Engine.Exceptions);
         }
 
         [Fact]
