@@ -1,5 +1,5 @@
 // Stand-in for the CodeStage.AntiCheat.Storage settings of ObscuredFile: only the password is
-// used; the device lock and the two flags are kept and ignored.
+// used; the device lock, the location and the two flags are ignored.
 namespace CodeStage.AntiCheat.Storage
 {
     public enum DeviceLockLevel
@@ -9,8 +9,6 @@ namespace CodeStage.AntiCheat.Storage
 
     public enum DeviceLockTamperingSensitivity
     {
-        Disabled,
-        Normal,
         Paranoid,
     }
 
@@ -21,13 +19,8 @@ namespace CodeStage.AntiCheat.Storage
 
     public class DeviceLockSettings
     {
-        internal readonly DeviceLockLevel level;
-        internal readonly DeviceLockTamperingSensitivity sensitivity;
-
         public DeviceLockSettings(DeviceLockLevel level, DeviceLockTamperingSensitivity sensitivity)
         {
-            this.level = level;
-            this.sensitivity = sensitivity;
         }
     }
 
@@ -44,19 +37,11 @@ namespace CodeStage.AntiCheat.Storage
     public class ObscuredFileSettings
     {
         internal readonly EncryptionSettings encryption;
-        internal readonly DeviceLockSettings deviceLock;
-        internal readonly ObscuredFileLocation location;
-        internal readonly bool flag1;
-        internal readonly bool flag2;
 
         public ObscuredFileSettings(EncryptionSettings encryptionSettings, DeviceLockSettings deviceLockSettings,
             ObscuredFileLocation location, bool flag1, bool flag2)
         {
             encryption = encryptionSettings;
-            deviceLock = deviceLockSettings;
-            this.location = location;
-            this.flag1 = flag1;
-            this.flag2 = flag2;
         }
     }
 }

@@ -17,7 +17,6 @@ namespace Unity.Cinemachine
         [Serializable]
         public class Controller
         {
-            public string Name;
             public bool Enabled = true;
             public T Input = new T();
         }
@@ -40,8 +39,8 @@ namespace Unity.Cinemachine
         // Controllers[0] pans (reads x), Controllers[1] tilts (reads y), as on a PanTilt camera.
         public CinemachineInputAxisController()
         {
-            Controllers.Add(new Controller { Name = "Look Orbit X" });
-            Controllers.Add(new Controller { Name = "Look Orbit Y" });
+            Controllers.Add(new Controller());
+            Controllers.Add(new Controller());
         }
 
         // Degrees per frame: value times Gain. Pan turns about the parent's (world) up, tilt about

@@ -27,7 +27,7 @@ namespace TMPro
         }
     }
 
-    public class TextMeshProUGUI : TMP_Text, ILayoutElement
+    public class TextMeshProUGUI : TMP_Text
     {
     }
 }

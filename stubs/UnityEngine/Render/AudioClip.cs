@@ -3,8 +3,8 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        // Seconds; the host may set it (placeholders last one second).
-        public float length { get; set; } = 1f;
+        // Seconds; placeholders last one second.
+        public float length { get; } = 1f;
 
         public AudioClip()
         {

@@ -28,8 +28,8 @@ namespace UnityEngine
 
         public static bool fullScreen { get; set; }
 
-        // The monitor's mode; the host may set it (e.g. a 240 Hz display).
-        public static Resolution currentResolution { get; set; }
+        // The monitor's mode.
+        public static Resolution currentResolution { get; private set; }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {

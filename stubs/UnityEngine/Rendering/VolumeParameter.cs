@@ -1,23 +1,17 @@
-// Stand-in for UnityEngine.Rendering.VolumeParameter, VolumeParameter<T> and FloatParameter: a value
-// kept for a post-processing setting.
+// Stand-in for UnityEngine.Rendering.VolumeParameter<T> and FloatParameter: a value kept for a
+// post-processing setting.
 using System;
 
 namespace UnityEngine.Rendering
 {
-    public abstract class VolumeParameter
-    {
-        public bool overrideState;
-    }
-
     [Serializable]
-    public class VolumeParameter<T> : VolumeParameter
+    public class VolumeParameter<T>
     {
         protected T m_Value;
 
-        public VolumeParameter(T value = default, bool overrideState = false)
+        public VolumeParameter(T value = default)
         {
             m_Value = value;
-            this.overrideState = overrideState;
         }
 
         public virtual T value
@@ -30,7 +24,7 @@ namespace UnityEngine.Rendering
     [Serializable]
     public class FloatParameter : VolumeParameter<float>
     {
-        public FloatParameter(float value, bool overrideState = false) : base(value, overrideState)
+        public FloatParameter(float value) : base(value)
         {
         }
     }

@@ -3,7 +3,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public abstract class Graphic : UIBehaviour, ICanvasElement
+    public abstract class Graphic : UIBehaviour
     {
         Color m_Color = Color.white;
 
@@ -14,7 +14,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public abstract class MaskableGraphic : Graphic, IClippable, IMaskable, IMaterialModifier
+    public abstract class MaskableGraphic : Graphic
     {
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for UnityEngine.UI.Image: keeps its sprite, fill amount and aspect flag; nothing is drawn.
 namespace UnityEngine.UI
 {
-    public class Image : MaskableGraphic, ILayoutElement
+    public class Image : MaskableGraphic
     {
         Sprite m_Sprite;
         bool m_PreserveAspect;

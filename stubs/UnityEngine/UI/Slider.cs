@@ -1,12 +1,11 @@
 // Stand-in for UnityEngine.UI.Slider: the value kept within minValue..maxValue (rounded with
-// wholeNumbers), onValueChanged raised when it changes, and OnMove stepping it as Unity does.
+// wholeNumbers) and onValueChanged raised when it changes.
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler, ICanvasElement
+    public class Slider : Selectable
     {
         public enum Direction
         {
@@ -103,42 +102,6 @@ namespace UnityEngine.UI
             if (m_Value == v) return;
             m_Value = v;
             if (sendCallback) m_OnValueChanged.Invoke(v);
-        }
-
-        bool IsHorizontal => m_Direction == Direction.LeftToRight || m_Direction == Direction.RightToLeft;
-
-        bool IsReversed => m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom;
-
-        float StepSize => wholeNumbers ? 1f : (maxValue - minValue) * 0.1f;
-
-        // A move along the slider's axis steps the value (a tenth of the range, or 1 with
-        // wholeNumbers); a move across it goes to Selectable (no neighbour here).
-        public override void OnMove(AxisEventData eventData)
-        {
-            if (!IsActive() || !IsInteractable())
-            {
-                base.OnMove(eventData);
-                return;
-            }
-            switch (eventData.moveDir)
-            {
-                case MoveDirection.Left:
-                    if (IsHorizontal) Set(IsReversed ? value + StepSize : value - StepSize);
-                    else base.OnMove(eventData);
-                    break;
-                case MoveDirection.Right:
-                    if (IsHorizontal) Set(IsReversed ? value - StepSize : value + StepSize);
-                    else base.OnMove(eventData);
-                    break;
-                case MoveDirection.Up:
-                    if (!IsHorizontal) Set(IsReversed ? value - StepSize : value + StepSize);
-                    else base.OnMove(eventData);
-                    break;
-                case MoveDirection.Down:
-                    if (!IsHorizontal) Set(IsReversed ? value + StepSize : value - StepSize);
-                    else base.OnMove(eventData);
-                    break;
-            }
         }
     }
 }
