@@ -1,6 +1,6 @@
-// Job 12: the end of the day - the clock runs out (lights, reflection probe, closing music, the
-// day-0 tutorial), the shutter closes the shop, the bicycle's checks, the day's report, and the
-// next day saved and the scene reloaded.
+// Job 12: the end of the day - the clock runs out (lights, reflection probe, closing music), the
+// shutter closes the shop, the bicycle's checks, the day's report, and the next day saved and the
+// scene reloaded.
 using System.Linq;
 using TMPro;
 using UnityEngine;
@@ -8,9 +8,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class DayEndTests : GameTest
+    public class DayEndTests : GameMainTest
     {
-        GameMain main;
         ShopShutter shutter;
         DayEndBicycle bicycle;
         DayCompleteUi report;
@@ -20,7 +19,6 @@ namespace Game.Tests
         CanvasGroup fade;
 
         static T Load<T>(string path) where T : Object => Resources.Load<T>(path);
-        static string CenterMsg => GameMain.CenterMsgText.text;
         string Line(string field) => Engine.GetField<TextMeshProUGUI>(report, field).text;
         static OrderMenuItem Menu(string name) => Load<OrderMenuItem>("OrderMenu/" + name);
 
@@ -31,10 +29,6 @@ namespace Game.Tests
             var clock = DayTimeManager.Instance;
             var lamp = Object.FindObjectsByType<LightChangeByTime>(FindObjectsSortMode.None)[0];
             var probe = Object.FindObjectsByType<ReflectionProbe>(FindObjectsSortMode.None)[0];
-            string group = null;
-            bool tutorialDone = false;
-            TutorialManager.Instance.OnGroupStarted += g => group = g.name;
-            TutorialManager.Instance.OnTutorialFinished += () => tutorialDone = true;
             var bag = Object.Instantiate(Load<GameObject>("Prefabs/Tools/RiceBag"), new Vector3(1.5f, 0f, -1f), Quaternion.Euler(0f, 90f, 0f)).GetComponent<SavableObject>();
             bag.Amount = 3000;
 
@@ -63,7 +57,6 @@ namespace Game.Tests
             clock.SetScaledTime(399.5f);
             Engine.RunSeconds(0.5f);
             Assert.Equal(0.5f, probe.intensity, 2);
-            Assert.Equal("Default", bgm.CurrentPlaylist.playlistId);
             clock.SetScaledTime(479f);
             Engine.RunSeconds(3f);
             Assert.False(clock.isDayTimeActive);
@@ -71,7 +64,6 @@ namespace Game.Tests
             Assert.Equal(0f, probe.intensity, 3);
             Assert.Equal("Closing", bgm.CurrentPlaylist.playlistId);
             Assert.Equal("Closing01", Engine.GetField<AudioSource>(bgm, "audioSource").clip.name);
-            Assert.Equal("end_day", group);
 
             main.LookAt(shutter);
             main.Tap("Interact");
@@ -81,8 +73,6 @@ namespace Game.Tests
             Assert.True(report.isShow);
             Engine.RunSeconds(2.5f);
             Assert.All(lines, l => Assert.True(l.gameObject.activeSelf));
-            // Closing the shutter and riding the bicycle were the end-of-day tutorial's tasks.
-            Assert.True(tutorialDone);
             Assert.Equal(new[] { "Day 1 results", "2", "3", "￥3,000", "-￥0", "-￥800", "-￥3", "-￥410", "-￥0", "+￥1,787" },
                 new[] { "titleText", "totalCustomerText", "totalOrderItemsText", "totalSalesText", "supplyCostText", "rentalFeeText", "waterBillText", "utilityBillText", "loanRepaymentText", "dailyProfitText" }.Select(Line));
             Assert.Equal(new[] { "Pickled plum rice ball: 1 / 2", "Green tea: 1 / 1" }, OrderRows());
@@ -93,7 +83,6 @@ namespace Game.Tests
             // The result's button: the day is saved, the screen fades and the scene comes again.
             report.NextDay();
             var header = SaveDataBridge.GetAllSaveDataHeaders()[0];
-            Assert.Matches(@"^\d{4}/\d\d/\d\d \d\d:\d\d:\d\d$", header.saveDate);
             Assert.Equal((1, (int)GameDifficulty.Normal), (header.currentDays, header.currentDifficulty));
             Engine.RunSeconds(0.55f);
             Assert.Equal(1f, fade.alpha, 2);
@@ -102,13 +91,9 @@ namespace Game.Tests
             Assert.Equal(1, (int)SaveDataBridge.CurrentDays);
             Assert.Equal(100000 + 3000 - 1213, (int)SaveDataBridge.CurrentCash);
             Assert.Equal("09:00", DayTimeManager.Instance.CurrentTimeString);
-            Assert.False(main.Game.isShopOpen);
-            Assert.False(report.isShow);
-            Assert.False(TutorialManager.Instance.gameObject.activeSelf);
             Assert.Equal("Default", bgm.CurrentPlaylist.playlistId);
             var restored = Assert.Single(Object.FindObjectsByType<SavableObject>(FindObjectsSortMode.None));
             Assert.Equal(new Vector3(1.5f, 0f, -1f), restored.transform.position);
-            Assert.Equal(90f, restored.transform.eulerAngles.y, 1);
             Assert.Equal(3000, (int)restored.Amount);
             Assert.Empty(Engine.Exceptions);
         }

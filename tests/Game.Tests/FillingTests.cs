@@ -9,9 +9,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class FillingTests : GameTest
+    public class FillingTests : GameMainTest
     {
-        GameMain main;
         int slot, freeSlot;
 
         // The prefabs the scripts instantiate: pieces, trays, stacks and the grilled rice ball.
@@ -116,15 +115,7 @@ namespace Game.Tests
             });
         }
 
-        void Look(GameObject target) => main.LookAt(target.transform.position + Vector3.up * 0.1f);
-
         // Points at the target and presses Interact once.
-        void Use(GameObject target)
-        {
-            Look(target);
-            main.Tap("Interact");
-        }
-
         void GrabAll(GameObject target)
         {
             Look(target);
@@ -132,19 +123,7 @@ namespace Game.Tests
         }
 
         // Puts what is held down where it is told, or on a free spot at the right end of the table.
-        void PutDown(Vector3? at = null)
-        {
-            main.LookAt(at ?? new Vector3(1.25f - 0.25f * freeSlot++, 0.8f, 1f));
-            main.Tap("Interact");
-        }
-
-        GameObject Held => main.Grabber.IsItemGrabbed ? main.Grabber.grabbedItem.gameObject : null;
-
-        static string Text(string key) => GameMain.L(key);
-
-        string Shown => main.DetailText.text;
-
-        static string CenterMsg => GameMain.CenterMsgText.text;
+        void PutDown() => PutDown(new Vector3(1.25f - 0.25f * freeSlot++, 0.8f, 1f));
 
         static int Amount(GameObject go) => go.GetComponent<IStackableItem>().CurrentAmount;
 
@@ -225,7 +204,7 @@ namespace Game.Tests
                 var tray = source.GetComponent<MetalTrayWithIngredients>();
                 if (tray) GrabAll(source);
                 else Use(source);
-                Assert.Same(source, Held);
+                Assert.Same(source, Held?.gameObject);
                 Use(ball);
                 Assert.True(Shows(ball, cases[i].model), cases[i].tool);
                 var item = Data<OrderMenuItem>("OrderMenu/Onigiri" + cases[i].type);
@@ -267,7 +246,7 @@ namespace Game.Tests
                 var at = item.transform.position;
                 Use(item);
                 Use(filled);
-                Assert.Same(item, Held);
+                Assert.Same(item, Held?.gameObject);
                 Assert.Equal(OnigiriType.Ume, Type(filled));
                 Assert.False(Shows(filled, "konbuObj") || Shows(filled, "sesamiSaltOnigiri"));
                 PutDown(at);
@@ -282,7 +261,7 @@ namespace Game.Tests
                 Use(item);
                 Use(plain);
                 Assert.Equal(Text(msg), CenterMsg);
-                Assert.Same(item, Held);
+                Assert.Same(item, Held?.gameObject);
                 Assert.Null(Type(plain));
                 Assert.True(Shows(plain, "normalOnigiri"));
                 PutDown(at);
@@ -293,12 +272,12 @@ namespace Game.Tests
             Use(plain);
             Use(pot);
             Assert.Equal(Text("msg.no_amount"), CenterMsg);
-            Assert.Same(plain, Held);
+            Assert.Same(plain, Held?.gameObject);
             PutDown(spot);
             Use(fillet);
             Use(stack);
             Assert.Equal(Text("msg.cannot_return_cooked_item"), CenterMsg);
-            Assert.Same(fillet, Held);
+            Assert.Same(fillet, Held?.gameObject);
             Assert.Equal(5, Amount(stack));
         }
 
@@ -367,7 +346,7 @@ namespace Game.Tests
             Use(bag);
             Assert.Equal(30, Amount(bag));
             Assert.True(held);
-            Assert.Same(held, Held);
+            Assert.Same(held, Held?.gameObject);
             Assert.Equal(5, Amount(held));
 
             main.Tap("Interact");

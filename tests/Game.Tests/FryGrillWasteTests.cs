@@ -10,9 +10,8 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    public class FryGrillWasteTests : GameTest
+    public class FryGrillWasteTests : GameMainTest
     {
-        GameMain main;
         FryerController fryer;
         ToolHolder holder;
         FriedFoodTray[] trays;
@@ -147,11 +146,7 @@ namespace Game.Tests
             return tray;
         }
 
-        TextMeshProUGUI MsgText => GameMain.CenterMsgText;
-        string Shown => main.DetailText.text;
-        GrabbableItem Held => main.Grabber.grabbedItem;
-        static string L(string key) => GameMain.L(key);
-        static string Detail(string item, params object[] args) => L($"item.{item}.name") + "\n" + string.Format(L($"item.{item}.detail"), args);
+        static string Detail(string item, params object[] args) => Text($"item.{item}.name") + "\n" + string.Format(Text($"item.{item}.detail"), args);
         static Vector3 Top(Component c) => c.transform.position + Vector3.up * 0.035f;
         static float Rate(CookableItem piece) => Engine.GetField<ObscuredFloat>(piece, "currentCookRate");
 
@@ -175,17 +170,16 @@ namespace Game.Tests
         // Points at the spot and presses Interact once.
         void TapAt(Vector3 point)
         {
-            main.LookAt(point);
-            main.Tap("Interact");
+            PutDown(point);
             Engine.Step();
         }
 
         // Does the act and checks the centre message it shows.
         void Says(string key, Action act)
         {
-            MsgText.text = "";
+            GameMain.CenterMsgText.text = "";
             act();
-            Assert.Equal(L(key), MsgText.text);
+            Assert.Equal(Text(key), CenterMsg);
         }
 
         static readonly Vector3 Basket = new Vector3(0.3f, 0.8f, 1.3f);

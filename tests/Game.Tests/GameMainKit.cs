@@ -232,4 +232,40 @@ namespace Game.Tests
             return root;
         }
     }
+
+    // A job test in the game scene, with the player's hands and eyes as the job tests use them.
+    public abstract class GameMainTest : GameTest
+    {
+        protected GameMain main;
+
+        protected GrabbableItem Held => main.Grabber.grabbedItem;
+
+        protected string Shown => main.DetailText.text;
+
+        protected static string Text(string key) => GameMain.L(key);
+
+        protected static string CenterMsg => GameMain.CenterMsgText.text;
+
+        // Points at the item: a collider at its centre, anything else a little above its origin.
+        protected void Look(Component target) => main.LookAt(target is Collider c ? c.bounds.center : target.transform.position + Vector3.up * 0.1f);
+
+        protected void Look(GameObject target) => Look(target.transform);
+
+        // Points at the item and presses the action once: empty-handed, Interact grabs it or takes
+        // one out.
+        protected void Use(Component target, string action = "Interact")
+        {
+            Look(target);
+            main.Tap(action);
+        }
+
+        protected void Use(GameObject target, string action = "Interact") => Use(target.transform, action);
+
+        // Puts what is held down at the spot.
+        protected void PutDown(Vector3 spot)
+        {
+            main.LookAt(spot);
+            main.Tap("Interact");
+        }
+    }
 }

@@ -1,5 +1,6 @@
 // Each test starts a fresh session: the engine stand-in reset, its own data folder, and the game's
-// static state as at a new play. The engine is one per process, so tests run one at a time.
+// static state as at a new play. The engine is one per process, so tests run one at a time. The
+// title's tests start its scene here.
 using System;
 using System.Globalization;
 using System.IO;
@@ -28,6 +29,18 @@ namespace Game.Tests
             MousePointerManager.isLock = false;
             MousePointerManager.isKeepUnlock = false;
             PlatformManager.instance = null;
+        }
+
+        // The title scene behind the ownership check, with the player's ID set and the save data
+        // initialised, and a small GameMain to switch to.
+        protected static void StartTitle(string playerId = "76561190000000001")
+        {
+            TitleScene.Register(steam: false);
+            Engine.RegisterScene("GameMain", () => new GameObject("GameMainRoot"));
+            Engine.LoadScene(TitleScene.Name);
+            PlatformManager.instance.playerID = playerId;
+            SaveDataBridge.Initialize();
+            Engine.Step();
         }
 
         public virtual void Dispose()

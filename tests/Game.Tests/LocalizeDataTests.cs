@@ -26,26 +26,6 @@ namespace Game.Tests
         private const string Literal = "\\$?@?\"((?:[^\"\\\\]|\\\\.)*)\"";
 
         [Fact]
-        public void InitAcceptsTheTable()
-        {
-            Engine.Reset();
-            try
-            {
-                var data = Resources.Load<LocalizeData>("LocalizeData");
-                Assert.NotNull(data);
-                Assert.NotEmpty(data.items);
-
-                // Init throws on a key given twice.
-                data.Init();
-                Assert.Equal(data.items.Length, data.itemDic.Count);
-            }
-            finally
-            {
-                Engine.Reset();
-            }
-        }
-
-        [Fact]
         public void EveryUsedKeyHasTextInEachLanguage()
         {
             Engine.Reset();

@@ -10,16 +10,14 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class PackingTests : GameTest
+    public class PackingTests : GameMainTest
     {
-        GameMain main;
         // The shelf the items stand on, in front of the player. The stand-in's rays meet a box's
         // axis-aligned bounds, which grow as the view tilts: looking steeply down, the ray would
         // meet the bounds of the item in hand, which it passes above.
         const float Top = 1.1f;
 
         static OrderMenuItem Menu(string name) => Resources.Load<OrderMenuItem>("OrderMenu/" + name);
-        static string Loc(string key) => GameMain.L(key);
         static Vector3 At(float x, float z = 1.2f) => new Vector3(x, Top, z);
 
         // An item as its prefab holds it: status with its name, grabbable, savable and tool data.
@@ -143,30 +141,10 @@ namespace Game.Tests
             });
         }
 
-        void Look(Component c) => main.LookAt(c.transform.position + Vector3.up * 0.1f);
-
-        // Points at the item and presses Interact: empty-handed that grabs it or takes one out.
-        void Use(Component c)
-        {
-            Look(c);
-            main.Tap("Interact");
-        }
-
         // Puts the held item down on the table.
-        void Put(float x)
-        {
-            main.LookAt(At(x));
-            main.Tap("Interact");
-        }
+        void Put(float x) => PutDown(At(x));
 
-        void Sub(Component c)
-        {
-            Look(c);
-            main.Tap("SubInteract");
-        }
-
-        GrabbableItem Held => main.Grabber.grabbedItem;
-        string Detail => main.DetailText.text;
+        void Sub(Component c) => Use(c, "SubInteract");
 
         // The centre message last shown, cleared for the next check.
         string Msg()
@@ -197,7 +175,7 @@ namespace Game.Tests
             Assert.True(ball == null);
             Assert.Null(Held);
             Assert.True(Engine.GetField<GameObject>(pack, "normalOnigiriObj").activeSelf);
-            Assert.Equal(Loc("item.onigiri_pack.name") + Environment.NewLine + string.Format(Loc("tool.onigiri_pack.detail"), Loc("menu.onigiri_ume.name")), Detail);
+            Assert.Equal(Text("item.onigiri_pack.name") + Environment.NewLine + string.Format(Text("tool.onigiri_pack.detail"), Text("menu.onigiri_ume.name")), Shown);
 
             main.Tap("SubInteract");
             Assert.True(pack.isClose);
@@ -214,7 +192,7 @@ namespace Game.Tests
             Assert.Null(Held);
             Assert.Equal(new[] { Menu("OnigiriUme") }, bag.GetOrderMenuItemsInBag());
             Assert.False(pack.gameObject.activeSelf);
-            Assert.Contains(Loc("menu.onigiri_ume.name"), Detail);
+            Assert.Contains(Text("menu.onigiri_ume.name"), Shown);
 
             Sub(bag);
             Assert.Equal(pack.GetComponent<GrabbableItem>(), Held);
@@ -244,7 +222,7 @@ namespace Game.Tests
             Assert.Equal("tool.onigiri_pack_open", pack.GetComponent<ItemStatus>().SubInteractKey);
             Use(good);
             Use(pack);
-            Assert.Equal(Loc("msg.onigiri_pack_is_close"), Msg());
+            Assert.Equal(Text("msg.onigiri_pack_is_close"), Msg());
             Assert.Equal(good.GetComponent<GrabbableItem>(), Held);
             Sub(pack);
             Assert.False(pack.isClose);
@@ -253,7 +231,7 @@ namespace Game.Tests
             Assert.Null(Held);
             Assert.True(Engine.GetField<GameObject>(pack, "yakiOnigiriObj").activeSelf);
             Assert.False(Engine.GetField<GameObject>(pack, "normalOnigiriObj").activeSelf);
-            Assert.Equal(Loc("menu.yaki_onigiri.name"), pack.GetComponent<ItemStatus>().Param1);
+            Assert.Equal(Text("menu.yaki_onigiri.name"), pack.GetComponent<ItemStatus>().Param1);
             Sub(pack);
             Sub(pack);
             Assert.True(pack.isClose);
@@ -262,11 +240,11 @@ namespace Game.Tests
             // With an empty pack in hand: a raw grilled ball, an unfinished ball, a filled pack.
             Use(other);
             Use(raw);
-            Assert.Equal(Loc("msg.undercooked_grill"), Msg());
+            Assert.Equal(Text("msg.undercooked_grill"), Msg());
             Use(unfinished);
-            Assert.Equal(Loc("msg.onigiri_not_complete"), Msg());
+            Assert.Equal(Text("msg.onigiri_not_complete"), Msg());
             Use(pack);
-            Assert.Equal(Loc("msg.cannot_stack_pack_is_used"), Msg());
+            Assert.Equal(Text("msg.cannot_stack_pack_is_used"), Msg());
             Assert.False(other.IsInOnigiri);
             Assert.Equal(other.GetComponent<GrabbableItem>(), Held);
 
@@ -274,7 +252,7 @@ namespace Game.Tests
             Put(0.6f);
             Use(unfinished);
             Use(other);
-            Assert.Equal(Loc("msg.onigiri_not_complete"), Msg());
+            Assert.Equal(Text("msg.onigiri_not_complete"), Msg());
             Assert.False(other.IsInOnigiri);
             Assert.Empty(Engine.Exceptions);
         }
@@ -296,14 +274,14 @@ namespace Game.Tests
             Sub(pack);
             Use(korokke);
             Use(pack);
-            Assert.Equal(Loc("msg.pack_is_close"), Msg());
+            Assert.Equal(Text("msg.pack_is_close"), Msg());
             Sub(pack);
             Assert.False(pack.isClose);
             Use(pack);
             Assert.Null(Held);
             Assert.True(pack.IsComplete);
             Assert.True(Engine.GetField<GameObject>(pack, "korokkeObj").activeSelf);
-            Assert.Equal(Loc("item.sidemenu_pack.name") + Environment.NewLine + string.Format(Loc("tool.sidemenu_pack.detail"), Loc("menu.korokke.name")), Detail);
+            Assert.Equal(Text("item.sidemenu_pack.name") + Environment.NewLine + string.Format(Text("tool.sidemenu_pack.detail"), Text("menu.korokke.name")), Shown);
             Sub(pack);
             Sub(pack);
             Assert.True(pack.isClose);
@@ -313,7 +291,7 @@ namespace Game.Tests
             // An over-fried piece, then another kind in a pack that is not full yet.
             Use(burnt);
             Use(other);
-            Assert.Equal(Loc("msg.overcooked_fry"), Msg());
+            Assert.Equal(Text("msg.overcooked_fry"), Msg());
             Assert.False(other.IsInItem);
             Put(0.3f);
             Use(ebiten);
@@ -322,7 +300,7 @@ namespace Game.Tests
             Assert.False(other.IsComplete);
             Use(burnt);
             Use(other);
-            Assert.Equal(Loc("msg.different_item_in_pack"), Msg());
+            Assert.Equal(Text("msg.different_item_in_pack"), Msg());
             Assert.Equal(burnt.GetComponent<GrabbableItem>(), Held);
 
             // Not full: the lid closes and opens again.
@@ -364,12 +342,12 @@ namespace Game.Tests
             Assert.True(made == null);
             empty = All<DrinkCase>().Single();
             Use(full);
-            Assert.Equal(Loc("msg.is_full_stack"), Msg());
+            Assert.Equal(Text("msg.is_full_stack"), Msg());
             Use(empty);
             made = All<DrinkCaseWithBottle>().Single(c => c != full);
             Use(water);
             Use(made);
-            Assert.Equal(Loc("msg.wrong_bottle_type"), Msg());
+            Assert.Equal(Text("msg.wrong_bottle_type"), Msg());
             Put(0f);
 
             // A full case in hand fills the other one and keeps the rest.
@@ -407,7 +385,7 @@ namespace Game.Tests
             Use(pack);
             Use(pack);
             Use(bag);
-            Assert.Equal(Loc("msg.onigiri_pack_is_open"), Msg());
+            Assert.Equal(Text("msg.onigiri_pack_is_open"), Msg());
             Assert.Equal(pack.GetComponent<GrabbableItem>(), Held);
             Put(-0.3f);
             Sub(pack);
@@ -425,14 +403,14 @@ namespace Game.Tests
             Assert.Equal(bag.GetComponent<GrabbableItem>(), Held);
             Assert.Equal(new[] { Menu("OnigiriUme"), Menu("Korokke"), Menu("GreenTea") }, bag.GetOrderMenuItemsInBag());
             var status = bag.GetComponent<ItemStatus>();
-            Assert.Equal(new[] { Loc("menu.onigiri_ume.name"), Loc("menu.korokke.name"), Loc("menu.green_tea.name") }, new[] { status.Param1, status.Param2, status.Param3 });
+            Assert.Equal(new[] { Text("menu.onigiri_ume.name"), Text("menu.korokke.name"), Text("menu.green_tea.name") }, new[] { status.Param1, status.Param2, status.Param3 });
             Use(more);
-            Assert.Equal(Loc("msg.is_full"), Msg());
+            Assert.Equal(Text("msg.is_full"), Msg());
             Assert.Equal(3, bag.inBagItems.Count);
 
             // A used bag does not stack; the last item comes back out to an empty hand.
             Use(spare);
-            Assert.Equal(Loc("msg.cannot_stack_bag_is_used"), Msg());
+            Assert.Equal(Text("msg.cannot_stack_bag_is_used"), Msg());
             Put(-0.3f);
             Sub(bag);
             Assert.Equal(tea.GetComponent<GrabbableItem>(), Held);

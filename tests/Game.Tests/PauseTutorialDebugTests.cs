@@ -322,7 +322,7 @@ namespace Game.Tests
         }
 
         // On day 0 the clock running out (jumped there from the debug panel) starts the end-of-day
-        // group.
+        // group; closing the shutter and riding the bicycle finish it.
         [Fact]
         public void EndOfDayGroupShowsAtClosingOnDayZero()
         {
@@ -336,6 +336,14 @@ namespace Game.Tests
             Assert.False(DayTimeManager.Instance.isDayTimeActive);
             Assert.Equal("End the day", Text("groupNameText"));
             Assert.Equal(new[] { "Close the shutter", "Hold on the bicycle to go home" }, Rows());
+            bool done = false;
+            TutorialManager.Instance.OnTutorialFinished += () => done = true;
+            GameEventCenter.TriggerInteracted("close_shutter");
+            Engine.RunSeconds(3f);
+            Assert.False(done);
+            GameEventCenter.TriggerInteracted("ride_bike");
+            Engine.RunSeconds(3f);
+            Assert.True(done);
             Assert.Empty(Engine.Exceptions);
         }
 

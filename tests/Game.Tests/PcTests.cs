@@ -11,9 +11,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class PcTests : GameTest
+    public class PcTests : GameMainTest
     {
-        GameMain main;
         PcMonitorUi ui;
         PcMonitorInteractable monitor;
         MarketPage market;
@@ -31,7 +30,6 @@ namespace Game.Tests
 
         static T Load<T>(string path) where T : UnityEngine.Object => Resources.Load<T>(path);
         static string Text(Component c, string field) => ((TextMeshProUGUI)Engine.GetField(c, field)).text;
-        static string CenterMsg => GameMain.CenterMsgText.text;
 
         [Fact]
         public void BuyingSuppliesOnThePcBringsBoxesThatOpenAndGiveTheirItems()

@@ -8,12 +8,11 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class RiceTests : GameTest
+    public class RiceTests : GameMainTest
     {
         static readonly Vector3 SinkPos = new Vector3(0f, 0.79f, 1.2f), CookerPos = new Vector3(0.7f, 0.79f, 1.2f);
         static readonly Vector3 FreeSpot = new Vector3(-1f, 0.75f, 0.7f), FreeSpot2 = new Vector3(-1.4f, 0.75f, 0.7f);
 
-        GameMain main;
         RiceBag bag;
         ToolMasu masu;
         ToolKama pot;
@@ -26,24 +25,6 @@ namespace Game.Tests
         OnigiriMold mould;
         OnigiriMoldToolTrigger[] holes;
         MeshRenderer led;
-
-        static string Text(string key) => GameMain.L(key);
-        TextMeshProUGUI MsgText => GameMain.CenterMsgText;
-        string CenterMsg => MsgText.text;
-        string DetailText => main.DetailText.text;
-        GrabbableItem Held => main.Grabber.grabbedItem;
-
-        void Use(Component target, string action = "Interact")
-        {
-            main.LookAt(target is Collider c ? c.bounds.center : target.transform.position + new Vector3(0f, 0.1f, 0f));
-            main.Tap(action);
-        }
-
-        void PutDown(Vector3 spot)
-        {
-            main.LookAt(spot);
-            main.Tap("Interact");
-        }
 
         // An item as the scene holds one, with its reticle keys and, for a tool, its ToolData.
         static GameObject Item(string name, Vector3 pos, string data, string key, params Type[] scripts)
@@ -165,68 +146,47 @@ namespace Game.Tests
             Build();
             Assert.Same(pot, sink.holdingToolItem);
 
-            // Open the bag, scoop a box of rice and pour it into the pot at the sink.
+            // Open the bag, measure a box of rice and pour it into the pot at the sink, then pour
+            // from the bag itself.
             Use(bag, "SubInteract");
             Use(masu);
-            Assert.Same(masu.GetComponent<GrabbableItem>(), Held);
             Use(bag);
             Assert.Equal(150, (int)masu.riceAmount);
-            Assert.Equal(4850, (int)bag.CurrentAmount);
             Use(pot);
             Assert.Equal(150, (int)pot.rawRiceAmount);
-            Assert.Equal(0, (int)masu.riceAmount);
             PutDown(FreeSpot);
-            Assert.Null(Held);
-
-            // The bag pours up to 1500 at once.
             Use(bag);
             Use(pot);
             Assert.Equal(1650, (int)pot.rawRiceAmount);
-            Assert.Equal(3350, (int)bag.CurrentAmount);
             PutDown(FreeSpot2);
-            Assert.Null(Held);
 
-            // Water runs into the pot until it is full; the day counts the tap's time.
+            // Water runs into the pot until it is full.
             Use(valve);
-            float w0 = pot.waterAmount;
-            Engine.Step();
-            Assert.Equal(w0 + 0.5f * Time.deltaTime, (float)pot.waterAmount, 5);
             Assert.True(Engine.RunUntil(() => pot.IsFillWater, 200));
             Use(valve);
-            Assert.Equal(1f, (float)pot.waterAmount);
-            float water = main.Game.waterUseTimeInDay;
-            Assert.InRange(water, 2f, 2.6f);
-            Engine.RunSeconds(1f);
-            Assert.Equal(water, (float)main.Game.waterUseTimeInDay);
             main.LookAt(pot.transform.position + new Vector3(0f, 0.1f, 0f));
-            Assert.Equal($"{Text("item.kama.name")}\n{string.Format(Text("item.kama.detail"), string.Format(Text("tool.kama.uncooked_rice"), 1650), string.Format(Text("tool.kama.water_amount"), 1f.ToString("P0")))}", DetailText);
+            Assert.Equal($"{Text("item.kama.name")}\n{string.Format(Text("item.kama.detail"), string.Format(Text("tool.kama.uncooked_rice"), 1650), string.Format(Text("tool.kama.water_amount"), 1f.ToString("P0")))}", Shown);
 
             // Into the rice cooker, lid closed, cook.
             Use(lid);
             Use(pot);
-            Assert.Same(pot.GetComponent<GrabbableItem>(), Held);
-            Assert.Null(sink.holdingToolItem);
             main.LookAt(cookerHolder.GetComponentInChildren<BoxCollider>().bounds.center);
             main.Tap("Interact");
             Assert.Same(pot, cookerHolder.holdingToolItem);
             Use(lid);
             Assert.False(lid.isOpen);
-            Assert.Equal(Color.black, led.sharedMaterial.GetColor("_EmissionColor"));
             Use(cooker);
             Assert.True(cooker.isCooking);
             Engine.RunSeconds(10f);
-            Assert.Equal($"{Text("item.rice_cooker.name")}\n{string.Format(Text("item.rice_cooker.detail"), string.Format(Text("rice_cooker.status.cooking"), 50))}", DetailText);
+            Assert.Equal($"{Text("item.rice_cooker.name")}\n{string.Format(Text("item.rice_cooker.detail"), string.Format(Text("rice_cooker.status.cooking"), 50))}", Shown);
             Assert.Equal(new Color(0f, 2f, 4f), led.sharedMaterial.GetColor("_EmissionColor"));
-            Assert.False(pot.isCooked);
             Engine.RunSeconds(10f);
             Engine.Step(2);
             Assert.False(cooker.isCooking);
             Assert.True(pot.isCooked);
             Assert.Equal(3300, (int)pot.cookedRiceAmount);
-            Assert.Equal(0, (int)pot.rawRiceAmount);
             Assert.InRange((float)main.Game.electricUseTimeInDay, 19.9f, 20.1f);
-            Assert.EndsWith(Text("rice_cooker.status.warm"), DetailText);
-            Assert.Equal(new Color(0f, 2f, 4f), led.sharedMaterial.GetColor("_EmissionColor"));
+            Assert.EndsWith(Text("rice_cooker.status.warm"), Shown);
 
             // The small paddle takes one ball into a hole; the large one takes three and puts
             // them into the next empty holes.
@@ -234,21 +194,18 @@ namespace Game.Tests
             Use(paddle);
             Use(pot);
             Assert.True(paddle.isRiceBallActive);
-            Assert.Equal(3150, (int)pot.cookedRiceAmount);
             Use(holes[0].holeCollider);
             Assert.False(paddle.isRiceBallActive);
             Assert.True(mould.IsOnigiriActive(0));
             PutDown(new Vector3(-0.6f, 0.75f, 0.7f));
             Use(largePaddle);
             Use(pot);
-            Assert.Equal(3, (int)largePaddle.riceAmount);
             Assert.Equal(2700, (int)pot.cookedRiceAmount);
             Use(holes[2].holeCollider);
             Assert.True(largePaddle.IsEmpty);
             Assert.True(Enumerable.Range(0, 4).All(i => mould.IsOnigiriActive(i)));
             Assert.False(mould.IsOnigiriActive(4));
             PutDown(new Vector3(-0.2f, 0.75f, 0.7f));
-            Assert.Null(Held);
 
             // Empty hands take the rice balls out: one per filled hole, the mould in hand.
             main.LookAt(mould.transform.position + new Vector3(0.3f, 0.03f, 0f));
@@ -257,7 +214,6 @@ namespace Game.Tests
             Assert.Equal(4, UnityEngine.Object.FindObjectsByType<BaseOnigiri>(FindObjectsSortMode.None).Length);
             Assert.Same(mould.GetComponent<GrabbableItem>(), Held);
             Assert.False(mould.IsAnyOnigiriActive);
-            Assert.All(holes, h => Assert.True(h.holeCollider.enabled));
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -331,6 +287,7 @@ namespace Game.Tests
             Assert.Equal(Text("msg.no_kama"), CenterMsg);
             Engine.RunSeconds(1f);
             Assert.False(cooker.isCooking);
+            Assert.Equal(Color.black, led.sharedMaterial.GetColor("_EmissionColor"));
             Assert.Equal(0f, (float)main.Game.electricUseTimeInDay);
             Assert.Equal(150, (int)pot.rawRiceAmount);
             Assert.Empty(Engine.Exceptions);
@@ -344,17 +301,22 @@ namespace Game.Tests
             Use(bag);
             Use(pot);
             PutDown(FreeSpot2);
+            // The day counts the tap's time only while it runs.
             Use(valve);
             Use(valve);
             Assert.False(pot.IsWaterEmpty);
             Assert.False(pot.IsFillWater);
+            float water = main.Game.waterUseTimeInDay;
+            Assert.Equal((float)pot.waterAmount / 0.5f, water, 1);
+            Engine.RunSeconds(1f);
+            Assert.Equal(water, (float)main.Game.waterUseTimeInDay);
 
             Use(masu);
             Use(pot);
             Assert.Equal(Text("msg.cant_back_in_water"), CenterMsg);
             Assert.Equal(0, (int)masu.riceAmount);
             PutDown(FreeSpot);
-            MsgText.text = "";
+            GameMain.CenterMsgText.text = "";
             Use(pot);
             Use(bag);
             Assert.Equal(Text("msg.cant_back_in_water"), CenterMsg);

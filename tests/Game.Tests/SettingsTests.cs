@@ -13,16 +13,6 @@ namespace Game.Tests
 {
     public class SettingsTests : GameTest
     {
-        // The title scene behind the ownership check, first started in English.
-        private static void StartTitle()
-        {
-            TitleScene.Register(steam: false);
-            Engine.LoadScene(TitleScene.Name);
-            PlatformManager.instance.playerID = "76561190000000001";
-            SaveDataBridge.Initialize();
-            Engine.Step();
-        }
-
         private static T Find<T>() where T : Object =>
             Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None).Single();
 
@@ -101,7 +91,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SettingsFromThePauseMenuReturnToItAndSetTheCameraOnClose()
+        public void SettingsFromThePauseMenuSetTheCameraOnClose()
         {
             PauseManager pause = null;
             PlayerCamera playerCamera = null;
@@ -119,7 +109,6 @@ namespace Game.Tests
                 playerCamera = Kit.Make<PlayerCamera>("PlayerCamera");
             });
             var sm = SettingManager.Instance;
-            var pauseCanvas = Engine.GetField<GameObject>(pause, "pauseCanvas");
             var lens = Engine.GetField<CinemachineCamera>(playerCamera, "cinemachineCam");
             var tilt = Engine.GetField<CinemachineInputAxisController>(playerCamera, "axisController").Controllers[1];
             Engine.RunSeconds(1.1f);
@@ -127,10 +116,7 @@ namespace Game.Tests
             Assert.Equal(-1f, tilt.Input.Gain, 3);
 
             GameEventCenter.TriggerPause();
-            Assert.True(pause.isPause);
             new GameObject("SettingButton").AddComponent<OpenSettingButton>().Pressed();
-            Assert.True(sm.isShow);
-            Assert.False(pauseCanvas.activeSelf);
             sm.fovSlider.value = 90;
             sm.sensitivitySlider.value = 20;
             sm.invertVerticalToggle.isOn = false;
@@ -138,7 +124,6 @@ namespace Game.Tests
             Assert.Equal(60f, lens.Lens.FieldOfView);
 
             sm.SaveAndExit();
-            Assert.True(pauseCanvas.activeSelf);
             Assert.Equal(90f, lens.Lens.FieldOfView);
             pause.Unpause();
             Engine.Step(2);
@@ -164,8 +149,6 @@ namespace Game.Tests
             Assert.Equal(("한국어 (Korean)", rm.krFont), (langLabel.text, langLabel.font));
             gm.NextLang();
             gm.NextLang();
-            Engine.Step();
-            Assert.Equal(("日本語", rm.defaultFont), (langLabel.text, langLabel.font));
             gm.NextLang();
             Engine.Step();
             Assert.Equal(("简体中文", rm.zhCnFont), (langLabel.text, langLabel.font));

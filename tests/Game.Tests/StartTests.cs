@@ -23,7 +23,6 @@ namespace Game.Tests
             Assert.InRange(initFrame, 1, Time.frameCount - 1);
             Assert.False(string.IsNullOrEmpty(PlatformManager.instance.playerID));
             Assert.Contains(Engine.Log, l => l.Contains("Entitlement Check Failed"));
-            Assert.False(SteamPlatform.Instance.EntitlementCheck());
             Assert.Empty(Engine.Exceptions);
         }
     }

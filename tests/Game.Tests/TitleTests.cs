@@ -11,18 +11,6 @@ namespace Game.Tests
 {
     public class TitleTests : GameTest
     {
-        // The title scene with the player's ID set and the save data initialised, and a small
-        // GameMain to switch to.
-        private static void StartTitle(string playerId = "76561190000000001")
-        {
-            TitleScene.Register(steam: false);
-            Engine.RegisterScene("GameMain", () => new GameObject("GameMainRoot"));
-            Engine.LoadScene(TitleScene.Name);
-            PlatformManager.instance.playerID = playerId;
-            SaveDataBridge.Initialize();
-            Engine.Step();
-        }
-
         private static SaveSlotUiItem[] Slots() => Engine.GetField<SaveSlotUiItem[]>(SaveDataUi.Instance, "saveSlotItems");
 
         private static string Text(object owner, string field) => Engine.GetField<TextMeshProUGUI>(owner, field).text;
