@@ -115,14 +115,10 @@ namespace Game.Tests
             });
         }
 
-        // Points at the target and presses Interact once.
-        void GrabAll(GameObject target)
-        {
-            Look(target);
-            main.Tap("GrabAll");
-        }
+        // Points at the stack and takes it whole.
+        void GrabAll(GameObject target) => Use(target, "GrabAll");
 
-        // Puts what is held down where it is told, or on a free spot at the right end of the table.
+        // Puts what is held down on a free spot at the right end of the table.
         void PutDown() => PutDown(new Vector3(1.25f - 0.25f * freeSlot++, 0.8f, 1f));
 
         static int Amount(GameObject go) => go.GetComponent<IStackableItem>().CurrentAmount;
