@@ -23,10 +23,7 @@ public static class Kit
     // A selectable menu button that changes its text colour when selected.
     public static ChangeSelect Button(string name, Transform parent = null)
     {
-        var go = new GameObject(name);
-        if (parent != null) go.transform.SetParent(parent, false);
-        go.AddComponent<Selectable>();
-        var cs = go.AddComponent<ChangeSelect>();
+        var cs = Make<Selectable>(name, parent).gameObject.AddComponent<ChangeSelect>();
         Engine.FillReferences(cs);
         return cs;
     }

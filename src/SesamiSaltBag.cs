@@ -59,9 +59,11 @@ public class SesamiSaltBag : StackableItemBase<SesamiSaltBag>
     {
         // The base takes a held bag as one more unit and destroys it, so it only gets the empty
         // hand.
-        if (playerGrabbedItem == null) base.Interact(playerGrabbedItem);
-
-        if (playerGrabbedItem == null) return;
+        if (playerGrabbedItem == null)
+        {
+            base.Interact(playerGrabbedItem);
+            return;
+        }
 
         if (playerGrabbedItem.TryGetComponent(out SesamiSaltBag playerBag))
         {
