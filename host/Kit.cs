@@ -49,6 +49,17 @@ public static class Kit
         return rm;
     }
 
+    // The managers each scene holds: sound, the event system, dialogs, the scene loader and the
+    // mouse pointer.
+    public static void SceneManagers()
+    {
+        Sound();
+        EventSystemObject();
+        Dialogs();
+        Loader();
+        Make<MousePointerManager>("MousePointerManager");
+    }
+
     public static SoundManager Sound(Transform parent = null) => Make<SoundManager>("SoundManager", parent);
 
     // DialogManager with its yes/no and message dialogs, centre message and log template.

@@ -17,11 +17,7 @@ public static class TitleScene
     public static void Build(bool steam = true)
     {
         Persistent(steam);
-        Kit.Sound();
-        Kit.EventSystemObject();
-        Kit.Dialogs();
-        Kit.Loader();
-        Kit.Make<MousePointerManager>("MousePointerManager");
+        Kit.SceneManagers();
         Difficulty();
         Settings();
         // The global volume whose exposure follows the brightness setting.

@@ -3,16 +3,14 @@
 // chime, one register lane with its screen and bag drop, the kitchen monitor, the order manager
 // with the menu from Resources, and the bonus manager with a lucky cat.
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.AI;
 using Xunit;
 
 namespace Game.Tests
 {
-    public class CustomerTests : GameTest
+    public class CustomerTests : GameMainTest
     {
-        GameMain main;
         ShopShutter shutter;
         RegisterLane lane;
         RegisterUi register;
@@ -48,9 +46,9 @@ namespace Game.Tests
                 // Customers come in at x 4, pass the search area and the door, and leave at x -4.
                 var spawner = Kit.Make<CustomerSpawner>("CustomerSpawner");
                 Engine.SetField(spawner, "customerPfs", new[] { Resources.Load<GameObject>("Prefabs/Customers/Customer") });
-                Engine.SetField(spawner, "spawnPosTf", new[] { Point("Spawn", 4f, 8f) });
-                Engine.SetField(spawner, "leavePosTf", new[] { Point("Leave", -4f, 8f) });
-                var area = Point("RegisterSearchArea", 2f, 8f).gameObject;
+                Engine.SetField(spawner, "spawnPosTf", new[] { Point("Spawn", new Vector3(4f, 0f, 8f)) });
+                Engine.SetField(spawner, "leavePosTf", new[] { Point("Leave", new Vector3(-4f, 0f, 8f)) });
+                var area = Point("RegisterSearchArea", new Vector3(2f, 0f, 8f)).gameObject;
                 area.tag = "RegisterSearchArea";
                 Trigger(area);
                 var door = Kit.Make<EnterShopSound>("Door");
@@ -84,13 +82,6 @@ namespace Game.Tests
             });
         }
 
-        static Transform Point(string name, float x, float z)
-        {
-            var tf = new GameObject(name).transform;
-            tf.position = new Vector3(x, 0f, z);
-            return tf;
-        }
-
         static BoxCollider Trigger(GameObject go)
         {
             var box = go.AddComponent<BoxCollider>();
@@ -100,17 +91,10 @@ namespace Game.Tests
             return box;
         }
 
-        static string Text(object owner, string field) => ((TextMeshProUGUI)Engine.GetField(owner, field)).text;
+        // The customer the lane serves.
+        CustomerController Customer => Engine.GetField<CustomerController>(lane, "currentUser");
 
-        static string CenterMsg() => GameMain.CenterMsgText.text;
-
-        static CustomerController[] Customers() => Object.FindObjectsByType<CustomerController>(FindObjectsSortMode.None);
-
-        void PressShutter()
-        {
-            main.LookAt(shutter);
-            main.Tap("Interact");
-        }
+        void PressShutter() => Use(shutter);
 
         // Opens the shop and waits for the first customer to hand over an order.
         void WaitForOrder()
@@ -119,20 +103,13 @@ namespace Game.Tests
             Assert.True(Engine.RunUntil(() => lane.CurrentStatus == LaneStatus.PendingConfirmation, 900));
         }
 
-        void Accept()
-        {
-            main.LookAt(register);
-            main.Tap("Interact");
-        }
+        void Accept() => Use(register);
 
         // A paper bag on the counter with one pack per menu item placed in it, then grabbed and
         // handed over at the bag drop.
         PaperBag HandOverBag(params OrderMenuItem[] items)
         {
-            var bagObj = GameMain.Item("PaperBag", new Vector3(-0.35f, 0.8f, 1.2f), typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject), typeof(ToolNormalItem), typeof(PaperBag));
-            var tool = Resources.Load<ToolData>("Tool_PaperBag");
-            bagObj.GetComponent<SavableObject>().toolData = tool;
-            Engine.SetField(bagObj.GetComponent<ToolNormalItem>(), "toolData", tool);
+            var bagObj = GameMain.Named(GameMain.Item("PaperBag", new Vector3(-0.35f, 0.8f, 1.2f), typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject), typeof(ToolNormalItem), typeof(PaperBag)), "PaperBag", "paper_bag");
             Engine.Step(2);
             var bag = bagObj.GetComponent<PaperBag>();
             foreach (var item in items)
@@ -142,9 +119,8 @@ namespace Game.Tests
                 Engine.Step();
                 bag.PutItemInBag(pack.GetComponent<GrabbableItem>());
             }
-            main.LookAt(bag);
-            main.Tap("Interact");
-            Assert.Same(bag.GetComponent<GrabbableItem>(), main.Grabber.grabbedItem);
+            Use(bag);
+            Assert.Same(bag.GetComponent<GrabbableItem>(), Held);
             main.LookAt(submitPos);
             main.Tap("Interact");
             return bag;
@@ -159,7 +135,7 @@ namespace Game.Tests
             Assert.Equal("tool.shutter_close", shutter.GetComponent<ItemStatus>().InteractKey);
             Assert.Single(chime.playedClips);
             Assert.Equal(1, (int)main.Game.totalCustomer);
-            var customer = (CustomerController)Engine.GetField(lane, "currentUser");
+            var customer = Customer;
 
             // The player reads the order off the register's screen.
             string shown = Text(Assert.Single(register.GetComponentsInChildren<OrderItemUi>()), "itemNameText");
@@ -203,25 +179,25 @@ namespace Game.Tests
             Engine.RunSeconds(2f);
             Assert.Equal("09:03", DayTimeManager.Instance.CurrentTimeString);
             Assert.True(Engine.RunUntil(() => lane.CurrentStatus == LaneStatus.PendingConfirmation, 900));
-            var customer = (CustomerController)Engine.GetField(lane, "currentUser");
+            var customer = Customer;
 
             // Another customer finds no free lane and walks out.
             CustomerController passer = null;
-            Assert.True(Engine.RunUntil(() => (passer = Customers().FirstOrDefault(c => c != customer && c.CurrentState == CustomerState.Leaving)) != null, 900));
+            Assert.True(Engine.RunUntil(() => (passer = All<CustomerController>().FirstOrDefault(c => c != customer && c.CurrentState == CustomerState.Leaving)) != null, 900));
             Assert.True(Engine.RunUntil(() => passer == null, 600));
             Assert.Equal(1, (int)main.Game.totalCustomer);
 
             Engine.RunUntil(() => shutter.IsEnable);
             PressShutter();
             Assert.True(main.Game.isShopOpen);
-            Assert.Equal("You can't close the shop while customers are still here.", CenterMsg());
+            Assert.Equal("You can't close the shop while customers are still here.", CenterMsg);
 
             Accept();
             var ordered = lane.CurrentOrder.requestedOrderItems[0];
             int cash = SaveDataBridge.CurrentCash;
             var bag = HandOverBag(Resources.LoadAll<OrderMenuItem>("OrderMenu").First(i => i != ordered));
             Engine.Step();
-            Assert.Equal("This doesn't match the order.", CenterMsg());
+            Assert.Equal("This doesn't match the order.", CenterMsg);
             Assert.Equal("-0.05", Text(StatusUi.Instance, "ratingPopupText"));
             Assert.Equal(1.95f, SaveDataBridge.CurrentRating, 3);
             Assert.Equal(cash, (int)SaveDataBridge.CurrentCash);
@@ -229,9 +205,8 @@ namespace Game.Tests
             Assert.Equal(CustomerState.Leaving, customer.CurrentState);
             Assert.False(bag.isLocked);
 
-            main.LookAt(bag);
-            main.Tap("Interact");
-            Assert.Same(bag.GetComponent<GrabbableItem>(), main.Grabber.grabbedItem);
+            Use(bag);
+            Assert.Same(bag.GetComponent<GrabbableItem>(), Held);
             Assert.Null(submitPos.submittedPaperBag);
 
             Assert.True(Engine.RunUntil(() => customer == null, 600));
@@ -254,9 +229,8 @@ namespace Game.Tests
 
             // Refused with the cancel key at the register.
             WaitForOrder();
-            var customer = (CustomerController)Engine.GetField(lane, "currentUser");
-            main.LookAt(register);
-            main.Tap("CancelAction");
+            var customer = Customer;
+            Use(register, "CancelAction");
             Assert.Equal(CustomerState.Leaving, customer.CurrentState);
             Assert.Equal("-0.05", Text(StatusUi.Instance, "ratingPopupText"));
             Assert.False(orderDisplay.activeSelf);
@@ -265,14 +239,14 @@ namespace Game.Tests
 
             // Left unconfirmed past the confirmation limit.
             Assert.True(Engine.RunUntil(() => lane.CurrentStatus == LaneStatus.PendingConfirmation, 900));
-            customer = (CustomerController)Engine.GetField(lane, "currentUser");
+            customer = Customer;
             Engine.RunSeconds(2.1f);
             Assert.Equal(CustomerState.Leaving, customer.CurrentState);
             Assert.False(orderDisplay.activeSelf);
 
             // Accepted but not served within the order's limit.
             Assert.True(Engine.RunUntil(() => lane.CurrentStatus == LaneStatus.PendingConfirmation, 900));
-            customer = (CustomerController)Engine.GetField(lane, "currentUser");
+            customer = Customer;
             Accept();
             Assert.Equal("00:01", Text(monitor.GetComponentInChildren<KitchenMonitorLaneUi>(), "timeRemainText"));
             Engine.RunSeconds(2f);

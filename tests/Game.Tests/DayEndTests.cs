@@ -18,22 +18,20 @@ namespace Game.Tests
         TextMeshProUGUI[] lines;
         CanvasGroup fade;
 
-        static T Load<T>(string path) where T : Object => Resources.Load<T>(path);
-        string Line(string field) => Engine.GetField<TextMeshProUGUI>(report, field).text;
-        static OrderMenuItem Menu(string name) => Load<OrderMenuItem>("OrderMenu/" + name);
+        string Line(string field) => Text(report, field);
+        static OrderMenuItem Menu(string name) => Resources.Load<OrderMenuItem>("OrderMenu/" + name);
 
         [Fact]
         public void TheClockRunsOutTheShopClosesAndTheBicycleEndsTheDayIntoTheNextOne()
         {
             StartGame();
             var clock = DayTimeManager.Instance;
-            var lamp = Object.FindObjectsByType<LightChangeByTime>(FindObjectsSortMode.None)[0];
-            var probe = Object.FindObjectsByType<ReflectionProbe>(FindObjectsSortMode.None)[0];
-            var bag = Object.Instantiate(Load<GameObject>("Prefabs/Tools/RiceBag"), new Vector3(1.5f, 0f, -1f), Quaternion.Euler(0f, 90f, 0f)).GetComponent<SavableObject>();
+            var lamp = All<LightChangeByTime>()[0];
+            var probe = All<ReflectionProbe>()[0];
+            var bag = Object.Instantiate(Resources.Load<GameObject>("Prefabs/Tools/RiceBag"), new Vector3(1.5f, 0f, -1f), Quaternion.Euler(0f, 90f, 0f)).GetComponent<SavableObject>();
             bag.Amount = 3000;
 
-            main.LookAt(shutter);
-            main.Tap("Interact");
+            Use(shutter);
             Assert.True(main.Game.IsShopOpenAndOpenTime);
             // The day's customers, as the registers count them.
             var game = main.Game;
@@ -65,8 +63,7 @@ namespace Game.Tests
             Assert.Equal("Closing", bgm.CurrentPlaylist.playlistId);
             Assert.Equal("Closing01", Engine.GetField<AudioSource>(bgm, "audioSource").clip.name);
 
-            main.LookAt(shutter);
-            main.Tap("Interact");
+            Use(shutter);
             Assert.False(game.isShopOpen);
             main.LookAt(bicycle);
             main.Hold("Interact", 0.8f);
@@ -92,7 +89,7 @@ namespace Game.Tests
             Assert.Equal(100000 + 3000 - 1213, (int)SaveDataBridge.CurrentCash);
             Assert.Equal("09:00", DayTimeManager.Instance.CurrentTimeString);
             Assert.Equal("Default", bgm.CurrentPlaylist.playlistId);
-            var restored = Assert.Single(Object.FindObjectsByType<SavableObject>(FindObjectsSortMode.None));
+            var restored = Assert.Single(All<SavableObject>());
             Assert.Equal(new Vector3(1.5f, 0f, -1f), restored.transform.position);
             Assert.Equal(3000, (int)restored.Amount);
             Assert.Empty(Engine.Exceptions);
@@ -113,23 +110,19 @@ namespace Game.Tests
             }
             var onigiri = GameMain.Item("Onigiri", new Vector3(0f, 0f, 1.2f), typeof(ItemStatus), typeof(GrabbableItem));
             onigiri.GetComponent<ItemStatus>().NameKey = "item.onigiri.name";
-            main.LookAt(onigiri.transform.position);
-            main.Tap("Interact");
-            Assert.NotNull(main.Grabber.grabbedItem);
+            Use(onigiri);
+            Assert.NotNull(Held);
             Refused("You can't end the day while holding Rice ball. Put it down first.");
-            main.LookAt(new Vector3(0.3f, 0f, 1.5f));
-            main.Tap("Interact");
-            Assert.Null(main.Grabber.grabbedItem);
+            PutDown(new Vector3(0.3f, 0f, 1.5f));
+            Assert.Null(Held);
 
-            main.LookAt(shutter);
-            main.Tap("Interact");
+            Use(shutter);
             Refused("Close the shop before ending the day.");
             Engine.RunSeconds(4f);
-            main.LookAt(shutter);
-            main.Tap("Interact");
+            Use(shutter);
             Assert.False(main.Game.isShopOpen);
 
-            delivery.AddDeliveryItem(Load<StoreItemData>("StoreItems/Rice"));
+            delivery.AddDeliveryItem(Resources.Load<StoreItemData>("StoreItems/Rice"));
             delivery.StartDelivery();
             Refused("You can't end the day while a delivery is on its way.");
             Assert.True(Engine.RunUntil(() => !delivery.isDeliveryActive, 60 * 30));
@@ -143,8 +136,8 @@ namespace Game.Tests
             StartGame();
             var game = main.Game;
             var finance = FinanceManager.Instance;
-            finance.TakeOutLoan(Load<LoanPlan>("Loans/Loan1M_30d"));
-            finance.TakeOutLoan(Load<LoanPlan>("Loans/Loan5M_180d"));
+            finance.TakeOutLoan(Resources.Load<LoanPlan>("Loans/Loan1M_30d"));
+            finance.TakeOutLoan(Resources.Load<LoanPlan>("Loans/Loan5M_180d"));
             // The short loan is on its last day.
             SaveDataBridge.ActiveLoans[0].remainingDays = 1;
             // Supplies bought, and exp from the day's orders: 175 reaches level 2.
@@ -164,8 +157,8 @@ namespace Game.Tests
             int cash = 100000 + 6000000 - 5600 - 1200 - 63167;
             Assert.Equal(cash, (int)SaveDataBridge.CurrentCash);
             Assert.Empty(OrderRows());
-            var unlocked = Object.FindObjectsByType<UnlockUiItem>(FindObjectsSortMode.None).Where(u => u.gameObject.activeSelf)
-                .Select(u => Engine.GetField<TextMeshProUGUI>(u, "itemNameText").text);
+            var unlocked = All<UnlockUiItem>().Where(u => u.gameObject.activeSelf)
+                .Select(u => Text(u, "itemNameText"));
             Assert.Equal(new[] { "Charcoal", "Frozen salmon fillets", "Green tea (case)", "Simmered kelp" }, unlocked.OrderBy(n => n));
 
             // The next day's level gauge shows a half of level 2 (100 to 250 exp).
@@ -175,13 +168,13 @@ namespace Game.Tests
             Assert.Equal(cash, (int)SaveDataBridge.CurrentCash);
             Assert.Single(SaveDataBridge.ActiveLoans);
             var status = StatusUi.Instance;
-            Assert.Equal("Lv.2", Engine.GetField<TextMeshProUGUI>(status, "shopLvText").text);
+            Assert.Equal("Lv.2", Text(status, "shopLvText"));
             Assert.Equal(0.5f, Engine.GetField<UnityEngine.UI.Image>(status, "shopExpGauge").fillAmount, 3);
             Assert.Empty(Engine.Exceptions);
         }
 
-        string[] OrderRows() => Object.FindObjectsByType<OrderStatsUiItem>(FindObjectsSortMode.None).Where(r => r.gameObject.activeSelf)
-            .Select(r => Engine.GetField<TextMeshProUGUI>(r, "itemNameText").text + ": " + Engine.GetField<TextMeshProUGUI>(r, "orderCountText").text).ToArray();
+        string[] OrderRows() => All<OrderStatsUiItem>().Where(r => r.gameObject.activeSelf)
+            .Select(r => Text(r, "itemNameText") + ": " + Text(r, "orderCountText")).ToArray();
 
         // The game scene's day-end corner, registered as "GameMain" so the report's reload builds it
         // again: the clock with a lamp and a reflection probe, the music, a small PC for its music
@@ -190,22 +183,22 @@ namespace Game.Tests
         void StartGame()
         {
             // The data names the prefab, so the prefab is there before the data loads.
-            Engine.Prefab("Prefabs/Tools/RiceBag", root => root.AddComponent<SavableObject>()).GetComponent<SavableObject>().toolData = Load<ToolData>("Tool_RiceBag");
+            Engine.Prefab("Prefabs/Tools/RiceBag", root => root.AddComponent<SavableObject>()).GetComponent<SavableObject>().toolData = Resources.Load<ToolData>("Tool_RiceBag");
             main = GameMain.Start(() =>
             {
                 Kit.Make<DayTimeManager>("DayTimeManager");
                 Kit.Make<LightChangeByTime>("Lamp");
                 Kit.Make<ReflectionProbe>("Probe").gameObject.AddComponent<ReflectionProbeIntensityFadeByTime>();
                 bgm = Kit.Make<BgmManager>("BgmManager");
-                Engine.SetField(bgm, "closingMusicPlaylist", Load<MusicPlaylistData>("Playlists/Closing"));
-                Engine.SetField(bgm, "allPlayLists", new[] { "None", "Default", "Relax" }.Select(n => Load<MusicPlaylistData>("Playlists/" + n)).ToList());
+                Engine.SetField(bgm, "closingMusicPlaylist", Resources.Load<MusicPlaylistData>("Playlists/Closing"));
+                Engine.SetField(bgm, "allPlayLists", new[] { "None", "Default", "Relax" }.Select(n => Resources.Load<MusicPlaylistData>("Playlists/" + n)).ToList());
                 Kit.Make<CustomerOrderManager>("CustomerOrderManager");
                 Kit.Make<FinanceManager>("FinanceManager");
 
                 var pc = Kit.Make<PcMonitorUi>("PcMonitorUi");
                 var canvas = Kit.Panel("PcCanvas", pc.transform);
                 Engine.SetField(pc, "canvasRoot", canvas);
-                Engine.SetField(pc, "inputActions", Object.FindObjectsByType<UnityEngine.InputSystem.PlayerInput>(FindObjectsSortMode.None)[0].actions);
+                Engine.SetField(pc, "inputActions", All<UnityEngine.InputSystem.PlayerInput>()[0].actions);
                 pc.marketPage = Kit.Make<MarketPage>("MarketPage", canvas.transform);
                 pc.bgmControlPage = Kit.Make<BgmControlPage>("BgmControlPage", canvas.transform);
                 pc.marketPage.gameObject.SetActive(false);
@@ -234,11 +227,11 @@ namespace Game.Tests
                 Engine.SetField(Kit.Make<ScreenFade>("ScreenFade"), "canvasAlpha", alpha);
 
                 var tutorial = Kit.Make<TutorialManager>("TutorialManager");
-                Engine.SetField(tutorial, "initialTutorialSequence", Load<TutorialSequence>("Tutorial/FirstDay"));
-                Engine.SetField(tutorial, "endOfDayTutorialSequence", Load<TutorialSequence>("Tutorial/EndOfDay0"));
+                Engine.SetField(tutorial, "initialTutorialSequence", Resources.Load<TutorialSequence>("Tutorial/FirstDay"));
+                Engine.SetField(tutorial, "endOfDayTutorialSequence", Resources.Load<TutorialSequence>("Tutorial/EndOfDay0"));
             }, "GameMain");
             // The shop music chosen on the PC's music page.
-            bgm.ChangePlaylist(Load<MusicPlaylistData>("Playlists/Default"));
+            bgm.ChangePlaylist(Resources.Load<MusicPlaylistData>("Playlists/Default"));
         }
     }
 }

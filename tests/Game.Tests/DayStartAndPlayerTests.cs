@@ -8,14 +8,8 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-    public class DayStartAndPlayerTests : GameTest
+    public class DayStartAndPlayerTests : GameMainTest
     {
-        // A new start of the program on the same data folder.
-        class Relaunch : GameTest
-        {
-        }
-
-        GameMain main;
         ToolKama pot;
         ToolHolder holder;
         TutorialManager tutorial;
@@ -23,8 +17,6 @@ namespace Game.Tests
         AudioSource music;
 
         static readonly Vector3 Free = new Vector3(0.5f, 0.05f, 1.5f);
-
-        static T[] All<T>() where T : Object => Object.FindObjectsByType<T>(FindObjectsSortMode.None);
 
         static GameObject Spawn(string path, Vector3 pos, float yaw = 0f) => Object.Instantiate(Engine.GetPrefab(path), pos, Quaternion.Euler(0f, yaw, 0f));
 
@@ -41,10 +33,7 @@ namespace Game.Tests
             Engine.SetField(box.GetComponent<DeliveryBox>(), "storeItemData", Resources.Load<StoreItemData>("StoreItems/Rice"));
             foreach (var (name, type) in new[] { ("Ajifry", typeof(AjifryFrozenStack)), ("Ebiten", typeof(EbitenFrozenStack)) })
             {
-                var frozen = GameMain.Named(GameMain.Prefab($"Prefabs/Tools/{name}FrozenStack", stack.Append(type).ToArray()), name + "FrozenStack", "ajifry_frozen_stack");
-                frozen.GetComponent<GrabbableItem>().enableGrab = false;
-                frozen.GetComponent<GrabbableItem>().enableGrabAll = true;
-                Engine.SetField(frozen.GetComponent(type), "spawnItemPrefab", single);
+                var frozen = GameMain.Stack(GameMain.Named(GameMain.Prefab($"Prefabs/Tools/{name}FrozenStack", stack.Append(type).ToArray()), name + "FrozenStack", "ajifry_frozen_stack"), single);
                 if (name == "Ajifry") Engine.SetField(frozen.GetComponent<SavableObject>(), "replaceItemPfIfNotFreeze", thawed);
             }
         }
@@ -77,12 +66,6 @@ namespace Game.Tests
             });
         }
 
-        void Restart()
-        {
-            new Relaunch();
-            Application.persistentDataPath = DataPath;
-        }
-
         [Fact]
         public void ADayBeginsWithTheSavedObjectsRestoredAndTheGameStarted()
         {
@@ -92,20 +75,15 @@ namespace Game.Tests
             Assert.Equal(0, Engine.GetField(tutorial, "currentGroupIndex"));
             var box = Spawn("Prefabs/Delivery/Rice", new Vector3(-0.6f, 0.05f, 0.8f)).GetComponent<DeliveryBox>();
             var bag = Spawn("Prefabs/Tools/RiceBag", new Vector3(0.4f, 0.05f, 1.6f), 90f).GetComponent<RiceBag>();
-            main.LookAt(box);
-            main.Tap("SubInteract");
-            main.LookAt(bag);
-            main.Tap("SubInteract");
+            Use(box, "SubInteract");
+            Use(bag, "SubInteract");
             bag.AddAmount(-1200);
-            main.LookAt(pot);
-            main.Tap("Interact");
+            Use(pot);
             // The pot cannot go on the floor: no guide there, Interact keeps it in hand.
-            main.LookAt(Free);
-            main.Tap("Interact");
+            PutDown(Free);
             Assert.True(pot.IsGrabbed);
             Assert.False(((GameObject)Engine.GetField(main.Grabber, "releaseGuideObj")).activeSelf);
-            main.LookAt(holder.HoldPosTf.position);
-            main.Tap("Interact");
+            PutDown(holder.HoldPosTf.position);
             Assert.Equal(pot, holder.holdingToolItem);
             SaveDataBridge.CurrentDays = 1;
             SaveDataBridge.CurrentExp = 300;
@@ -113,7 +91,7 @@ namespace Game.Tests
             SaveDataBridge.SaveGame();
 
             // Day 1, a new start: the save is read and the objects come back as they were.
-            Restart();
+            ResetSession();
             Day();
             Assert.True(main.Game.isGameActive);
             Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
@@ -154,7 +132,7 @@ namespace Game.Tests
             Engine.Step(2);
             SaveDataBridge.SaveGame();
 
-            Restart();
+            ResetSession();
             Day(Freezer);
             var kept = Assert.Single(All<AjifryFrozenStack>());
             Assert.Equal(new Vector3(-0.5f, 0.1f, 0.8f), kept.transform.position);
@@ -268,9 +246,8 @@ namespace Game.Tests
         {
             Day();
             var stack = Spawn("Prefabs/Tools/AjifryFrozenStack", new Vector3(0f, 0.05f, 1f)).GetComponent<AjifryFrozenStack>();
-            main.LookAt(stack);
-            main.Tap("GrabAll");
-            Assert.Equal(stack.GetComponent<GrabbableItem>(), main.Grabber.grabbedItem);
+            Use(stack, "GrabAll");
+            Assert.Equal(stack.GetComponent<GrabbableItem>(), Held);
             Assert.True(main.Grabber.IsStackableItemGrabbed);
 
             main.LookAt(Free);
@@ -296,8 +273,7 @@ namespace Game.Tests
             var audio = (AudioSource)Engine.GetField(door, "doorAudioSource");
             var guideText = (TMPro.TextMeshProUGUI)Engine.GetField(main.Detail.GetComponent<KeyGuideUi>(), "interactGuideText");
 
-            main.LookAt(door);
-            main.Tap("Interact");
+            Use(door);
             Engine.RunSeconds(0.6f);
             Assert.True(door.isOpen);
             Assert.Equal(90f, hinge.localEulerAngles.y, 1);

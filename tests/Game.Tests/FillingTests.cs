@@ -3,7 +3,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -22,13 +21,13 @@ namespace Game.Tests
             Prefab("KonbuPiece", typeof(KonbuPiece), typeof(IngredientPiece));
             Set(Prefab("MetalTrayStack", typeof(MetalTrayStack)), "spawnItemPrefab", Pf("MetalTray"));
             Set(Prefab("NoriStack", typeof(NoriStack)), "spawnItemPrefab", Pf("NoriSheet"));
-            Set(Prefab("YakiOnigiri", typeof(GrillableItem), typeof(YakiOnigiriBase)), "orderMenuItem", Data<OrderMenuItem>("OrderMenu/YakiOnigiri"));
+            Set(Prefab("YakiOnigiri", typeof(GrillableItem), typeof(YakiOnigiriBase)), "orderMenuItem", Resources.Load<OrderMenuItem>("OrderMenu/YakiOnigiri"));
             foreach (var (tray, piece) in new[] { ("Ume", "UmePiece"), ("Konbu", "KonbuPiece"), ("Mentaiko", null) })
             {
                 var pf = Prefab("MetalTray" + tray, typeof(MetalTrayWithIngredients));
                 Set(pf, "spawnItemPrefab", piece == null ? null : Pf(piece));
                 Set(pf, "replaceItemPrefab", Pf("MetalTray"));
-                var data = Data<TrayReadyItemData>("TrayItems/" + tray);
+                var data = Resources.Load<TrayReadyItemData>("TrayItems/" + tray);
                 Set(pf, "thisTrayItemData", data);
                 if (piece != null) Set(Pf(piece), "trayReadyItemData", data);
             }
@@ -50,7 +49,7 @@ namespace Game.Tests
             var grab = root.GetComponent<GrabbableItem>();
             // Stacks and trays are taken whole with GrabAll.
             grab.enableGrabAll = root.GetComponent<IStackableItem>() != null;
-            Engine.SetField(root.GetComponent<ToolItemBase>(), "toolData", Data<ToolData>("Tool_" + tool));
+            Engine.SetField(root.GetComponent<ToolItemBase>(), "toolData", Resources.Load<ToolData>("Tool_" + tool));
             if (root.TryGetComponent<IngredientPiece>(out var piece)) piece.isStackable = grab.enableGrabAll;
             return root;
         }
@@ -59,7 +58,6 @@ namespace Game.Tests
 
         static GameObject Pf(string name) => Engine.GetPrefab("Prefabs/Tools/" + name);
 
-        static T Data<T>(string path) where T : UnityEngine.Object => Resources.Load<T>(path);
 
         // Sets a serialized field on whichever script of the object has it, as the inspector would.
         static void Set(GameObject go, string field, object value)
@@ -94,7 +92,7 @@ namespace Game.Tests
         {
             var go = Put("Onigiri", typeof(BaseOnigiri));
             foreach (var (field, tool) in new[] { ("noriSheet", "NoriSheet"), ("noriStack", "NoriStack"), ("noriBag", "NoriBag"), ("sesamiSaltBottle", "SesamiSaltBottle"), ("umePiece", "UmePiece"), ("syakePiece", "SyakeKirimi"), ("mentaikoPiece", "MentaikoFillet"), ("ebiten", "Ebiten"), ("konbuPiece", "KonbuPiece"), ("soySaucePot", "SoySaucePot"), ("umeWithTray", "MetalTrayUme"), ("syakeWithTray", "MetalTraySyake"), ("mentaikoWithTray", "MetalTrayMentaiko"), ("konbuWithTray", "MetalTrayKonbu") })
-                Set(go, field + "ToolData", Data<ToolData>("Tool_" + tool));
+                Set(go, field + "ToolData", Resources.Load<ToolData>("Tool_" + tool));
             Set(go, "yakiOnigiriPf", Pf("YakiOnigiri"));
             go.GetComponent<ItemStatus>().NameKey = "item.onigiri.name";
             return go;
@@ -129,7 +127,6 @@ namespace Game.Tests
 
         static OnigiriType? Type(GameObject ball) => ball.GetComponent<BaseOnigiri>().orderMenuItem?.onigiriType;
 
-        static T One<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsByType<T>(FindObjectsSortMode.None).Single();
 
         static void Cook(GameObject go, float rate, float time = 1f)
         {
@@ -144,7 +141,7 @@ namespace Game.Tests
             Start(() =>
             {
                 jar = Put("UmeboshiJar", typeof(IngredientPiece), typeof(UmeboshiJar));
-                Set(jar, "trayReadyItemData", Data<TrayReadyItemData>("TrayItems/Ume"));
+                Set(jar, "trayReadyItemData", Resources.Load<TrayReadyItemData>("TrayItems/Ume"));
                 Set(jar, "spawnItemPrefab", Pf("UmePiece"));
                 tray = Put("MetalTray");
                 ball = Ball();
@@ -154,7 +151,7 @@ namespace Game.Tests
             GrabAll(jar);
             Use(tray);
             Assert.False(tray);
-            var umeTray = One<MetalTrayWithIngredients>();
+            var umeTray = All<MetalTrayWithIngredients>().Single();
             Assert.Equal(20, Amount(umeTray.gameObject));
             Assert.Equal(20, Amount(jar));
             PutDown();
@@ -203,7 +200,7 @@ namespace Game.Tests
                 Assert.Same(source, Held?.gameObject);
                 Use(ball);
                 Assert.True(Shows(ball, cases[i].model), cases[i].tool);
-                var item = Data<OrderMenuItem>("OrderMenu/Onigiri" + cases[i].type);
+                var item = Resources.Load<OrderMenuItem>("OrderMenu/Onigiri" + cases[i].type);
                 Assert.Same(item, ball.GetComponent<BaseOnigiri>().orderMenuItem);
                 Assert.StartsWith(Text(item.itemNameKey), Shown);
                 if (tray) Assert.Equal(19, Amount(source));
@@ -229,7 +226,7 @@ namespace Game.Tests
                 shaker = Put("SesamiSaltBottle", typeof(ToolSesamiSalt));
                 pot = Put("SoySaucePot", typeof(SoySaucePot));
             });
-            filled.GetComponent<BaseOnigiri>().orderMenuItem = Data<OrderMenuItem>("OrderMenu/OnigiriUme");
+            filled.GetComponent<BaseOnigiri>().orderMenuItem = Resources.Load<OrderMenuItem>("OrderMenu/OnigiriUme");
             Cook(ebiten, 0.5f);
             Cook(syake, 1f);
             Cook(fillet, 1f);
@@ -408,7 +405,7 @@ namespace Game.Tests
             Use(trayA);
             Assert.False(pieceA);
             Assert.False(trayA);
-            var filled = UnityEngine.Object.FindObjectsByType<MetalTrayWithIngredients>(FindObjectsSortMode.None).Single(t => t.gameObject != konbu).gameObject;
+            var filled = All<MetalTrayWithIngredients>().Single(t => t.gameObject != konbu).gameObject;
             Assert.Equal(1, Amount(filled));
             Use(pieceB);
             Use(filled);
@@ -424,7 +421,7 @@ namespace Game.Tests
             Use(trayB);
             Assert.Null(Held);
             Assert.False(trayB);
-            Assert.Equal(2, Amount(One<MetalTrayStack>().gameObject));
+            Assert.Equal(2, Amount(All<MetalTrayStack>().Single().gameObject));
 
             Use(konbu);
             Assert.Equal(16, Amount(konbu));
@@ -484,7 +481,7 @@ namespace Game.Tests
             Use(ballB);
             Assert.False(ballB);
             Assert.Equal(3, (int)pot.GetComponent<SoySaucePot>().amount);
-            Assert.Equal(at, UnityEngine.Object.FindObjectsByType<YakiOnigiriBase>(FindObjectsSortMode.None).Single(y => y != yaki).transform.position);
+            Assert.Equal(at, All<YakiOnigiriBase>().Single(y => y != yaki).transform.position);
 
             var cook = yaki.GetComponent<CookableItem>();
             Assert.False(cook.IsCooked);

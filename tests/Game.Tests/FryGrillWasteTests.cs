@@ -3,7 +3,6 @@
 using System;
 using System.Linq;
 using CodeStage.AntiCheat.ObscuredTypes;
-using TMPro;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -80,9 +79,7 @@ namespace Game.Tests
 
                 korokkeStack = Make<KorokkeFrozenStack>(new Vector3(-0.6f, 0.8f, 1.3f), "KorokkeFrozenStack", "korokke_frozen_stack");
                 // A tap on a stack takes a piece; the whole stack comes with GrabAll.
-                korokkeStack.GetComponent<GrabbableItem>().enableGrab = false;
-                korokkeStack.GetComponent<GrabbableItem>().enableGrabAll = true;
-                Engine.SetField(korokkeStack, "spawnItemPrefab", korokkePf);
+                GameMain.Stack(korokkeStack.gameObject, korokkePf);
                 trays = new[] { Tray(new Vector3(-0.3f, 0.8f, 1.3f)), Tray(new Vector3(-1f, 0.8f, 0.9f)), Tray(new Vector3(-1f, 0.8f, 0.3f)) };
                 oilCan = Make<FryingOilCan>(new Vector3(1.2f, 0.05f, 1.3f), "FryingOilCan", "frying_oil_can");
                 Engine.SetField(oilCan, "usedOilCanToolData", Tool("UsedOilCan"));
@@ -146,7 +143,6 @@ namespace Game.Tests
             return tray;
         }
 
-        static string Detail(string item, params object[] args) => Text($"item.{item}.name") + "\n" + string.Format(Text($"item.{item}.detail"), args);
         static Vector3 Top(Component c) => c.transform.position + Vector3.up * 0.035f;
         static float Rate(CookableItem piece) => Engine.GetField<ObscuredFloat>(piece, "currentCookRate");
 
@@ -266,7 +262,7 @@ namespace Game.Tests
             TapAt(Top(trays[2]));
             Assert.Null(Held);
             Assert.False(trays[1] || trays[2]);
-            var pile = Object.FindObjectsByType<FriedFoodTrayStack>(FindObjectsSortMode.None).Single();
+            var pile = All<FriedFoodTrayStack>().Single();
             Assert.Equal(2, (int)pile.CurrentAmount);
             main.LookAt(Top(pile));
             Assert.Equal(Detail("fried_food_tray_stack", 2), Shown);

@@ -83,17 +83,13 @@ namespace Game.Tests
                 if (PlatformManager.instance == null)
                 {
                     var system = TitleScene.Persistent(false);
-                    system.playerID = "76561190000000001";
+                    system.playerID = GameTest.PlayerId;
                     var steam = new GameObject("SteamPlatform");
                     steam.SetActive(false);
                     steam.transform.SetParent(system.transform, false);
                     steam.AddComponent<SteamPlatform>();
                 }
-                Kit.Sound();
-                Kit.EventSystemObject();
-                Kit.Dialogs();
-                Kit.Loader();
-                Kit.Make<MousePointerManager>("MousePointerManager");
+                Kit.SceneManagers();
                 TitleScene.Settings();
                 Kit.Make<StatusUi>("StatusUi");
 
@@ -206,6 +202,15 @@ namespace Game.Tests
             return item;
         }
 
+        // A stack as the scenes hold one: a tap takes out the single given, GrabAll takes the whole.
+        public static GameObject Stack(GameObject item, GameObject single)
+        {
+            item.GetComponent<GrabbableItem>().enableGrab = false;
+            item.GetComponent<GrabbableItem>().enableGrabAll = true;
+            Engine.SetField(item.GetComponent<IStackableItem>(), "spawnItemPrefab", single);
+            return item;
+        }
+
         // The same item as a prefab under a Resources path (ToolData.toolPrefab, Instantiate).
         public static GameObject Prefab(string path, params Type[] components) => Engine.Prefab(path, root => Item(root, components));
 
@@ -245,6 +250,8 @@ namespace Game.Tests
         protected static string Text(string key) => GameMain.L(key);
 
         protected static string CenterMsg => GameMain.CenterMsgText.text;
+
+        protected static string Detail(string item, params object[] args) => Text($"item.{item}.name") + "\n" + string.Format(Text($"item.{item}.detail"), args);
 
         // Points at the item: a collider at its centre, anything else a little above its origin.
         protected void Look(Component target) => main.LookAt(target is Collider c ? c.bounds.center : target.transform.position + Vector3.up * 0.1f);

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class LocalizeDataTests
+    public class LocalizeDataTests : GameTest
     {
         private static readonly GeneralGameManager.LanguageType[] Languages =
         {
@@ -28,39 +28,31 @@ namespace Game.Tests
         [Fact]
         public void EveryUsedKeyHasTextInEachLanguage()
         {
-            Engine.Reset();
-            try
+            new GameObject("gm").AddComponent<GeneralGameManager>();
+            var data = Resources.Load<LocalizeData>("LocalizeData");
+            Assert.NotNull(data);
+            data.Init();
+
+            var scriptKeys = ScriptKeys();
+            var assetKeys = AssetKeys();
+            // The scripts name over a hundred keys; far fewer means the scan is broken.
+            Assert.True(scriptKeys.Count > 100, $"only {scriptKeys.Count} keys found in src/");
+            Assert.NotEmpty(assetKeys);
+
+            var missing = new List<string>();
+            foreach (var lang in Languages)
             {
-                new GameObject("gm").AddComponent<GeneralGameManager>();
-                var data = Resources.Load<LocalizeData>("LocalizeData");
-                Assert.NotNull(data);
-                data.Init();
-
-                var scriptKeys = ScriptKeys();
-                var assetKeys = AssetKeys();
-                // The scripts name over a hundred keys; far fewer means the scan is broken.
-                Assert.True(scriptKeys.Count > 100, $"only {scriptKeys.Count} keys found in src/");
-                Assert.NotEmpty(assetKeys);
-
-                var missing = new List<string>();
-                foreach (var lang in Languages)
+                GeneralGameManager.Instance.lang = lang;
+                foreach (var key in scriptKeys.Union(assetKeys).OrderBy(k => k, StringComparer.Ordinal))
                 {
-                    GeneralGameManager.Instance.lang = lang;
-                    foreach (var key in scriptKeys.Union(assetKeys).OrderBy(k => k, StringComparer.Ordinal))
+                    string text = data.GetLocalizedText(key);
+                    if (string.IsNullOrEmpty(text) || text == key)
                     {
-                        string text = data.GetLocalizedText(key);
-                        if (string.IsNullOrEmpty(text) || text == key)
-                        {
-                            missing.Add($"{lang}: {key}");
-                        }
+                        missing.Add($"{lang}: {key}");
                     }
                 }
-                Assert.Empty(missing);
             }
-            finally
-            {
-                Engine.Reset();
-            }
+            Assert.Empty(missing);
         }
 
         // The folder holding src/, found by walking up from the test's output folder.

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
 using Xunit;
@@ -21,15 +20,8 @@ namespace Game.Tests
         static Vector3 At(float x, float z = 1.2f) => new Vector3(x, Top, z);
 
         // An item as its prefab holds it: status with its name, grabbable, savable and tool data.
-        static GameObject Make(string tool, Vector3 pos, string nameKey, params Type[] scripts)
-        {
-            var go = GameMain.Item(tool, pos, new[] { typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject), typeof(OrderMenuItemHolder), typeof(ToolNormalItem) }.Concat(scripts).ToArray());
-            var data = Resources.Load<ToolData>("Tool_" + tool);
-            go.GetComponent<ItemStatus>().NameKey = nameKey;
-            go.GetComponent<SavableObject>().toolData = data;
-            Engine.SetField(go.GetComponent<ToolNormalItem>(), "toolData", data);
-            return go;
-        }
+        static GameObject Make(string tool, Vector3 pos, string key, params Type[] scripts)
+            => GameMain.Named(GameMain.Item(tool, pos, new[] { typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject), typeof(OrderMenuItemHolder), typeof(ToolNormalItem) }.Concat(scripts).ToArray()), tool, key);
 
         // A prefab made as Make makes an item, outside the scene.
         static GameObject Prefab(Func<GameObject> make)
@@ -39,28 +31,21 @@ namespace Game.Tests
             return pf;
         }
 
-        static T Stack<T>(string tool, Vector3 pos, string nameKey, GameObject single) where T : Component
-        {
-            var go = Make(tool, pos, nameKey, typeof(T));
-            go.GetComponent<GrabbableItem>().enableGrab = false;
-            go.GetComponent<GrabbableItem>().enableGrabAll = true;
-            Engine.SetField(go.GetComponent<T>(), "spawnItemPrefab", single);
-            return go.GetComponent<T>();
-        }
+        static T Stack<T>(string tool, Vector3 pos, string key, GameObject single) where T : Component
+            => GameMain.Stack(Make(tool, pos, key, typeof(T)), single).GetComponent<T>();
 
         static OnigiriPack Pack(Vector3 pos)
         {
-            var pack = Make("OnigiriPack", pos, "item.onigiri_pack.name", typeof(OnigiriPack)).GetComponent<OnigiriPack>();
-            pack.GetComponent<ItemStatus>().DetailKey = "item.onigiri_pack.detail";
+            var pack = Make("OnigiriPack", pos, "onigiri_pack", typeof(OnigiriPack)).GetComponent<OnigiriPack>();
             Engine.GetField<UnityEvent>(pack.GetComponent<GrabbableItem>(), "onSubInteractAction").AddPersistentListener(pack, "ToggleLid");
             return pack;
         }
 
-        static SideMenuPack SidePack(Vector3 pos) => Make("SideMenuPack", pos, "item.sidemenu_pack.name", typeof(SideMenuPack)).GetComponent<SideMenuPack>();
+        static SideMenuPack SidePack(Vector3 pos) => Make("SideMenuPack", pos, "sidemenu_pack", typeof(SideMenuPack)).GetComponent<SideMenuPack>();
 
         static BaseOnigiri RiceBall(Vector3 pos, bool complete = true)
         {
-            var ball = Make("Onigiri", pos, "item.onigiri.name", typeof(BaseOnigiri)).GetComponent<BaseOnigiri>();
+            var ball = Make("Onigiri", pos, "onigiri", typeof(BaseOnigiri)).GetComponent<BaseOnigiri>();
             ball.isComplete = complete;
             ball.orderMenuItem = Menu("OnigiriUme");
             return ball;
@@ -69,7 +54,7 @@ namespace Game.Tests
         // A cooked piece taken off the grill or out of the fryer at the rate given.
         static T Cooked<T>(string tool, Vector3 pos, string menu, float rate, Type cook, string msg) where T : Component
         {
-            var go = Make(tool, pos, "item." + menu.ToLowerInvariant() + ".name", cook, typeof(T));
+            var go = Make(tool, pos, menu.ToLowerInvariant(), cook, typeof(T));
             var item = go.GetComponent<CookableItem>();
             Engine.SetField(item, "currentCookTime", 10f * rate);
             Engine.SetField(item, "currentCookRate", rate);
@@ -83,14 +68,12 @@ namespace Game.Tests
 
         static PaperBag Bag(Vector3 pos)
         {
-            var bag = Make("PaperBag", pos, "item.paper_bag.name", typeof(PaperBag));
-            bag.GetComponent<ItemStatus>().DetailKey = "item.paper_bag.detail";
-            return bag.GetComponent<PaperBag>();
+            return Make("PaperBag", pos, "paper_bag", typeof(PaperBag)).GetComponent<PaperBag>();
         }
 
         static DrinkBottle Bottle(Vector3 pos, string drink = "GreenTea", string key = "green_tea")
         {
-            var go = Make(drink + "Bottle", pos, $"item.{key}_bottle.name", typeof(DrinkBottle));
+            var go = Make(drink + "Bottle", pos, key + "_bottle", typeof(DrinkBottle));
             go.GetComponent<OrderMenuItemHolder>().menuItem = Menu(drink);
             return go.GetComponent<DrinkBottle>();
         }
@@ -101,11 +84,11 @@ namespace Game.Tests
         void Prefabs()
         {
             var rm = ResourceManager.Instance;
-            rm.packageStackPf = Prefab(() => Stack<PackageStack>("PackageStack", default, "item.onigiri_pack_stack.name", Prefab(() => Pack(default).gameObject)).gameObject);
-            rm.sidemenuPackStackPf = Prefab(() => Stack<SideMenuPackStack>("SideMenuPackStack", default, "item.sidemenu_pack_stack.name", Prefab(() => SidePack(default).gameObject)).gameObject);
-            rm.paperBagStackPf = Prefab(() => Stack<PaperBagStack>("PaperBagStack", default, "item.paper_bag_stack.name", Prefab(() => Bag(default).gameObject)).gameObject);
+            rm.packageStackPf = Prefab(() => Stack<PackageStack>("PackageStack", default, "onigiri_pack_stack", Prefab(() => Pack(default).gameObject)).gameObject);
+            rm.sidemenuPackStackPf = Prefab(() => Stack<SideMenuPackStack>("SideMenuPackStack", default, "sidemenu_pack_stack", Prefab(() => SidePack(default).gameObject)).gameObject);
+            rm.paperBagStackPf = Prefab(() => Stack<PaperBagStack>("PaperBagStack", default, "paper_bag_stack", Prefab(() => Bag(default).gameObject)).gameObject);
             bottlePf = Prefab(() => Bottle(default).gameObject);
-            emptyPf = Prefab(() => Make("DrinkCaseEmpty", default, "item.drink_case_empty.name", typeof(DrinkCase)));
+            emptyPf = Prefab(() => Make("DrinkCaseEmpty", default, "drink_case_empty", typeof(DrinkCase)));
             casePf = Prefab(() => Case(default).gameObject);
             EmptyCase(emptyPf);
         }
@@ -113,7 +96,7 @@ namespace Game.Tests
         // A case of green tea, which gives its bottles out and becomes an empty case.
         DrinkCaseWithBottle Case(Vector3 pos)
         {
-            var c = Stack<DrinkCaseWithBottle>("GreenTeaCase", pos, "item.green_tea_case.name", bottlePf);
+            var c = Stack<DrinkCaseWithBottle>("GreenTeaCase", pos, "green_tea_case", bottlePf);
             Engine.SetField(c, "targetDrinkBottle", Resources.Load<ToolData>("Tool_GreenTeaBottle"));
             Engine.SetField(c, "replaceItemPrefab", emptyPf);
             return c;
@@ -126,8 +109,6 @@ namespace Game.Tests
             Engine.SetField(go.GetComponent<DrinkCase>(), "bottleCaseDefItems", new List<DrinkCase.BottleCaseDefItem> { def });
             return go.GetComponent<DrinkCase>();
         }
-
-        static T[] All<T>() where T : Component => UnityEngine.Object.FindObjectsByType<T>(FindObjectsSortMode.None);
 
         // The scene's table, then the job's objects.
         void Start(Action objects)
@@ -179,7 +160,7 @@ namespace Game.Tests
 
             main.Tap("SubInteract");
             Assert.True(pack.isClose);
-            Assert.Equal(Menu("OnigiriUme").packLabelName, Engine.GetField<TextMeshProUGUI>(pack, "nameLabelText").text);
+            Assert.Equal(Menu("OnigiriUme").packLabelName, Text(pack, "nameLabelText"));
             var block = new MaterialPropertyBlock();
             Engine.GetField<MeshRenderer>(pack, "packNameRenderer").GetPropertyBlock(block);
             Assert.Equal(Menu("OnigiriUme").labelColor, block.GetColor("_BaseColor"));
@@ -235,7 +216,7 @@ namespace Game.Tests
             Sub(pack);
             Sub(pack);
             Assert.True(pack.isClose);
-            Assert.Equal(Menu("YakiOnigiri").packLabelName, Engine.GetField<TextMeshProUGUI>(pack, "nameLabelText").text);
+            Assert.Equal(Menu("YakiOnigiri").packLabelName, Text(pack, "nameLabelText"));
 
             // With an empty pack in hand: a raw grilled ball, an unfinished ball, a filled pack.
             Use(other);
@@ -321,7 +302,7 @@ namespace Game.Tests
             Start(() =>
             {
                 Prefabs();
-                empty = EmptyCase(Make("DrinkCaseEmpty", At(-0.6f), "item.drink_case_empty.name", typeof(DrinkCase)));
+                empty = EmptyCase(Make("DrinkCaseEmpty", At(-0.6f), "drink_case_empty", typeof(DrinkCase)));
                 tea = Bottle(At(-0.3f));
                 water = Bottle(At(0f), "Water", "water");
                 full = Case(At(0.3f));

@@ -10,9 +10,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class PauseTutorialDebugTests : GameTest
+    public class PauseTutorialDebugTests : GameMainTest
     {
-        GameMain main;
         PauseManager pause;
         GameObject canvas;
         TutorialManager tutorial;
@@ -55,7 +54,6 @@ namespace Game.Tests
         }
 
         GameObject Panel => Engine.GetField<GameObject>(ui, "panel");
-        string Text(string field) => Engine.GetField<TextMeshProUGUI>(ui, field).text;
         string[] Rows() => Engine.GetField<Transform>(ui, "taskParentTf").GetComponentsInChildren<TextMeshProUGUI>().Select(t => t.text).ToArray();
         int Done() => Engine.GetField<Transform>(ui, "taskParentTf").GetComponentsInChildren<TextMeshProUGUI>().Count(t => t.color == Color.gray);
         CanvasGroup Menu => canvas.GetComponent<CanvasGroup>();
@@ -78,9 +76,9 @@ namespace Game.Tests
         {
             Start();
             Assert.True(Panel.activeSelf);
-            Assert.Equal("Welcome to your shop", Text("groupNameText"));
+            Assert.Equal("Welcome to your shop", Text(ui, "groupNameText"));
             Assert.Equal(new[] { "Open the door" }, Rows());
-            Assert.Equal("Hold the skip key to skip the tutorial.", Text("tipsText"));
+            Assert.Equal("Hold the skip key to skip the tutorial.", Text(ui, "tipsText"));
 
             Engine.RunSeconds(1f);
             main.Tap("Pause");
@@ -161,7 +159,7 @@ namespace Game.Tests
             Button<BackToTitleButton>().Pressed();
             Engine.Step();
             Assert.True(dialog.isShow);
-            Assert.Equal("Return to the title screen? Today's progress will be lost.", Engine.GetField<TextMeshProUGUI>(dialog, "msgText").text);
+            Assert.Equal("Return to the title screen? Today's progress will be lost.", Text(dialog, "msgText"));
             Assert.Equal(0f, Menu.alpha);
             Assert.False(Menu.interactable);
             dialog.Close(false);
@@ -227,11 +225,10 @@ namespace Game.Tests
                 Engine.SetField(door.GetComponent<DoorInteractable>(), "sendTaskId", "open_door");
             });
             Assert.Equal(222f, Engine.GetField<RectTransform>(ui, "panelRect").sizeDelta.y);
-            main.LookAt(door.transform.position + Vector3.up * 0.1f);
-            main.Tap("Interact");
+            Use(door);
             Assert.Equal(1, Done());
             Engine.RunSeconds(0.6f);
-            Assert.Equal("Buy supplies", Text("groupNameText"));
+            Assert.Equal("Buy supplies", Text(ui, "groupNameText"));
             Assert.Equal(3, Rows().Length);
             Assert.Equal(286f, Engine.GetField<RectTransform>(ui, "panelRect").sizeDelta.y);
             GameEventCenter.TriggerPurchasedStoreItem(Resources.Load<StoreItemData>("StoreItems/Water"));
@@ -254,7 +251,7 @@ namespace Game.Tests
                 Assert.Equal(ids.Length, Rows().Length);
                 if (ids[0] == "open_rice_cooker")
                 {
-                    Assert.Equal("Make a rice ball", Text("groupNameText"));
+                    Assert.Equal("Make a rice ball", Text(ui, "groupNameText"));
                     Assert.False(tips.activeSelf);
                 }
                 foreach (var id in ids) GameEventCenter.TriggerInteracted(id);
@@ -284,13 +281,11 @@ namespace Game.Tests
             var cup = GameMain.Item("Cup", new Vector3(-0.4f, 0f, 1f), typeof(ItemStatus), typeof(GrabbableItem));
             var bowl = Object.Instantiate(GameMain.Item("Bowl", new Vector3(5f, 0f, 5f), typeof(ItemStatus), typeof(GrabbableItem)), new Vector3(0.4f, 0f, 1f), Quaternion.identity);
             Engine.Step();
-            main.LookAt(cup.transform.position + Vector3.up * 0.1f);
-            main.Tap("Interact");
+            Use(cup);
             Assert.True(main.Grabber.IsItemGrabbed);
             Assert.Equal(0, Done());
             main.Grabber.DestroyGrabbedItem();
-            main.LookAt(bowl.transform.position + Vector3.up * 0.1f);
-            main.Tap("Interact");
+            Use(bowl);
             Assert.Equal(1, Done());
             Engine.RunSeconds(0.6f);
             Assert.False(Panel.activeSelf);
@@ -334,7 +329,7 @@ namespace Game.Tests
             Assert.True(DayTimeManager.Instance.currentGameTime > 1240f);
             Engine.RunSeconds(12f);
             Assert.False(DayTimeManager.Instance.isDayTimeActive);
-            Assert.Equal("End the day", Text("groupNameText"));
+            Assert.Equal("End the day", Text(ui, "groupNameText"));
             Assert.Equal(new[] { "Close the shutter", "Hold on the bicycle to go home" }, Rows());
             bool done = false;
             TutorialManager.Instance.OnTutorialFinished += () => done = true;

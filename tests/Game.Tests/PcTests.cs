@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.InputSystem;
 using UnityEngine.UI;
@@ -28,15 +27,12 @@ namespace Game.Tests
         readonly Dictionary<string, PlaylistUiItem> playlists = new Dictionary<string, PlaylistUiItem>();
         readonly Dictionary<PcMonitorUi.Page, PcPageChangeButton> pageButtons = new Dictionary<PcMonitorUi.Page, PcPageChangeButton>();
 
-        static T Load<T>(string path) where T : UnityEngine.Object => Resources.Load<T>(path);
-        static string Text(Component c, string field) => ((TextMeshProUGUI)Engine.GetField(c, field)).text;
 
         [Fact]
         public void BuyingSuppliesOnThePcBringsBoxesThatOpenAndGiveTheirItems()
         {
             StartGame();
-            main.LookAt(monitor);
-            main.Tap("Interact");
+            Use(monitor);
             Assert.True(ui.isActive);
             Assert.True(GeneralGameManager.IsLockControl);
             Assert.Equal("09:00", Text(ui, "timeText"));
@@ -64,12 +60,11 @@ namespace Game.Tests
 
             main.Tap("CancelAction");
             Assert.False(ui.isActive);
-            main.LookAt(boxes[0]);
-            main.Tap("SubInteract");
+            Use(boxes[0], "SubInteract");
             Assert.True(boxes[0].isOpen);
             main.Tap("Interact");
             Assert.True(boxes[0].isEmpty);
-            Assert.Equal("Tool_RiceBag", main.Grabber.grabbedItem.GetComponent<SavableObject>().toolData.name);
+            Assert.Equal("Tool_RiceBag", Held.GetComponent<SavableObject>().toolData.name);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -176,12 +171,11 @@ namespace Game.Tests
             // The water case is opened where it stands: the box goes and the case is free.
             main.Tap("CancelAction");
             var box = drops[0].GetComponentInChildren<DeliveryBox>();
-            main.LookAt(box);
-            main.Tap("SubInteract");
+            Use(box, "SubInteract");
             Engine.Step();
             Assert.False(box);
             Assert.Equal(0, drops[0].childCount);
-            var waterCase = UnityEngine.Object.FindObjectsByType<SavableObject>(FindObjectsSortMode.None).Single(o => o.toolData.name == "Tool_WaterCase");
+            var waterCase = All<SavableObject>().Single(o => o.toolData.name == "Tool_WaterCase");
             Assert.True(waterCase.gameObject.activeInHierarchy && waterCase.transform.parent == null);
             OpenPc(PcMonitorUi.Page.Market);
             main.Tap("MarketPurchase");
@@ -241,7 +235,7 @@ namespace Game.Tests
 
             // The day ends: the closing music plays and only "None" may replace it.
             var clock = SingletonMonoBehaviour<DayTimeManager>.Instance;
-            Engine.SetField(clock, "scaledTime", (CodeStage.AntiCheat.ObscuredTypes.ObscuredFloat)479.9f);
+            clock.SetScaledTime(479.9f);
             clock.SetTimeActive(true);
             Engine.Step(10);
             Assert.Equal("Closing", bgm.CurrentPlaylist.playlistId);
@@ -257,8 +251,7 @@ namespace Game.Tests
 
         void OpenPc(PcMonitorUi.Page page)
         {
-            main.LookAt(monitor);
-            main.Tap("Interact");
+            Use(monitor);
             pageButtons[page].OnPressed();
         }
 
@@ -274,8 +267,8 @@ namespace Game.Tests
                 Kit.Make<DayTimeManager>("DayTimeManager");
                 Kit.Make<FinanceManager>("FinanceManager");
                 bgm = Kit.Make<BgmManager>("BgmManager");
-                Engine.SetField(bgm, "closingMusicPlaylist", Load<MusicPlaylistData>("Playlists/Closing"));
-                Engine.SetField(bgm, "allPlayLists", new[] { "None", "Default", "Relax" }.Select(n => Load<MusicPlaylistData>("Playlists/" + n)).ToList());
+                Engine.SetField(bgm, "closingMusicPlaylist", Resources.Load<MusicPlaylistData>("Playlists/Closing"));
+                Engine.SetField(bgm, "allPlayLists", new[] { "None", "Default", "Relax" }.Select(n => Resources.Load<MusicPlaylistData>("Playlists/" + n)).ToList());
 
                 delivery = Kit.Make<DeliveryManager>("DeliveryManager");
                 drops = Enumerable.Range(0, 20).Select(i => Point("Drop" + i, new Vector3(-0.6f + 0.3f * (i % 5), 0f, 0.8f + 0.3f * (i / 5)))).ToArray();
@@ -286,7 +279,7 @@ namespace Game.Tests
                 ui = Kit.Make<PcMonitorUi>("PcMonitorUi");
                 var canvas = Kit.Panel("PcCanvas", ui.transform);
                 Engine.SetField(ui, "canvasRoot", canvas);
-                Engine.SetField(ui, "inputActions", UnityEngine.Object.FindObjectsByType<PlayerInput>(FindObjectsSortMode.None)[0].actions);
+                Engine.SetField(ui, "inputActions", All<PlayerInput>()[0].actions);
                 market = Kit.Make<MarketPage>("MarketPage", canvas.transform);
                 bank = Kit.Make<BankLoanPage>("BankLoanPage", canvas.transform);
                 var music = Kit.Make<BgmControlPage>("BgmControlPage", canvas.transform);
@@ -330,7 +323,7 @@ namespace Game.Tests
                 foreach (var n in new[] { "None", "Default", "Relax" })
                 {
                     playlists[n] = Kit.Make<PlaylistUiItem>(n, music.transform);
-                    Engine.SetField(playlists[n], "playlistData", Load<MusicPlaylistData>("Playlists/" + n));
+                    Engine.SetField(playlists[n], "playlistData", Resources.Load<MusicPlaylistData>("Playlists/" + n));
                 }
                 var slider = Kit.Make<BgmVolumeSlider>("BgmVolume", music.transform);
                 volume = (Slider)Engine.GetField(slider, "volumeSlider");
@@ -338,29 +331,18 @@ namespace Game.Tests
             });
         }
 
-        static Transform Point(string name, Vector3 position)
-        {
-            var t = new GameObject(name).transform;
-            t.position = position;
-            return t;
-        }
-
         // The box the truck brings for an item, as the Prefabs/Delivery prefabs are made: the box
         // scripts on the root on the item layer with a 0.3 m collider child, open and closed shells,
         // and the supply inside. The water case is opened in place: its box goes and the case stays.
         static DeliveryBox DeliveryPrefab(string name, string tool) => Engine.Prefab("Prefabs/Delivery/" + name, root =>
         {
-            root.layer = GameMain.ItemLayer;
-            var col = new GameObject("Col") { layer = GameMain.ItemLayer };
-            col.transform.SetParent(root.transform, false);
-            var boxCol = col.AddComponent<BoxCollider>();
+            GameMain.Item(root, new[] { typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject) });
+            var boxCol = root.GetComponentInChildren<BoxCollider>();
             boxCol.center = new Vector3(0f, 0.15f, 0f);
             boxCol.size = new Vector3(0.3f, 0.3f, 0.3f);
-            Engine.FillReferences(root.AddComponent<ItemStatus>());
-            Engine.SetField(root.AddComponent<GrabbableItem>(), "cols", new Collider[] { boxCol });
-            root.AddComponent<SavableObject>().toolData = Load<ToolData>("Tool_Delivery_" + name);
+            root.GetComponent<SavableObject>().toolData = Resources.Load<ToolData>("Tool_Delivery_" + name);
             var inner = GameMain.Item(tool, Vector3.zero, typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject));
-            inner.GetComponent<SavableObject>().toolData = Load<ToolData>(tool);
+            inner.GetComponent<SavableObject>().toolData = Resources.Load<ToolData>(tool);
             inner.transform.SetParent(root.transform, false);
             var box = root.AddComponent<DeliveryBox>();
             Engine.SetField(box, "innerItemObj", inner);

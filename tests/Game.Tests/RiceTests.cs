@@ -2,7 +2,6 @@
 // and the rice-ball mould on a worktable, used as the player does.
 using System;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
@@ -28,15 +27,13 @@ namespace Game.Tests
 
         // An item as the scene holds one, with its reticle keys and, for a tool, its ToolData.
         static GameObject Item(string name, Vector3 pos, string data, string key, params Type[] scripts)
-            => GameMain.Named(GameMain.Item(name, pos, new[] { typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject) }.Concat(scripts).ToArray()), data, key);
+            => GameMain.Named(GameMain.Item(name, pos, Types(scripts)), data, key);
 
         // Objects made in a prefab builder are prefabs: no messages until instantiated.
         static GameObject Prefab(string name, string data, string key, params Type[] scripts)
-        {
-            GameObject pf = null;
-            Engine.Prefab("Prefabs/Tests/" + name, _ => pf = Item(name, Vector3.zero, data, key, scripts));
-            return pf;
-        }
+            => GameMain.Named(GameMain.Prefab("Prefabs/Tests/" + name, Types(scripts)), data, key);
+
+        static Type[] Types(Type[] scripts) => new[] { typeof(ItemStatus), typeof(GrabbableItem), typeof(SavableObject) }.Concat(scripts).ToArray();
 
         static RiceBag Bag(GameObject go, GameObject emptyPf)
         {
@@ -56,7 +53,7 @@ namespace Game.Tests
             var holder = go.GetComponent<ToolHolder>();
             holder.targetToolData = Resources.Load<ToolData>("Tool_Kama");
             Engine.SetField(holder, "targetCol", plate);
-            Engine.GetField<Transform>(holder, "holdPosTf").localPosition = new Vector3(0f, 0.04f, 0f);
+            holder.HoldPosTf.localPosition = new Vector3(0f, 0.04f, 0f);
             return holder;
         }
 
@@ -164,21 +161,20 @@ namespace Game.Tests
             Use(valve);
             Assert.True(Engine.RunUntil(() => pot.IsFillWater, 200));
             Use(valve);
-            main.LookAt(pot.transform.position + new Vector3(0f, 0.1f, 0f));
-            Assert.Equal($"{Text("item.kama.name")}\n{string.Format(Text("item.kama.detail"), string.Format(Text("tool.kama.uncooked_rice"), 1650), string.Format(Text("tool.kama.water_amount"), 1f.ToString("P0")))}", Shown);
+            Look(pot);
+            Assert.Equal(Detail("kama", string.Format(Text("tool.kama.uncooked_rice"), 1650), string.Format(Text("tool.kama.water_amount"), 1f.ToString("P0"))), Shown);
 
             // Into the rice cooker, lid closed, cook.
             Use(lid);
             Use(pot);
-            main.LookAt(cookerHolder.GetComponentInChildren<BoxCollider>().bounds.center);
-            main.Tap("Interact");
+            Use(cookerHolder.GetComponentInChildren<BoxCollider>());
             Assert.Same(pot, cookerHolder.holdingToolItem);
             Use(lid);
             Assert.False(lid.isOpen);
             Use(cooker);
             Assert.True(cooker.isCooking);
             Engine.RunSeconds(10f);
-            Assert.Equal($"{Text("item.rice_cooker.name")}\n{string.Format(Text("item.rice_cooker.detail"), string.Format(Text("rice_cooker.status.cooking"), 50))}", Shown);
+            Assert.Equal(Detail("rice_cooker", string.Format(Text("rice_cooker.status.cooking"), 50)), Shown);
             Assert.Equal(new Color(0f, 2f, 4f), led.sharedMaterial.GetColor("_EmissionColor"));
             Engine.RunSeconds(10f);
             Engine.Step(2);
@@ -211,13 +207,12 @@ namespace Game.Tests
             main.LookAt(mould.transform.position + new Vector3(0.3f, 0.03f, 0f));
             main.Tap("SubInteract");
             Engine.Step();
-            Assert.Equal(4, UnityEngine.Object.FindObjectsByType<BaseOnigiri>(FindObjectsSortMode.None).Length);
+            Assert.Equal(4, All<BaseOnigiri>().Length);
             Assert.Same(mould.GetComponent<GrabbableItem>(), Held);
             Assert.False(mould.IsAnyOnigiriActive);
             Assert.Empty(Engine.Exceptions);
         }
 
-        static T Single<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectsByType<T>(FindObjectsSortMode.None).Single();
 
         [Fact]
         public void AnEmptiedBagBecomesAnEmptyBagAndABagAgainWhenRiceGoesIn()
@@ -231,11 +226,11 @@ namespace Game.Tests
             Use(bag);
             Assert.Equal(150, (int)masu.riceAmount);
             Assert.True(bag == null);
-            var empty = Single<RiceBagEmpty>();
+            var empty = All<RiceBagEmpty>().Single();
             Assert.Equal(new Vector3(-1f, 0.75f, 1.2f), empty.transform.position);
             Use(empty);
             Assert.True(empty == null);
-            var bag2 = Single<RiceBag>();
+            var bag2 = All<RiceBag>().Single();
             Assert.Equal(150, (int)bag2.CurrentAmount);
             Assert.True(Engine.GetField<bool>(bag2, "isOpen"));
             Assert.Equal(0, (int)masu.riceAmount);
@@ -252,7 +247,7 @@ namespace Game.Tests
             PutDown(FreeSpot2);
             Use(pot);
             Use(empty);
-            Assert.Equal(150, (int)Single<RiceBag>().CurrentAmount);
+            Assert.Equal(150, (int)All<RiceBag>().Single().CurrentAmount);
             Assert.True(pot.IsAllEmpty);
             Assert.Empty(Engine.Exceptions);
         }
@@ -357,7 +352,7 @@ namespace Game.Tests
                 Use(tool);
                 Assert.Same(tool.gameObject, Held.gameObject);
                 Assert.False(empty());
-                main.LookAt(bin.transform.position + new Vector3(0f, 0.1f, 0f));
+                Look(bin);
                 main.Hold("Interact", 0.8f);
                 Assert.True(empty(), tool.name);
                 Assert.Same(tool.gameObject, Held.gameObject);

@@ -157,7 +157,7 @@ namespace Game.Tests
             Assert.Equal((int)GeneralGameManager.LanguageType.Zh_cn, PlayerPrefs.GetInt("Language_", -1));
             Assert.Equal(rm.zhCnFont, startLabel.font);
             TitleMenu.Instance.GameStart();
-            var noData = Engine.GetField<TextMeshProUGUI>(Engine.GetField<SaveSlotUiItem[]>(SaveDataUi.Instance, "saveSlotItems")[0], "saveDateText");
+            var noData = Engine.GetField<TextMeshProUGUI>(Slots()[0], "saveDateText");
             Assert.Equal(("无数据", rm.zhCnFont), (noData.text, noData.font));
 
             Engine.LoadScene(TitleScene.Name);

@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -11,10 +10,6 @@ namespace Game.Tests
 {
     public class TitleTests : GameTest
     {
-        private static SaveSlotUiItem[] Slots() => Engine.GetField<SaveSlotUiItem[]>(SaveDataUi.Instance, "saveSlotItems");
-
-        private static string Text(object owner, string field) => Engine.GetField<TextMeshProUGUI>(owner, field).text;
-
         private static DifficultySelectButton Button(GameDifficulty d) =>
             UnityEngine.Object.FindObjectsByType<DifficultySelectButton>(FindObjectsInactive.Include, FindObjectsSortMode.None)
                 .Single(b => Engine.GetField<GameDifficulty>(b, "difficulty") == d);
