@@ -1,4 +1,5 @@
-// Stand-ins for the yield instructions and async operations the player loop understands.
+// Stand-ins for the yield instructions the player loop understands, and the async operation a
+// scene load or instantiation reports through.
 using System;
 using System.Collections;
 
@@ -8,7 +9,7 @@ namespace UnityEngine
     {
     }
 
-    // A running coroutine; `yield return` of one waits for it to finish.
+    // A running coroutine.
     public sealed class Coroutine : YieldInstruction
     {
         internal IEnumerator routine;
@@ -18,7 +19,6 @@ namespace UnityEngine
         internal Kind kind;
         internal float resumeTime;
         internal int yieldFrame;
-        internal AsyncOperation async;
 
         internal enum Kind
         {
@@ -26,7 +26,6 @@ namespace UnityEngine
             Seconds,
             EndOfFrame,
             Child,
-            Async,
         }
     }
 
@@ -68,13 +67,11 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public event Action<AsyncOperation> completed;
 
         internal void Finish()
         {
             progress = 1f;
             isDone = true;
-            completed?.Invoke(this);
         }
     }
 

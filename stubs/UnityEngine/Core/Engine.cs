@@ -655,16 +655,6 @@ namespace UnityEngine
                     case WaitForEndOfFrame _:
                         co.kind = Coroutine.Kind.EndOfFrame;
                         return;
-                    case Coroutine other:
-                        if (other.done) continue;
-                        co.kind = Coroutine.Kind.Child;
-                        co.waitingOn = other;
-                        return;
-                    case AsyncOperation op:
-                        if (op.isDone) continue;
-                        co.kind = Coroutine.Kind.Async;
-                        co.async = op;
-                        return;
                     case IEnumerator nested:
                         var child = new Coroutine { routine = nested, owner = co.owner };
                         coroutines.Add(child);
@@ -709,9 +699,6 @@ namespace UnityEngine
                     case Coroutine.Kind.Seconds:
                         resume = !endOfFrame && co.yieldFrame < Time.frameCount && Time.time >= co.resumeTime;
                         break;
-                    case Coroutine.Kind.Async:
-                        resume = !endOfFrame && co.async.isDone;
-                        break;
                     default:
                         resume = false;
                         break;
@@ -737,7 +724,7 @@ namespace UnityEngine
             => invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (method == null || i.method == method));
 
         // Runs the completion on the next frame.
-        internal static void AddAsync(AsyncOperation op, Action complete) => asyncs.Add((complete, Time.frameCount));
+        internal static void AddAsync(Action complete) => asyncs.Add((complete, Time.frameCount));
 
         #endregion
     }

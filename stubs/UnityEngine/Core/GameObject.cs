@@ -105,10 +105,7 @@ namespace UnityEngine
         {
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                {
-                    if (rt != null && GetComponent(rt) == null) AddComponent(rt);
-                }
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             }
             if (type == typeof(RectTransform))
             {

@@ -92,7 +92,7 @@ namespace UnityEngine
         {
             var op = new AsyncInstantiateOperation<T>();
             // Completes on the next frame.
-            Engine.AddAsync(op, () => op.Complete(new[] { Instantiate(original, position, rotation) }));
+            Engine.AddAsync(() => op.Complete(new[] { Instantiate(original, position, rotation) }));
             return op;
         }
     }

@@ -56,29 +56,17 @@ namespace UnityEngine
             set => localRotationField = parentField != null ? Quaternion.Inverse(parentField.rotation) * value : value;
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Vector3 lossyScale => parentField != null ? Vector3.Scale(parentField.lossyScale, localScaleField) : localScaleField;
 
-        public Vector3 forward
-        {
-            get => rotation * Vector3.forward;
-            set => rotation = Quaternion.LookRotation(value);
-        }
+        public Vector3 forward => rotation * Vector3.forward;
 
         public Vector3 right => rotation * Vector3.right;
 
         public Vector3 up => rotation * Vector3.up;
 
-        public Transform parent
-        {
-            get => parentField;
-            set => SetParent(value, true);
-        }
+        public Transform parent => parentField;
 
         public Transform root => parentField != null ? parentField.root : this;
 

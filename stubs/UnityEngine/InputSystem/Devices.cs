@@ -44,7 +44,7 @@ namespace UnityEngine.InputSystem
 
     public class Gamepad : InputDevice
     {
-        public static Gamepad current => InputState.gamepad;
+        public static Gamepad current => null;
 
         public StickControl leftStick { get; } = new StickControl();
         public StickControl rightStick { get; } = new StickControl();

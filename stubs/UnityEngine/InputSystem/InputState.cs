@@ -8,7 +8,6 @@ namespace UnityEngine.InputSystem
     {
         internal static Keyboard keyboard;
         internal static Mouse mouse;
-        internal static Gamepad gamepad;
         internal static readonly List<InputAction> actions = new List<InputAction>();
 
         static InputState()
@@ -27,7 +26,6 @@ namespace UnityEngine.InputSystem
         {
             keyboard = null;
             mouse = null;
-            gamepad = null;
             foreach (var a in actions) a.Clear();
             actions.Clear();
         }

@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.InputSystem.PlayerInput: holds the action asset (made on first use if
-// none was set), the control scheme and the devices it pairs; the actions are always live.
+// none was set); the control scheme is keyboard and mouse, the devices it pairs; the actions are
+// always live.
 using UnityEngine.InputSystem.Utilities;
 
 namespace UnityEngine.InputSystem
@@ -7,7 +8,6 @@ namespace UnityEngine.InputSystem
     public class PlayerInput : MonoBehaviour
     {
         InputActionAsset m_Actions;
-        string m_ControlScheme = "Keyboard&Mouse";
 
         public InputActionAsset actions
         {
@@ -19,17 +19,8 @@ namespace UnityEngine.InputSystem
             set => m_Actions = value;
         }
 
-        // Settable by the host ("Keyboard&Mouse" or "Gamepad").
-        public string currentControlScheme
-        {
-            get => m_ControlScheme;
-            set => m_ControlScheme = value;
-        }
+        public string currentControlScheme => "Keyboard&Mouse";
 
-        // The gamepad under the "Gamepad" scheme when one is connected; else keyboard and mouse.
-        public ReadOnlyArray<InputDevice> devices =>
-            m_ControlScheme == "Gamepad" && Gamepad.current != null
-                ? new ReadOnlyArray<InputDevice>(new InputDevice[] { Gamepad.current })
-                : new ReadOnlyArray<InputDevice>(new InputDevice[] { Keyboard.current, Mouse.current });
+        public ReadOnlyArray<InputDevice> devices => new ReadOnlyArray<InputDevice>(new InputDevice[] { Keyboard.current, Mouse.current });
     }
 }

@@ -25,11 +25,7 @@ namespace UnityEngine
         public static Quaternion identity => new Quaternion(0f, 0f, 0f, 1f);
 
         // Angles in degrees, each in 0..360 (values just below zero stay slightly negative, as in Unity).
-        public Vector3 eulerAngles
-        {
-            get => MakePositive(ToEulerRad(this) * Mathf.Rad2Deg);
-            set => this = Euler(value);
-        }
+        public Vector3 eulerAngles => MakePositive(ToEulerRad(this) * Mathf.Rad2Deg);
 
         public static Quaternion Normalize(Quaternion q)
         {
