@@ -70,7 +70,7 @@ namespace UnityEngine
             prefabDepth++;
             try
             {
-                var root = new GameObject(path.Substring(path.LastIndexOf('/') + 1));
+                var root = new GameObject(Resources.LastSegment(path));
                 build?.Invoke(root);
                 prefabs[path] = root;
                 return root;
@@ -422,14 +422,7 @@ namespace UnityEngine
 
         internal static void Activate(GameObject root)
         {
-            if (root.isPrefab || buildDepth > 0) return;
-            foreach (var go in GameObject.Hierarchy(root, false).ToList())
-            {
-                foreach (var c in go.components.ToList())
-                {
-                    if (c is Behaviour b && !b.destroyed && go.activeInHierarchy) Awaken(b);
-                }
-            }
+            if (!root.isPrefab) ActivateNew(GameObject.Hierarchy(root, false).ToList());
         }
 
         internal static void Deactivate(GameObject root)

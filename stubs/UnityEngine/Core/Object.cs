@@ -127,11 +127,7 @@ namespace UnityEngine
             GameObject root = CopyHierarchy(sourceGo, map, created, pairs);
             root.name = sourceGo.name + "(Clone)";
 
-            foreach (var (src, dst) in pairs)
-            {
-                if (src is Transform) continue;
-                CopyFields(src, dst, map);
-            }
+            foreach (var (src, dst) in pairs) CopyFields(src, dst, map);
 
             Transform rt = root.transform;
             if (parent != null)
@@ -179,20 +175,13 @@ namespace UnityEngine
             created.Add(go);
 
             Transform st = src.transform;
-            if (st is RectTransform && !(go.transform is RectTransform))
-            {
-                go.ReplaceTransform(new RectTransform());
-            }
+            if (st is RectTransform) go.AddComponent<RectTransform>();
             Transform dt = go.transform;
             dt.localPositionField = st.localPositionField;
             dt.localRotationField = st.localRotationField;
             dt.localScaleField = st.localScaleField;
             map[st] = dt;
             pairs.Add((st, dt));
-            if (st is RectTransform srt)
-            {
-                CopyFields(srt, dt, map);
-            }
 
             foreach (var c in src.components)
             {
@@ -220,18 +209,7 @@ namespace UnityEngine
             if (f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
             if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
             if (f.DeclaringType.Assembly == stubAssembly) return true;
-            if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) return false;
-            return IsSerializableType(f.FieldType);
-        }
-
-        static bool IsSerializableType(Type t)
-        {
-            if (t.IsPrimitive || t.IsEnum || t == typeof(string) || t.IsValueType) return true;
-            if (typeof(Object).IsAssignableFrom(t)) return true;
-            if (t.IsArray) return IsSerializableType(t.GetElementType());
-            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(t.GetGenericArguments()[0]);
-            if (t.IsInterface || t.IsAbstract || t.IsGenericType) return false;
-            return t.IsDefined(typeof(SerializableAttribute), false);
+            return JsonFields.IsSerializedField(f);
         }
 
         public static IEnumerable<System.Reflection.FieldInfo> SerializedFields(Type type)

@@ -71,16 +71,18 @@ namespace UnityEngine
                 {
                     foreach (var f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (f.IsInitOnly || f.IsNotSerialized) continue;
-                        if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) continue;
-                        if (!IsSerializable(f.FieldType, true)) continue;
-                        list.Add(f);
+                        if (IsSerializedField(f)) list.Add(f);
                     }
                 }
                 fieldCache[t] = list;
                 return list;
             }
         }
+
+        // Unity's rule for a saved field: public or [SerializeField], not readonly or
+        // [NonSerialized], of a type the serializer writes.
+        internal static bool IsSerializedField(FieldInfo f)
+            => !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && IsSerializable(f.FieldType, true);
 
         static bool IsObscured(Type t) => t == typeof(ObscuredInt) || t == typeof(ObscuredFloat) || t == typeof(ObscuredBool);
 

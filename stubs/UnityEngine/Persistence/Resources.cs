@@ -39,7 +39,7 @@ namespace UnityEngine
                 .ToArray();
         }
 
-        static string LastSegment(string path) => path.Substring(path.LastIndexOf('/') + 1);
+        internal static string LastSegment(string path) => path.Substring(path.LastIndexOf('/') + 1);
 
         static Object Load(string path, Type type)
         {
