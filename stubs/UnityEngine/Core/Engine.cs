@@ -181,6 +181,8 @@ namespace UnityEngine
             invokes.Clear();
             destroyQueue.Clear();
             asyncs.Clear();
+            // Hold timers of the old actions.
+            FrameStarted = null;
             scenes.Clear();
             prefabs.Clear();
             pendingScene = null;

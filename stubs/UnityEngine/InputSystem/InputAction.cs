@@ -24,7 +24,6 @@ namespace UnityEngine.InputSystem
         public InputAction(string name = null)
         {
             this.name = name;
-            InputState.actions.Add(this);
         }
 
         public string name { get; }
@@ -126,15 +125,6 @@ namespace UnityEngine.InputSystem
                     Engine.Write("Exception", e);
                 }
             }
-        }
-
-        internal void Clear()
-        {
-            value = Vector2.zero;
-            pressed = false;
-            pressFrame = -1;
-            releaseFrame = -1;
-            holdDone = false;
         }
 
         public struct CallbackContext

@@ -1,6 +1,5 @@
 // Stand-in for the input system's update: which frame an input made now belongs to, and the
-// devices and actions dropped when the engine stand-in resets.
-using System.Collections.Generic;
+// devices dropped when the engine stand-in resets.
 
 namespace UnityEngine.InputSystem
 {
@@ -8,7 +7,6 @@ namespace UnityEngine.InputSystem
     {
         internal static Keyboard keyboard;
         internal static Mouse mouse;
-        internal static readonly List<InputAction> actions = new List<InputAction>();
 
         static InputState()
         {
@@ -26,8 +24,6 @@ namespace UnityEngine.InputSystem
         {
             keyboard = null;
             mouse = null;
-            foreach (var a in actions) a.Clear();
-            actions.Clear();
         }
     }
 }

@@ -1,19 +1,23 @@
 // Stand-in for UnityEngine.Camera: Camera.main is the first enabled camera on an active object
 // tagged MainCamera; nothing is rendered.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public static Camera main
+        // Enabled cameras on active objects, in the order they were enabled.
+        static readonly List<Camera> cameras = new List<Camera>();
+
+        static Camera()
         {
-            get
-            {
-                foreach (var cam in FindObjectsByType<Camera>(FindObjectsSortMode.None))
-                {
-                    if (cam.enabled && cam.CompareTag("MainCamera")) return cam;
-                }
-                return null;
-            }
+            Engine.ResetHooks += () => cameras.Clear();
         }
+
+        public static Camera main => cameras.Find(cam => cam.CompareTag("MainCamera"));
+
+        void OnEnable() => cameras.Add(this);
+
+        void OnDisable() => cameras.Remove(this);
     }
 }

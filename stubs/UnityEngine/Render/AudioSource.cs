@@ -38,7 +38,7 @@ namespace UnityEngine
         }
 
         // True while the clip or a one-shot has time left (the clip for ever when looping).
-        public bool isPlaying => playing || oneShotPlaying;
+        public bool isPlaying => playing && (m_Loop || Time.unscaledTime < playEnd) || oneShotPlaying && Time.unscaledTime < oneShotEnd;
 
         public void Play()
         {
@@ -66,18 +66,6 @@ namespace UnityEngine
         }
 
         bool CanPlay() => enabled && gameObject != null && gameObject.activeInHierarchy;
-
-        private void Update()
-        {
-            float now = Time.unscaledTime;
-            if (playing)
-            {
-                float length = m_Clip != null ? m_Clip.length : 0f;
-                while (m_Loop && length > 0f && now >= playEnd) playEnd += length;
-                if (!m_Loop && now >= playEnd) playing = false;
-            }
-            if (oneShotPlaying && now >= oneShotEnd) oneShotPlaying = false;
-        }
 
         private void OnDisable()
         {
