@@ -17,16 +17,10 @@ public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
         {
             if (instance == null)
             {
-                // Drop a destroyed instance, so that `?.` on the result sees a real null.
-                instance = null;
-                foreach (var found in Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None))
-                {
-                    if (found != null)
-                    {
-                        instance = found;
-                        break;
-                    }
-                }
+                // A destroyed instance becomes a real null when none is found, so that `?.` on
+                // the result sees it.
+                T[] found = Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.None);
+                instance = found.Length > 0 ? found[0] : null;
             }
             return instance;
         }

@@ -143,16 +143,11 @@ namespace UnityEngine
 
         internal static Object Blank(Type t, string name, Transform parent)
         {
-            if (t == typeof(GameObject))
+            if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
                 var go = new GameObject(name);
                 go.transform.SetParent(parent, false);
-                return go;
-            }
-            if (t == typeof(Transform) || typeof(Component).IsAssignableFrom(t))
-            {
-                var go = new GameObject(name);
-                go.transform.SetParent(parent, false);
+                if (t == typeof(GameObject)) return go;
                 return t == typeof(Transform) ? go.transform : go.AddComponent(t);
             }
             if (typeof(ScriptableObject).IsAssignableFrom(t) || t.IsAbstract) return null;

@@ -161,15 +161,12 @@ namespace UnityEngine
 
         public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
 
-        public void Rotate(Vector3 axis, float angle, Space relativeTo)
-        {
-            if (relativeTo == Space.Self) localRotationField = localRotationField * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
+        public void Rotate(Vector3 axis, float angle, Space relativeTo) => Rotate(Quaternion.AngleAxis(angle, axis), relativeTo);
 
-        public void Rotate(Vector3 eulers, Space relativeTo)
+        public void Rotate(Vector3 eulers, Space relativeTo) => Rotate(Quaternion.Euler(eulers), relativeTo);
+
+        void Rotate(Quaternion q, Space relativeTo)
         {
-            Quaternion q = Quaternion.Euler(eulers);
             if (relativeTo == Space.Self) localRotationField = localRotationField * q;
             else rotation = q * rotation;
         }
