@@ -41,19 +41,12 @@ namespace Steamworks
     {
     }
 
-    // Nothing ever dispatches a callback here.
+    // Nothing ever dispatches a callback here, so the handler is not kept.
     public sealed class Callback<T> : Callback
     {
         public delegate void DispatchDelegate(T param);
 
-        readonly DispatchDelegate func;
-
-        Callback(DispatchDelegate func)
-        {
-            this.func = func;
-        }
-
-        public static Callback<T> Create(DispatchDelegate func) => new Callback<T>(func);
+        public static Callback<T> Create(DispatchDelegate func) => new Callback<T>();
     }
 
     public static class SteamFriends
