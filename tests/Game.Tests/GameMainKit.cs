@@ -25,10 +25,7 @@ namespace Game.Tests
 
         public InputAction Action(string name) => Input.actions.FindAction(name);
 
-        // What the player reads: a key's text in the current language, the centre message and the
-        // pointed item's detail panel.
-        public static string L(string key) => ResourceManager.Instance.localizeData.GetLocalizedText(key);
-
+        // What the player reads: the centre message and the pointed item's detail panel.
         public static TextMeshProUGUI CenterMsgText => Engine.GetField<TextMeshProUGUI>(Engine.GetField(DialogManager.Instance, "centerMsgText"), "msgText");
 
         // The achievements the Steamworks stand-in keeps, in order.
@@ -247,7 +244,8 @@ namespace Game.Tests
 
         protected string Shown => main.DetailText.text;
 
-        protected static string Text(string key) => GameMain.L(key);
+        // A key's text in the current language.
+        protected static string Text(string key) => ResourceManager.Instance.localizeData.GetLocalizedText(key);
 
         protected static string CenterMsg => GameMain.CenterMsgText.text;
 
