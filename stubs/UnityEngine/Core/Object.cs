@@ -203,27 +203,8 @@ namespace UnityEngine
 
         static readonly System.Reflection.Assembly stubAssembly = typeof(Object).Assembly;
 
-        public static bool IsSerializedField(System.Reflection.FieldInfo f)
-        {
-            if (f.IsStatic || f.IsLiteral || f.IsInitOnly) return false;
-            if (f.IsDefined(typeof(NonSerializedAttribute), false)) return false;
-            if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
-            if (f.DeclaringType.Assembly == stubAssembly) return true;
-            return JsonFields.IsSerializedField(f);
-        }
-
-        public static IEnumerable<System.Reflection.FieldInfo> SerializedFields(Type type)
-        {
-            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public |
-                                                         System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly;
-            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
-            {
-                foreach (var f in t.GetFields(flags))
-                {
-                    if (IsSerializedField(f)) yield return f;
-                }
-            }
-        }
+        // The fields Instantiate copies: the serialized ones and the stand-in's own state.
+        public static List<System.Reflection.FieldInfo> SerializedFields(Type type) => JsonFields.Fields(type, true);
 
         // Unity's serializer never leaves a serialized string, array, list or serializable class
         // null on a new component or asset; this gives them their empty values.

@@ -53,14 +53,16 @@ namespace UnityEngine
     {
         const int MaxDepth = 10;
 
-        static readonly Dictionary<Type, List<FieldInfo>> fieldCache = new Dictionary<Type, List<FieldInfo>>();
+        static readonly Dictionary<(Type, bool), List<FieldInfo>> fieldCache = new Dictionary<(Type, bool), List<FieldInfo>>();
 
         // Serialized fields of t, base class first; UnityEngine.Object's own are not included.
-        internal static List<FieldInfo> Fields(Type t)
+        // With engineState, every field the stand-in declares (not readonly, [NonSerialized] or a
+        // delegate) is taken too, so Instantiate copies an engine component's whole state.
+        internal static List<FieldInfo> Fields(Type t, bool engineState = false)
         {
             lock (fieldCache)
             {
-                if (fieldCache.TryGetValue(t, out var list)) return list;
+                if (fieldCache.TryGetValue((t, engineState), out var list)) return list;
                 list = new List<FieldInfo>();
                 var chain = new List<Type>();
                 for (var b = t; b != null && b != typeof(object) && b != typeof(ValueType) && b != typeof(Object); b = b.BaseType)
@@ -71,13 +73,16 @@ namespace UnityEngine
                 {
                     foreach (var f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (IsSerializedField(f)) list.Add(f);
+                        if (IsSerializedField(f) || engineState && IsEngineState(f)) list.Add(f);
                     }
                 }
-                fieldCache[t] = list;
+                fieldCache[(t, engineState)] = list;
                 return list;
             }
         }
+
+        static bool IsEngineState(FieldInfo f)
+            => f.DeclaringType.Assembly == typeof(Object).Assembly && !f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType);
 
         // Unity's rule for a saved field: public or [SerializeField], not readonly or
         // [NonSerialized], of a type the serializer writes.
