@@ -9,9 +9,10 @@ public class BgmControlPage : MonoBehaviour
     }
     public void UpdateCurrentPlaylistName()
     {
-        // The localized text is a format string taking the playlist name.
+        // The localized text is a format string taking the playlist name; with no playlist chosen
+        // the name is left empty.
         currentPlaylistText.SetTextAndFont(string.Format
             (SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText("playlist.current_name"),
-            SingletonMonoBehaviour<BgmManager>.Instance.CurrentPlaylist.PlaylistName));
+            SingletonMonoBehaviour<BgmManager>.Instance.CurrentPlaylist?.PlaylistName));
     }
 }

@@ -61,14 +61,15 @@ public class BgmManager : SingletonMonoBehaviour<BgmManager>
     /// sees it.
     /// </summary>
     [SerializeField] private int currentTrackIndex = -1; // 再生中のトラックのインデックス、開始時はだれも再生してないの値は -1 にしておく
+    // Set by Stop so Update does not start the next track; cleared by Play.
+    private bool isStopped;
     // Update is called once per frame
     void Update()
     {
         //再生中の音楽がない場合は次の音楽を再生する
-        if (currentPlaylist != null && currentPlaylist.musicClips.Count > 0 && !audioSource.isPlaying)
+        if (currentPlaylist != null && currentPlaylist.musicClips.Count > 0 && !audioSource.isPlaying && !isStopped)
         {
-            // Runs on every frame the source is idle, so stopping via Stop restarts playback on
-            // the next frame.
+            // Runs on every frame the source is idle, unless Stop was called; Play lifts that.
             PlayNextTrack();
         }
     }
@@ -79,6 +80,7 @@ public class BgmManager : SingletonMonoBehaviour<BgmManager>
     /// </summary>
     public void Play()
     {
+        isStopped = false;
         if (currentPlaylist == null || currentPlaylist.musicClips.Count == 0)
         {
             audioSource.Stop();
@@ -102,6 +104,7 @@ public class BgmManager : SingletonMonoBehaviour<BgmManager>
     /// </summary>
     public void Stop()
     {
+        isStopped = true;
         audioSource.Stop();
     }
 

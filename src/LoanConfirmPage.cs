@@ -12,7 +12,7 @@ public class LoanConfirmPage : MonoBehaviour
     public void SetLoanData(LoanPlan loanPlan)
     {
         SelectedLoanPlan = loanPlan;
-        planNameText.text = loanPlan.PlanName;
+        planNameText.SetTextAndFont(loanPlan.PlanName);
         amountText.text = "￥" + loanPlan.loanAmount.ToString("N0");
         // Rate is a fraction shown as a whole percent, e.g. 0.05 shows 5%.
         rateText.text = ((float)loanPlan.interestRate * 100).ToString("F0") + "%";

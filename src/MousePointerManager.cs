@@ -11,8 +11,8 @@ public class MousePointerManager : SingletonMonoBehaviour<MousePointerManager>
     private readonly float mouseMoveThreshold = 1f;
 
     /// <summary>
-    /// A gamepad always forces the cursor lock. While any UI is open, CheckUnlock is skipped
-    /// entirely.
+    /// A gamepad always forces the cursor lock; otherwise CheckUnlock runs, and while any UI is
+    /// open a mouse move frees the cursor.
     /// </summary>
     void Update()
     {
@@ -20,10 +20,6 @@ public class MousePointerManager : SingletonMonoBehaviour<MousePointerManager>
         if (SingletonMonoBehaviour<GeneralGameManager>.Instance.isUseGamepad == true)
         {
             MousePointerManager.Lock();
-            return;
-        }
-        else if (GeneralGameManager.IsShowAnyUi() == true)
-        {
             return;
         }
 

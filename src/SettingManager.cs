@@ -321,9 +321,8 @@ public class SettingManager : SingletonMonoBehaviour<SettingManager>
     /// </summary>
     private void SavePref()
     {
-        // Music volume is not saved here, and LoadPref does not read it back. The music slider
-        // keeps its scene value between sessions.
         PlayerPrefs.SetInt(PREF_LANG,            (int)GeneralGameManager.Instance.lang);
+        PlayerPrefs.SetInt(PREF_MUSIC_VOLUME,    (int)musicVolumeSlider.value);
         PlayerPrefs.SetInt(PREF_SE_VOLUME,       (int)seVolumeSlider.value);
         PlayerPrefs.SetInt(PREF_ENV_VOLUME,      (int)envVolumeSlider.value);
         PlayerPrefs.SetInt(PREF_QUALITY,         (int)qualitySlider.value);
@@ -357,6 +356,7 @@ public class SettingManager : SingletonMonoBehaviour<SettingManager>
         else GeneralGameManager.Instance.SetLang((GeneralGameManager.LanguageType)langValue);
         
         // 값이 없을 시 기본값으로 설정합니다.
+        musicVolumeSlider.value  = PlayerPrefs.GetInt(PREF_MUSIC_VOLUME, 8);
         seVolumeSlider.value     = PlayerPrefs.GetInt(PREF_SE_VOLUME, 8);
         envVolumeSlider.value    = PlayerPrefs.GetInt(PREF_ENV_VOLUME, 8);
         qualitySlider.value      = PlayerPrefs.GetInt(PREF_QUALITY, 2);

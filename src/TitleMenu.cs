@@ -161,9 +161,10 @@ public class TitleMenu : SingletonMonoBehaviour<TitleMenu>
         if (Time.time < closeEnableTime)
             return;
         
+        // Cleared before the title canvas puts back its remembered selection.
+        EventSystem.current.SetSelectedGameObject(null);
         SetActiveTitleCanvas(true);
         creditsCanvasRoot.SetActive(false);
-        EventSystem.current.SetSelectedGameObject(null);
     }
     
     public void Quit()

@@ -107,9 +107,9 @@ public class TutorialManager : SingletonMonoBehaviour<TutorialManager>
             TutorialUI.Instance.gameObject.SetActive(true);
         }
         
-        // Pending Invoke calls are not stopped by StopAllCoroutines. A StartNextGroup queued by
-        // the previous sequence can still fire.
+        // A StartNextGroup still queued by the previous sequence is cancelled with the coroutines.
         StopAllCoroutines();
+        CancelInvoke("StartNextGroup");
         // 시퀀스 인덱스를 첫 번째 그룹으로 초기화합니다.
         currentGroupIndex = -1;
         // 태스크 리스트 정리

@@ -212,6 +212,11 @@ namespace Game.Tests
             for (int day = 0; day < 180; day++) paid += SingletonMonoBehaviour<FinanceManager>.Instance.ProcessDailyRepayments();
             Assert.Empty(SaveDataBridge.ActiveLoans);
             Assert.True(paid >= 5250000, paid.ToString());
+
+            // In Korean the confirm page draws the plan's name in the Korean font.
+            GeneralGameManager.Instance.SetLang(GeneralGameManager.LanguageType.Korean);
+            plans["Loan1M_30d"].OnSignButtonPressed();
+            Assert.Equal(ResourceManager.Instance.krFont, Engine.GetField<TMPro.TextMeshProUGUI>(confirm, "planNameText").font);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -233,6 +238,14 @@ namespace Game.Tests
             Engine.RunSeconds(2.5f);
             Assert.Equal(new[] { "Shop01", "Shop02", "Shop03" }, source.playedClips.Select(c => c.name));
 
+            // Stopped, the music stays off until it is played again.
+            bgm.Stop();
+            Engine.RunSeconds(2.5f);
+            Assert.False(source.isPlaying);
+            Assert.Equal(3, source.playedClips.Count);
+            bgm.Play();
+            Assert.True(source.isPlaying);
+
             // The day ends: the closing music plays and only "None" may replace it.
             var clock = SingletonMonoBehaviour<DayTimeManager>.Instance;
             clock.SetScaledTime(479.9f);
@@ -246,6 +259,15 @@ namespace Game.Tests
             Assert.Equal("Default", SaveDataBridge.CurrentBgmPlaylistName);
             playlists["None"].OnPressed();
             Assert.Equal("None", SaveDataBridge.CurrentBgmPlaylistName);
+
+            // A saved playlist the game does not have: no music, and the page names none.
+            SaveDataBridge.CurrentBgmPlaylistName = "Gone";
+            SaveDataBridge.SaveGame();
+            ResetSession();
+            StartGame();
+            OpenPc(PcMonitorUi.Page.BgmControl);
+            Assert.Null(bgm.CurrentPlaylist);
+            Assert.Equal("Now playing: ", Text(ui.bgmControlPage, "currentPlaylistText"));
             Assert.Empty(Engine.Exceptions);
         }
 

@@ -53,6 +53,7 @@ namespace Game.Tests
             Assert.Equal(0f, Mixer("SE"));
             Assert.Equal(0f, Mixer("Music"));
 
+            Slider("musicVolumeSlider").value = 6;
             Slider("seVolumeSlider").value = 4;
             Slider("envVolumeSlider").value = 0;
             Slider("qualitySlider").value = 0;
@@ -61,6 +62,7 @@ namespace Game.Tests
             sm.brightnessSlider.value = 3;
             ScreenToggle().isOn = false;
             Engine.Step();
+            Assert.Equal(-10f, Mixer("Music"));
             Assert.Equal(-20f, Mixer("SE"));
             Assert.Equal(-80f, Mixer("Env"));
             Assert.Equal(0, QualitySettings.GetQualityLevel());
@@ -81,9 +83,10 @@ namespace Game.Tests
             Engine.LoadScene(TitleScene.Name);
             Engine.Step();
             sm = SettingManager.Instance;
-            Assert.Equal(new[] { 4f, 0f, 0f, 5f, 3f }, new[] { "seVolumeSlider", "envVolumeSlider", "qualitySlider", "fpsLimitSlider", "brightnessSlider" }.Select(f => Slider(f).value));
+            Assert.Equal(new[] { 6f, 4f, 0f, 0f, 5f, 3f }, new[] { "musicVolumeSlider", "seVolumeSlider", "envVolumeSlider", "qualitySlider", "fpsLimitSlider", "brightnessSlider" }.Select(f => Slider(f).value));
             Assert.False(sm.vsyncToggle.isOn);
             Assert.False(ScreenToggle().isOn);
+            Assert.Equal(-10f, Mixer("Music"));
             Assert.Equal(-20f, Mixer("SE"));
             Assert.Equal(-80f, Mixer("Env"));
             Assert.Equal(-1, Application.targetFrameRate);

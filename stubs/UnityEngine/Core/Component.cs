@@ -85,5 +85,7 @@ namespace UnityEngine
         public void StopAllCoroutines() => Engine.StopAllCoroutines(this);
 
         public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
+
+        public void CancelInvoke(string methodName) => Engine.CancelInvoke(this, methodName);
     }
 }
