@@ -48,7 +48,7 @@ public class CustomerController : MonoBehaviour
         // isStopped is set only in ChangeState, so walking and facing follow the state rather than
         // the actual speed.
         animator.SetBool("Walk", !agent.isStopped);
-        if (!agent.isStopped)
+        if (!agent.isStopped && agent.desiredVelocity.sqrMagnitude > 0f)
             transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.LookRotation(agent.desiredVelocity.normalized, Vector3.up), Time.deltaTime * 4f);
 
         switch (currentState)

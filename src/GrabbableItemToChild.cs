@@ -29,6 +29,20 @@ public class GrabbableItemToChild : MonoBehaviour
     {
         grabbableItem.OnGrabbed += DisableColliderToAllChilds;
         grabbableItem.OnReleased += EnableColliderToAllChilds;
+
+        // Items still placed hear their grabs again, as OnDisable dropped their handlers.
+        foreach (GameObject item in placedItem)
+        {
+            GrabbableItem gi = item != null ? item.GetComponent<GrabbableItem>() : null;
+
+            if (gi != null && !childGrabbedHandlers.ContainsKey(gi))
+            {
+                Action handler = () => OnChildGrabbed(gi);
+
+                gi.OnGrabbed += handler;
+                childGrabbedHandlers[gi] = handler;
+            }
+        }
     }
 
     private void OnDisable()
@@ -37,7 +51,7 @@ public class GrabbableItemToChild : MonoBehaviour
         grabbableItem.OnReleased -= EnableColliderToAllChilds;
 
         // Handlers on children are dropped here so a disabled tray no longer hears their grabs;
-        // the dictionary is cleared to match.
+        // the dictionary is cleared to match, and OnEnable subscribes the placed items again.
         foreach (KeyValuePair<GrabbableItem, Action> gi in childGrabbedHandlers)
         {
             if (gi.Key != null)

@@ -231,7 +231,8 @@ public class GrillController : InteractableBase, ICookingController
         // Loaded state does not raise OnPowerStateChanged, so listeners learn of a saved lit fire
         // only by reading IsActive.
         currentFuelAmount = savableObject.Amount;
-        isFireActive = savableObject.IsOpen;
+        // A fire saved with under one unit of fuel loads as out.
+        isFireActive = savableObject.IsOpen && HasFuel;
         UpdateVisuals();
     }
 

@@ -90,8 +90,11 @@ public class KamaControl : InteractableBase
                     return;
                 }
                 
-                toolKama.AddRawRice(toolMasu.riceAmount);
-                toolMasu.ResetState();
+                // Only what fits goes in; the rest stays in the cup.
+                int poured = Mathf.Min(toolMasu.riceAmount, toolKama.RemainingAmountToMax);
+                toolKama.AddRawRice(poured);
+                toolMasu.riceAmount -= poured;
+                if (!toolMasu.HasRice) toolMasu.ResetState();
                 // Re-run so the prompt reflects the new state after the change.
                 OnPointed(grabbedItem);
                 return;

@@ -80,6 +80,8 @@ public class MetalTray : InteractableBase
 			// destroyed whole.
 			if (component2.isStackable)
 			{
+				// Whole units only, so the tray gets what the stack gives up.
+				num -= num % (int)component2.UnitAmount;
 				component2.TriggerIntoMetalTray(num);
 			}
 			else

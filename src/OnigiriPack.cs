@@ -385,8 +385,8 @@ public class OnigiriPack : InteractableBase
     public void OpenPack(bool playSound = true)
     {
         isClose = false;
-        // The label canvas is turned on here as well, but its text is left unchanged.
-        nameLabelCanvas.SetActive(true);
+        // The label canvas is hidden on an open pack, as on a new one.
+        nameLabelCanvas.SetActive(false);
 
         packOpenObj.SetActive(true);
         packCloseObj.SetActive(false);

@@ -256,6 +256,12 @@ public class PaperBag : InteractableBase
 
         if (grabbedItem.TryGetComponent(out PaperBagStack stack))
         {
+            if (stack.CurrentAmount >= stack.MaxAmount)
+            {
+                SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText("msg.is_full_stack"), true);
+                return true;
+            }
+
             stack.AddAmount(1);
 
             grabbedItem.DisableRelease(0.06f);
@@ -274,9 +280,8 @@ public class PaperBag : InteractableBase
 
         for (int i = 0; i < inBagItems.Count; i++)
         {
-            // Every bagged item is expected to carry an OrderMenuItemHolder with a menu item,
-            // otherwise this line fails.
-            var name = inBagItems[i].GetComponent<OrderMenuItemHolder>().menuItem.LocalizedName;
+            // An item without a holder or a menu item, as a drink bottle may be, shows no name.
+            var name = inBagItems[i].GetComponent<OrderMenuItemHolder>()?.menuItem?.LocalizedName ?? "";
 
             if (i == 0)
             {

@@ -210,8 +210,8 @@ public class PlayerGrabber : MonoBehaviour
 
     /// <summary>
     /// Tool placement checks in order: fixed release spots for this tool, then interactables (where
-    /// a press uses the tool instead of placing it), then matching tool holders, then normal
-    /// placement.
+    /// a press uses the tool instead of placing it), then matching tool holders, then the fixed
+    /// spot itself, then normal placement.
     /// </summary>
     private void CheckToolReleasePoint(Ray ray, ToolItemBase grabbedToolItem)
     {
@@ -316,6 +316,17 @@ public class PlayerGrabber : MonoBehaviour
 
                     return;
                 }
+            }
+
+            // A fixed spot with nothing to use the tool on takes it at the spot itself.
+            if (hasFixedPointRelease)
+            {
+                if (interactAction.WasPressedThisFrame() && releaseGuide.IsEnableRelease && grabbedItem.disableReleaseTime == false)
+                {
+                    Release(releaseGuideObj.transform.position, releaseGuideObj.transform.rotation);
+                }
+
+                return;
             }
 
             CheckNormalReleasePoint(ray);
@@ -618,13 +629,18 @@ public class PlayerGrabber : MonoBehaviour
     }
 
     /// <summary>
-    /// If this object is disabled during the wait, the coroutine stops and disableGrabber can stay
-    /// true.
+    /// If this object is disabled during the wait, the coroutine stops; OnDisable lifts the flag.
     /// </summary>
     private IEnumerator DisableGrabberRoutine(float duration)
     {
         disableGrabber = true;
         yield return new WaitForSeconds(duration);
+        disableGrabber = false;
+    }
+
+    private void OnDisable()
+    {
+        // The routine that would lift it stops with this object.
         disableGrabber = false;
     }
 }

@@ -133,14 +133,15 @@ public class RegisterUi : InteractableBase
         }
         else
         {
-            // The guide text is cleared when not pending and then pushed at once, so stale
-            // accept/reject hints never stay on screen.
+            // The guide text is cleared when not pending, so stale accept/reject hints never stay
+            // on screen.
             itemStatus.InteractKey = string.Empty;
             itemStatus.InteractKeyIfItemGrabbed = string.Empty;
             itemStatus.CancelInteractKey = string.Empty;
-
-            ReticleManager.Instance.itemDetailUi.UpdateKeyGuide(itemStatus);
         }
+
+        // Either way the hints are pushed to the key guide at once.
+        ReticleManager.Instance.itemDetailUi.UpdateKeyGuide(itemStatus);
     }
 
     // 受付操作
@@ -173,6 +174,7 @@ public class RegisterUi : InteractableBase
             targetLane.RejectOrder();
 
             itemStatus.InteractKey = "";
+            itemStatus.InteractKeyIfItemGrabbed = "";
             itemStatus.CancelInteractKey = "";
             ReticleManager.Instance.itemDetailUi.UpdateKeyGuide(itemStatus);
         }

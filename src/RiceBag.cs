@@ -94,10 +94,12 @@ public class RiceBag : StackableItemBase<RiceBag>
             }
             else
             {
-                // The cup is filled first, then a full cup's worth (masu.MaxAmount) is taken from
-                // the bag.
+                // The cup takes a full cup's worth (masu.MaxAmount), or what is left in the bag
+                // when that is less.
+                int scooped = Mathf.Min(CurrentAmount, masu.MaxAmount);
                 masu.FillRice();
-                AddAmount(-masu.MaxAmount);
+                masu.riceAmount = scooped;
+                AddAmount(-scooped);
             }
             // The hint is refreshed at once because the cup's contents changed, for example from
             // "scoop" to "put back".

@@ -18,6 +18,7 @@ public class RiceBagEmpty : InteractableBase
     public override void OnPointed(GrabbableItem grabbedItem)
     {
         base.OnPointed(grabbedItem);
+        itemStatus.InteractKeyIfItemGrabbed = string.Empty;
         if (grabbedItem == null) return;
         // The prompt appears only for a cup holding rice, or a pot without water that holds raw
         // rice.

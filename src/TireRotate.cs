@@ -20,6 +20,9 @@ public class TireRotate : MonoBehaviour
 
     private void Update()
     {
+        // A frame with no time passing (paused) gives no velocity.
+        if (Time.deltaTime <= 0f) return;
+
         // --------------------
         // ① ワールド速度
         // --------------------

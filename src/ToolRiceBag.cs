@@ -174,13 +174,14 @@ public class ToolRiceBag : ToolItemBase
     }
     
     /// <summary>
-    /// Restores saved state without sound, rebuilding the open or closed visuals from the saved
-    /// flag.
+    /// Restores saved state without sound, rebuilding the rice surface from the saved amount and
+    /// the open or closed visuals from the saved flag.
     /// </summary>
     private void ApplyState()
     {
         amount = savableObject.Amount;
         isOpen = savableObject.IsOpen;
+        riceSurfaceObj.SetActive(amount > 0);
 
         if (isOpen)
         {

@@ -105,8 +105,8 @@ public class ToolSesamiSalt : ToolItemBase
         this.amount = Mathf.Clamp(this.amount + amount, 0, MaxAmount);
         SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShot(addSound);
 
-        // This tests the added value parameter, not the resulting total, which the field shadows.
-        if (amount <= 0)
+        // The resulting total, not the added value, decides the grab sound.
+        if (this.amount <= 0)
         {
             grabbableItem.grabSound = emptyGrabSound;
             return;

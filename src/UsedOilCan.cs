@@ -57,8 +57,7 @@ public class UsedOilCan : InteractableBase
     public void SetIsFull(ObscuredBool value)
     {
         isFull = value;
-        // Sounds follow the state only when it is changed here; loading through ApplyState sets
-        // the flag alone.
+        // Sounds follow the state here, for a change in play and a load through ApplyState alike.
         grabbableItem.grabSound = isFull ? fullGrabSound : emptyGrabSound;
         grabbableItem.releaseSound = isFull ? fullReleaseSound : emptyReleaseSound;
         // Called with null to refresh the full/empty status text right away.
@@ -73,6 +72,6 @@ public class UsedOilCan : InteractableBase
 
     private void ApplyState()
     {
-        isFull = savableObject.IsOpen;
+        SetIsFull(savableObject.IsOpen);
     }
 }

@@ -185,16 +185,36 @@ namespace Game.Tests
                 Assert.False(main.Grabber.IsItemGrabbed);
                 GeneralGameManager.isLockControl = false;
             }
+
+            // The player taken away just as the view reaches the item grabs it on coming back.
+            SettingManager.Instance.SaveAndExit();
+            main.LookAt(item.transform.position + Vector3.up * 3f);
+            main.Camera.transform.LookAt(item.transform.position);
+            Engine.Step();
+            var away = new GameObject("CutsceneCamera") { tag = "MainCamera" };
+            away.AddComponent<Camera>();
+            main.Player.SetActive(false);
+            Engine.Step();
+            away.SetActive(false);
+            main.Player.SetActive(true);
+            Engine.RunSeconds(0.2f);
+            main.Tap("Interact");
+            Assert.True(main.Grabber.IsItemGrabbed);
             Assert.Empty(Engine.Exceptions);
         }
         [Fact]
         public void PointingShowsTheItemAndInteractGrabsTurnsAndPlacesItWhereThereIsRoom()
         {
+            ToolReleaseFixedPos spot = null;
             Day(() =>
             {
                 var shelf = new GameObject("Shelf");
                 shelf.transform.position = new Vector3(0f, 0.05f, 1.6f);
                 shelf.AddComponent<BoxCollider>().size = new Vector3(0.4f, 0.6f, 0.2f);
+                // A mat with a fixed spot for the rice bag at its back corner.
+                spot = GameMain.Item("BagMat", new Vector3(1f, 0.05f, 0.6f), typeof(ToolReleaseFixedPos)).GetComponent<ToolReleaseFixedPos>();
+                spot.targetToolData = Resources.Load<ToolData>("Tool_RiceBag");
+                spot.releasePosTf.localPosition = new Vector3(0.05f, 0.2f, 0.05f);
             });
             var bag = Spawn("Prefabs/Tools/RiceBag", new Vector3(-0.3f, 0.05f, 1f), 90f).GetComponent<RiceBag>();
             var text = main.DetailText;
@@ -239,6 +259,13 @@ namespace Game.Tests
             Assert.Equal(Free.z, bag.transform.position.z, 2);
             Assert.Equal(135f, bag.transform.eulerAngles.y, 1);
             Assert.False(helpRoot.activeSelf);
+
+            // On the mat the bag goes to its fixed spot, not where the view meets the mat.
+            Use(bag);
+            main.LookAt(new Vector3(0.95f, 0.25f, 0.55f));
+            main.Tap("Interact");
+            Assert.False(main.Grabber.IsItemGrabbed);
+            Assert.Equal(spot.releasePosTf.position, bag.transform.position);
             Assert.Empty(Engine.Exceptions);
         }
         [Fact]

@@ -266,6 +266,13 @@ namespace Game.Tests
             Assert.Equal(2, (int)pile.CurrentAmount);
             main.LookAt(Top(pile));
             Assert.Equal(Detail("fried_food_tray_stack", 2), Shown);
+
+            // A tray put away and back still lets go of the piece taken off it.
+            trays[0].gameObject.SetActive(false);
+            trays[0].gameObject.SetActive(true);
+            TapAt(Top(korokke));
+            Assert.Same(korokke, Held);
+            Assert.True(trays[0].IsEmpty);
             Assert.Empty(Engine.Exceptions);
         }
 

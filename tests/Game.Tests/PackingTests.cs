@@ -397,6 +397,13 @@ namespace Game.Tests
             Assert.Equal(tea.GetComponent<GrabbableItem>(), Held);
             Assert.Equal(2, bag.inBagItems.Count);
             Assert.Equal("", status.Param3);
+
+            // A bottle that names no menu item goes in without a name and counts for no order.
+            tea.GetComponent<OrderMenuItemHolder>().menuItem = null;
+            Use(bag);
+            Assert.Equal(3, bag.inBagItems.Count);
+            Assert.Equal("", status.Param3);
+            Assert.Equal(2, bag.GetOrderMenuItemsInBag().Count);
             Assert.Empty(Engine.Exceptions);
         }
 

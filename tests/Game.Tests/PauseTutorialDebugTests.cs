@@ -134,11 +134,21 @@ namespace Game.Tests
         [Fact]
         public void LosingFocusPausesWithoutButtons()
         {
-            Start();
+            // A standing truck's tire: no time passing while paused turns it by nothing.
+            Transform tire = null;
+            Start(extra: () =>
+            {
+                var truck = Kit.Make<TireRotate>("Truck");
+                tire = new GameObject("Tire").transform;
+                tire.SetParent(truck.transform, false);
+                Engine.SetField(truck, "tireTfs", new[] { tire });
+            });
             Engine.RunSeconds(1f);
             Engine.SetFocus(false);
             Assert.True(pause.isPause);
             Assert.Equal(0f, Time.timeScale);
+            Engine.Step();
+            Assert.Equal(0f, tire.localEulerAngles.x);
             Assert.False(Button<UnstackButton>().gameObject.activeSelf);
             Engine.SetFocus(true);
             main.Tap("Pause");

@@ -218,20 +218,21 @@ namespace Game.Tests
         public void AnEmptiedBagBecomesAnEmptyBagAndABagAgainWhenRiceGoesIn()
         {
             Build();
-            bag.SetAmount(150);
+            bag.SetAmount(100);
             Use(bag, "SubInteract");
 
-            // The last box scooped leaves an empty bag where the bag stood.
+            // The last of the bag, less than a box, scooped leaves an empty bag where the bag
+            // stood.
             Use(masu);
             Use(bag);
-            Assert.Equal(150, (int)masu.riceAmount);
+            Assert.Equal(100, (int)masu.riceAmount);
             Assert.True(bag == null);
             var empty = All<RiceBagEmpty>().Single();
             Assert.Equal(new Vector3(-1f, 0.75f, 1.2f), empty.transform.position);
             Use(empty);
             Assert.True(empty == null);
             var bag2 = All<RiceBag>().Single();
-            Assert.Equal(150, (int)bag2.CurrentAmount);
+            Assert.Equal(100, (int)bag2.CurrentAmount);
             Assert.True(Engine.GetField<bool>(bag2, "isOpen"));
             Assert.Equal(0, (int)masu.riceAmount);
             PutDown(FreeSpot);
@@ -240,15 +241,24 @@ namespace Game.Tests
             // rice goes back into it.
             Use(bag2);
             Use(pot);
-            Assert.Equal(150, (int)pot.rawRiceAmount);
+            Assert.Equal(100, (int)pot.rawRiceAmount);
             Assert.True(bag2 == null);
             empty = Held.GetComponent<RiceBagEmpty>();
             Assert.NotNull(empty);
             PutDown(FreeSpot2);
             Use(pot);
             Use(empty);
-            Assert.Equal(150, (int)All<RiceBag>().Single().CurrentAmount);
+            Assert.Equal(100, (int)All<RiceBag>().Single().CurrentAmount);
             Assert.True(pot.IsAllEmpty);
+
+            // A full box into a pot with less room than that: what fits goes in, the rest stays.
+            PutDown(SinkPos);
+            pot.AddRawRice(2900);
+            masu.FillRice();
+            Use(masu);
+            Use(pot);
+            Assert.Equal(3000, (int)pot.rawRiceAmount);
+            Assert.Equal(50, (int)masu.riceAmount);
             Assert.Empty(Engine.Exceptions);
         }
 
@@ -326,6 +336,14 @@ namespace Game.Tests
             Use(pot);
             Assert.Equal(Text("msg.empty_rice_bag"), CenterMsg);
             Assert.Equal(1500, (int)pot.rawRiceAmount);
+
+            // The bag tool restored empty shows no rice.
+            ToolRiceBag tool = null;
+            Engine.Build(() => tool = Item("ToolRiceBag", FreeSpot, "RiceBag", "rice_bag", typeof(ToolRiceBag)).GetComponent<ToolRiceBag>());
+            Engine.Step();
+            tool.GetComponent<SavableObject>().ApplyState(new SerializableObjectState { uniqueId = "toolbag", position = FreeSpot });
+            Engine.Step();
+            Assert.False(Engine.GetField<GameObject>(tool, "riceSurfaceObj").activeSelf);
             Assert.Empty(Engine.Exceptions);
         }
     
