@@ -83,7 +83,7 @@ public class DebugCommand : MonoBehaviour
             {
                 // Subtracts the full maximum so any current experience ends at zero or below
                 // before the level refresh.
-                SaveDataBridge.AddExp(-(int)GameDefines.MaxExp);
+                SaveDataBridge.AddExp(-GameDefines.MaxExp);
                 SingletonMonoBehaviour<StatusUi>.Instance?.UpdateShopLv();
             }
             if (GUILayout.Button("Cash+30k"))

@@ -311,7 +311,7 @@ public static class SaveDataBridge
 	/// </summary>
 	public static void AddTime() => TotalPlayTime = Mathf.Clamp((int)TotalPlayTime + 1, 0, 1999999999);
 
-	public static void AddExp(ObscuredInt value) => CurrentExp = Mathf.Clamp((int)CurrentExp + (int)value, 0, (int)GameDefines.MaxExp);
+	public static void AddExp(ObscuredInt value) => CurrentExp = Mathf.Clamp((int)CurrentExp + (int)value, 0, GameDefines.MaxExp);
 	/// <summary>
 	/// Negative amounts are allowed, but cash stays within 0..999999999.
 	/// </summary>
@@ -403,7 +403,7 @@ public static class SaveDataBridge
                     return i;
 				}
 			}
-            return (ObscuredInt)(GameDefines.SHOP_LV_EXP.Length - 1);
+            return GameDefines.SHOP_LV_EXP.Length - 1;
 		}
 	}
 	public static float ShopExpRate

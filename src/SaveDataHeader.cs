@@ -27,7 +27,7 @@ public class SaveDataHeader
         fileExists = true;
         saveDate = fullData.saveDate;
         totalPlayTime = (int)fullData.totalPlayTime;
-        currentDifficulty = (int)fullData.currentDifficulty;
+        currentDifficulty = fullData.currentDifficulty;
         currentDays = (int)fullData.currentDays;
     }
 }
