@@ -40,10 +40,9 @@ public class CustomStepSlider : Slider
                     else
                         deltaChange = eventData.moveDir == MoveDirection.Right ? -stepSize : stepSize;
 
-                    float newValue = normalizedValue + deltaChange;
                     // Moves are not clamped here; the normalizedValue setter keeps the result
                     // within min and max.
-                    normalizedValue = newValue;
+                    normalizedValue += deltaChange;
                 }
                 else
                 {
@@ -65,8 +64,7 @@ public class CustomStepSlider : Slider
                     else
                         deltaChange = eventData.moveDir == MoveDirection.Up ? -stepSize : stepSize;
 
-                    float newValue = normalizedValue + deltaChange;
-                    normalizedValue = newValue;
+                    normalizedValue += deltaChange;
                 }
                 else
                 {

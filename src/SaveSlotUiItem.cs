@@ -124,8 +124,7 @@ public class SaveSlotUiItem : MonoBehaviour
         {
             SaveDataBridge.DeleteSaveData( slotNum );
             // Update Header
-            SaveDataHeader tmpHeader = new SaveDataHeader( slotNum );
-            SetHeader( tmpHeader );
+            SetHeader( new SaveDataHeader( slotNum ) );
         }
 
         SingletonMonoBehaviour<SaveDataUi>.Instance.SetInteractable( true );
