@@ -108,9 +108,9 @@ public class DayCompleteUi : SingletonMonoBehaviour<DayCompleteUi>
 
         repaymentObj.SetActive(false);
 
-        foreach (GameObject obj in resultTextObjects)
+        foreach (GameObject resultTextObj in resultTextObjects)
         {
-            obj.SetActive(false);
+            resultTextObj.SetActive(false);
         }
 
         canvasRoot.SetActive(true);
@@ -185,10 +185,10 @@ public class DayCompleteUi : SingletonMonoBehaviour<DayCompleteUi>
 
             foreach (var stat in sortedStats)
             {
-                var obj = Instantiate(orderServeTableItemOrigin, orderServeTableItemOrigin.transform.parent);
-                obj.SetActive(true);
+                var statsItemObj = Instantiate(orderServeTableItemOrigin, orderServeTableItemOrigin.transform.parent);
+                statsItemObj.SetActive(true);
                 // The count column reads served / ordered.
-                obj.GetComponent<OrderStatsUiItem>().SetItem(stat.item.LocalizedName, $"{stat.served} / {stat.ordered}");
+                statsItemObj.GetComponent<OrderStatsUiItem>().SetItem(stat.item.LocalizedName, $"{stat.served} / {stat.ordered}");
             }
         }
 
@@ -201,11 +201,10 @@ public class DayCompleteUi : SingletonMonoBehaviour<DayCompleteUi>
 
             foreach (var shopItem in unlockedItems)
             {
-                var obj = Instantiate(unlockUiItemOrigin, unlockUiItemOrigin.transform.parent);
-                obj.SetActive(true);
+                var unlockItemObj = Instantiate(unlockUiItemOrigin, unlockUiItemOrigin.transform.parent);
+                unlockItemObj.SetActive(true);
 
-                UnlockUiItem unlockUiItem = obj.GetComponent<UnlockUiItem>();
-                unlockUiItem.SetItem(shopItem);
+                unlockItemObj.GetComponent<UnlockUiItem>().SetItem(shopItem);
 
                 yield return new WaitForSeconds(0.1f);
             }

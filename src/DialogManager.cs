@@ -116,11 +116,11 @@ public class DialogManager : SingletonMonoBehaviour<DialogManager>
             logList.RemoveAt(0);
         }
         // ログリストに追加するためのオブジェクトを作成
-        GameObject obj = Instantiate(originLogObj, logParentTf);
+        GameObject logObj = Instantiate(originLogObj, logParentTf);
         // 表示用テキストにエレメントの値をセット
-        obj.GetComponent<TextMeshProUGUI>().text = msg;
-        obj.SetActive(true); // このタイミングでアクティブにするとStartが呼ばれるので、Originは非アクティブに設定済み。
-        logList.Add(obj);
+        logObj.GetComponent<TextMeshProUGUI>().text = msg;
+        logObj.SetActive(true); // このタイミングでアクティブにするとStartが呼ばれるので、Originは非アクティブに設定済み。
+        logList.Add(logObj);
 
         // A null clip means no sound; AddSimpleLog with playSound false passes null this way.
         if (clip != null)

@@ -65,11 +65,11 @@ public class TutorialUI : SingletonMonoBehaviour<TutorialUI>
         groupNameText.SetTextAndFont(group.GroupName);
         foreach (var task in group.tasks)
         {
-            GameObject obj = Instantiate(originTaskObj, taskParentTf);
-            var text = obj.GetComponent<TextMeshProUGUI>();
+            GameObject taskObj = Instantiate(originTaskObj, taskParentTf);
+            var text = taskObj.GetComponent<TextMeshProUGUI>();
             text.SetLocalizedText(task.displayTextKey);
             text.color = taskTextColor;
-            obj.SetActive(true);
+            taskObj.SetActive(true);
             taskTexts[task] = text;
         }
 
