@@ -325,8 +325,8 @@ public class ActiveGameManager : SingletonMonoBehaviour<ActiveGameManager>
 
         // シーン上にある dontInstantiateOnLoad フラグが立ったオブジェクトを辞書化
         Dictionary<string, SavableObject> sceneObjectDict = FindObjectsByType<SavableObject>(FindObjectsSortMode.None)
-            .Where(obj => obj.toolData != null && obj.toolData.dontInstantiateOnLoad)
-            .ToDictionary(obj => obj.UniqueID, obj => obj);
+            .Where(savable => savable.toolData != null && savable.toolData.dontInstantiateOnLoad)
+            .ToDictionary(savable => savable.UniqueID, savable => savable);
 
         foreach (SerializableObjectState objectState in objectStateList)
         {

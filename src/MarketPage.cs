@@ -94,9 +94,9 @@ public class MarketPage : MonoBehaviour
             item.amount = 0;
         }
         inCartStoreItemList.Clear();
-        foreach ( var item in cartItemList ) 
+        foreach ( var cartItemObj in cartItemList ) 
         {
-            Destroy( item );
+            Destroy( cartItemObj );
         }
         cartItemList.Clear();
     }
@@ -217,9 +217,9 @@ public class MarketPage : MonoBehaviour
         SingletonMonoBehaviour<ActiveGameManager>.Instance.AddCashStats( -totalBasketPrice );
 
         // Send a package
-        foreach ( var item in cartItemList )
+        foreach ( var cartItemObj in cartItemList )
         {
-            var cartItem = item.GetComponent<CartItem>();
+            var cartItem = cartItemObj.GetComponent<CartItem>();
             var itemData = cartItem.storeItem.storeItemData;
             int amount = cartItem.storeItem.amount;
             // Add purchased item count

@@ -94,8 +94,8 @@ public static class SaveDataBridge
 
         // オブジェクト状態の保存
 		var states = UnityEngine.Object.FindObjectsByType<SavableObject>(FindObjectsSortMode.None)
-		.Where(obj => obj.IsInSavableState())
-		.Select(obj => obj.GetState())
+		.Where(savable => savable.IsInSavableState())
+		.Select(savable => savable.GetState())
 		.ToList();
 
 		// JsonUtility cannot serialize a bare List at the top level, so the states are wrapped in
