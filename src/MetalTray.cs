@@ -42,57 +42,56 @@ public class MetalTray : InteractableBase
 		if (playerGrabbedItem.TryGetComponent<MetalTray>(out var _))
 		{
 			playerGrabbedItem.Destroy();
-			GameObject obj = UnityEngine.Object.Instantiate(SingletonMonoBehaviour<ResourceManager>.Instance.metalTrayStackPf, base.transform.position, base.transform.rotation);
+			GameObject trayStack = UnityEngine.Object.Instantiate(SingletonMonoBehaviour<ResourceManager>.Instance.metalTrayStackPf, base.transform.position, base.transform.rotation);
 			// Pointed tray plus held tray gives two, so the new stack starts at 2.
-			obj.GetComponent<MetalTrayStack>().SetAmount(2);
+			trayStack.GetComponent<MetalTrayStack>().SetAmount(2);
 			SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShot(GetComponent<GrabbableItem>().releaseSound);
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
-		else if (playerGrabbedItem.TryGetComponent<MetalTrayStack>(out var component))
+		else if (playerGrabbedItem.TryGetComponent<MetalTrayStack>(out var heldStack))
 		{
-			// 5 matches MetalTrayStack.MAX_AMOUNT; the two must change together.
-			if (component.CurrentAmount >= 5)
+			if (heldStack.CurrentAmount >= MetalTrayStack.MAX_AMOUNT)
 			{
 				SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText("msg.is_full_stack"), true);
 				return;
 			}
-			component.AddAmount(1);
+			heldStack.AddAmount(1);
 			playerGrabbedItem.DisableRelease(0.06f);
 			SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShot(GetComponent<GrabbableItem>().grabSound);
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
 		else
 		{
-			if (!playerGrabbedItem.TryGetComponent<IngredientPiece>(out var component2))
+			if (!playerGrabbedItem.TryGetComponent<IngredientPiece>(out var ingredient))
 			{
 				return;
 			}
-			if (!component2.IsReady)
+			if (!ingredient.IsReady)
 			{
-				SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText(component2.NotReadyMsgKey), true);
+				SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText(ingredient.NotReadyMsgKey), true);
 				return;
 			}
-			GameObject result = UnityEngine.Object.Instantiate(component2.TrayWithItemPf, base.transform.position, base.transform.rotation);
+			GameObject filledTray = UnityEngine.Object.Instantiate(ingredient.TrayWithItemPf, base.transform.position, base.transform.rotation);
 			// Capped at 20, the filled tray's capacity; e.g. 35 remaining puts 20 in the tray and
 			// leaves 15.
-			int num = Mathf.Min(component2.TotalRemainingAmount, 20);
+			int amount = Mathf.Min(ingredient.TotalRemainingAmount, MetalTrayWithIngredients.MAX_AMOUNT);
 			// Stackable ingredients give up only the moved amount; others are released and
 			// destroyed whole.
-			if (component2.isStackable)
+			if (ingredient.isStackable)
 			{
 				// Whole units only, so the tray gets what the stack gives up.
-				num -= num % (int)component2.UnitAmount;
-				component2.TriggerIntoMetalTray(num);
+				amount -= amount % (int)ingredient.UnitAmount;
+				ingredient.TriggerIntoMetalTray(amount);
 			}
 			else
 			{
 				playerGrabbedItem.ForceRelease(playerGrabbedItem.transform.position, playerGrabbedItem.transform.rotation);
 				playerGrabbedItem.Destroy();
 			}
-			SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShot(result.GetComponent<MetalTrayWithIngredients>().PutInSound);
-			result.GetComponent<MetalTrayWithIngredients>().SetAmount(num);
+			SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShot(filledTray.GetComponent<MetalTrayWithIngredients>().PutInSound);
+			filledTray.GetComponent<MetalTrayWithIngredients>().SetAmount(amount);
 			// Brief grab block so the same input does not pick the new tray up at once.
-			result.GetComponent<GrabbableItem>().DisableGrabbing(0.06f);
+			filledTray.GetComponent<GrabbableItem>().DisableGrabbing(0.06f);
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
 	}

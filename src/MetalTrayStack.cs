@@ -5,5 +5,5 @@ public class MetalTrayStack : StackableItemBase<MetalTray>
 {
 	public const int MAX_AMOUNT = 5;
 
-	public override int MaxAmount => 5;
+	public override int MaxAmount => MAX_AMOUNT;
 }

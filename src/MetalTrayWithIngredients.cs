@@ -17,7 +17,7 @@ public class MetalTrayWithIngredients : StackableItemBase<IngredientPiece>
 
 	public TrayReadyItemData ThisTrayItemData => thisTrayItemData;
 
-	public override int MaxAmount => 20;
+	public override int MaxAmount => MAX_AMOUNT;
 
 	public int RemainingAmountToMax => MaxAmount - CurrentAmount;
 
@@ -41,7 +41,7 @@ public class MetalTrayWithIngredients : StackableItemBase<IngredientPiece>
 		{
 			return;
 		}
-		if (playerGrabbedItem.TryGetComponent<IngredientPiece>(out var component) && component.ItemData == thisTrayItemData)
+		if (playerGrabbedItem.TryGetComponent<IngredientPiece>(out var ingredient) && ingredient.ItemData == thisTrayItemData)
 		{
 			itemStatus.InteractKeyIfItemGrabbed = "guide.put_in";
 		}
@@ -59,31 +59,31 @@ public class MetalTrayWithIngredients : StackableItemBase<IngredientPiece>
 			}
 			return;
 		}
-		if (playerGrabbedItem.TryGetComponent<IngredientPiece>(out var component))
+		if (playerGrabbedItem.TryGetComponent<IngredientPiece>(out var ingredient))
 		{
-			if (!component.IsReady)
+			if (!ingredient.IsReady)
 			{
-				SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText(component.NotReadyMsgKey), true);
+				SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText(ingredient.NotReadyMsgKey), true);
 				return;
 			}
-			if (component.ItemData != thisTrayItemData)
+			if (ingredient.ItemData != thisTrayItemData)
 			{
 				SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText("msg.mismatch_ingredient"), true);
 				return;
 			}
 			// Refuses when even one unit would overflow, so a partly filled tray never takes a
 			// partial unit.
-			if (CurrentAmount + component.UnitAmount > MaxAmount)
+			if (CurrentAmount + ingredient.UnitAmount > MaxAmount)
 			{
 				SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText("msg.is_full"), true);
 				return;
 			}
 			// Rounded down to whole units; e.g. 7 free, 10 left, unit 3 moves 6.
-			int num = Mathf.Min(RemainingAmountToMax, component.TotalRemainingAmount) / component.UnitAmount * component.UnitAmount;
-			AddAmount(num);
-			if (component.isStackable)
+			int movedAmount = Mathf.Min(RemainingAmountToMax, ingredient.TotalRemainingAmount) / ingredient.UnitAmount * ingredient.UnitAmount;
+			AddAmount(movedAmount);
+			if (ingredient.isStackable)
 			{
-				component.TriggerIntoMetalTray(num);
+				ingredient.TriggerIntoMetalTray(movedAmount);
 			}
 			else
 			{
@@ -93,15 +93,15 @@ public class MetalTrayWithIngredients : StackableItemBase<IngredientPiece>
 		}
 		else
 		{
-			if (!playerGrabbedItem.TryGetComponent<MetalTrayWithIngredients>(out var component2))
+			if (!playerGrabbedItem.TryGetComponent<MetalTrayWithIngredients>(out var otherTray))
 			{
 				return;
 			}
-			if (component2.ThisTrayItemData != thisTrayItemData)
+			if (otherTray.ThisTrayItemData != thisTrayItemData)
 			{
 				SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText("msg.mismatch_ingredient"), true);
 			}
-			else if (CurrentAmount + component2.CurrentAmount > MaxAmount)
+			else if (CurrentAmount + otherTray.CurrentAmount > MaxAmount)
 			{
 				SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText("msg.is_full"), true);
 			}
@@ -109,8 +109,8 @@ public class MetalTrayWithIngredients : StackableItemBase<IngredientPiece>
 			{
 				// Whole contents move across only if everything fits; there is no partial
 				// transfer.
-				AddAmount(component2.CurrentAmount);
-				component2.AddAmount(-component2.CurrentAmount);
+				AddAmount(otherTray.CurrentAmount);
+				otherTray.AddAmount(-otherTray.CurrentAmount);
 			}
 		}
 	}
