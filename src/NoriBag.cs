@@ -32,8 +32,8 @@ public class NoriBag : StackableItemBase<NoriSheet>
 		if (scaleTargetTf != null)
 		{
 			// Never shrinks below minHeightScale, so an empty bag stays visible.
-			float num = Mathf.Lerp(minHeightScale, 1f, AmountRate);
-			scaleTargetTf.localScale = new Vector3(1f, num, 1f);
+			float heightScale = Mathf.Lerp(minHeightScale, 1f, AmountRate);
+			scaleTargetTf.localScale = new Vector3(1f, heightScale, 1f);
 		}
 	}
 }

@@ -28,7 +28,7 @@ public class NoriBagEmpty : InteractableBase
 			itemStatus.InteractKeyIfItemGrabbed = "guide.put_in";
 		}
 		// Empty stacks show no hint, but Interact below still accepts them.
-		if (playerGrabbedItem.TryGetComponent<NoriStack>(out var component) && component.CurrentAmount > 0)
+		if (playerGrabbedItem.TryGetComponent<NoriStack>(out var heldStack) && heldStack.CurrentAmount > 0)
 		{
 			itemStatus.InteractKeyIfItemGrabbed = "guide.put_in";
 		}
@@ -45,21 +45,21 @@ public class NoriBagEmpty : InteractableBase
 		{
 			playerGrabbedItem.ForceRelease(playerGrabbedItem.transform.position, playerGrabbedItem.transform.rotation);
 			playerGrabbedItem.Destroy();
-			GameObject obj = Object.Instantiate(itemStackPf, base.transform.position, base.transform.rotation);
-			obj.GetComponent<IStackableItem>().SetAmount(1);
-			obj.GetComponent<GrabbableItem>().DisableGrabbing(0.06f);
+			GameObject filledBag = Object.Instantiate(itemStackPf, base.transform.position, base.transform.rotation);
+			filledBag.GetComponent<IStackableItem>().SetAmount(1);
+			filledBag.GetComponent<GrabbableItem>().DisableGrabbing(0.06f);
 			Object.Destroy(base.gameObject);
 		}
-		else if (playerGrabbedItem.TryGetComponent<NoriStack>(out var component))
+		else if (playerGrabbedItem.TryGetComponent<NoriStack>(out var heldStack))
 		{
 			// Read before the stack is destroyed.
-			int num = component.CurrentAmount;
+			int sheetCount = heldStack.CurrentAmount;
 			playerGrabbedItem.ForceRelease(playerGrabbedItem.transform.position, playerGrabbedItem.transform.rotation);
 			playerGrabbedItem.Destroy();
-			GameObject obj2 = Object.Instantiate(itemStackPf, base.transform.position, base.transform.rotation);
+			GameObject filledBag = Object.Instantiate(itemStackPf, base.transform.position, base.transform.rotation);
 			// No cap against the bag's maxAmount is applied here.
-			obj2.GetComponent<IStackableItem>().SetAmount(num);
-			obj2.GetComponent<GrabbableItem>().DisableGrabbing(0.06f);
+			filledBag.GetComponent<IStackableItem>().SetAmount(sheetCount);
+			filledBag.GetComponent<GrabbableItem>().DisableGrabbing(0.06f);
 			Object.Destroy(base.gameObject);
 		}
 	}

@@ -27,7 +27,7 @@ public class NoriSheet : InteractableBase
 			itemStatus.InteractKeyIfItemGrabbed = "guide.place_on_top";
 		}
 		// Later check wins, so wrapping overrides the place-on-top hint.
-		if (grabbedItem.TryGetComponent<BaseOnigiri>(out var component) && !component.isComplete)
+		if (grabbedItem.TryGetComponent<BaseOnigiri>(out var onigiri) && !onigiri.isComplete)
 		{
 			itemStatus.InteractKeyIfItemGrabbed = "guide.wrap";
 		}
@@ -43,52 +43,52 @@ public class NoriSheet : InteractableBase
 		if (grabbedItem.TryGetComponent<NoriSheet>(out var _))
 		{
 			grabbedItem.Destroy();
-			GameObject obj = UnityEngine.Object.Instantiate(SingletonMonoBehaviour<ResourceManager>.Instance.noriStackPf, base.transform.position, base.transform.rotation);
+			GameObject newStack = UnityEngine.Object.Instantiate(SingletonMonoBehaviour<ResourceManager>.Instance.noriStackPf, base.transform.position, base.transform.rotation);
 			// Pointed sheet plus held sheet starts the new stack at 2.
-			obj.GetComponent<NoriStack>().SetAmount(2);
-			obj.GetComponent<NoriStack>().PlayPutInSound();
+			newStack.GetComponent<NoriStack>().SetAmount(2);
+			newStack.GetComponent<NoriStack>().PlayPutInSound();
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
-		else if (grabbedItem.TryGetComponent<NoriStack>(out var component))
+		else if (grabbedItem.TryGetComponent<NoriStack>(out var heldStack))
 		{
-			if (component.CurrentAmount >= component.MaxAmount)
+			if (heldStack.CurrentAmount >= heldStack.MaxAmount)
 			{
 				SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText("msg.is_full_stack"), true);
 				return;
 			}
-			component.AddAmount(1);
+			heldStack.AddAmount(1);
 			// Short release block so the same press does not drop the stack.
 			grabbedItem.DisableRelease(0.06f);
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
-		else if (grabbedItem.TryGetComponent<NoriBag>(out var component2))
+		else if (grabbedItem.TryGetComponent<NoriBag>(out var bag))
 		{
-			if (component2.CurrentAmount <= 0)
+			if (bag.CurrentAmount <= 0)
 			{
 				return;
 			}
-			GameObject obj2 = UnityEngine.Object.Instantiate(SingletonMonoBehaviour<ResourceManager>.Instance.noriStackPf, base.transform.position, base.transform.rotation);
+			GameObject newStack = UnityEngine.Object.Instantiate(SingletonMonoBehaviour<ResourceManager>.Instance.noriStackPf, base.transform.position, base.transform.rotation);
 			// The new stack counts this sheet plus bag sheets up to its maximum; e.g. bag 10, max
 			// 5 gives 5 and takes 4.
-			int num = Mathf.Min(component2.CurrentAmount + 1, obj2.GetComponent<ToolItemBase>().ToolData.maxAmount);
-			obj2.GetComponent<NoriStack>().SetAmount(num);
-			// Subtracts num minus the one sheet already on the table.
-			component2.AddAmount(-num + 1);
-			SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShot(obj2.GetComponent<GrabbableItem>().releaseSound);
+			int sheetCount = Mathf.Min(bag.CurrentAmount + 1, newStack.GetComponent<ToolItemBase>().ToolData.maxAmount);
+			newStack.GetComponent<NoriStack>().SetAmount(sheetCount);
+			// Subtracts sheetCount minus the one sheet already on the table.
+			bag.AddAmount(-sheetCount + 1);
+			SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShot(newStack.GetComponent<GrabbableItem>().releaseSound);
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
 		else
 		{
-			if (!grabbedItem.TryGetComponent<BaseOnigiri>(out var component3))
+			if (!grabbedItem.TryGetComponent<BaseOnigiri>(out var onigiri))
 			{
 				return;
 			}
 			// Completed rice balls are left alone and this sheet stays.
-			if (component3.isComplete)
+			if (onigiri.isComplete)
 			{
 				return;
 			}
-			component3.SetNori();
+			onigiri.SetNori();
 			grabbedItem.DisableRelease(0.06f);
 			UnityEngine.Object.Destroy(base.gameObject);
 		}

@@ -32,9 +32,9 @@ public class NoriStack : StackableItemBase<NoriSheet>
 		if (scaleNoriTf != null)
 		{
 			// Height is count times heightPerNori, so an empty stack has zero height.
-			float num = (int)CurrentAmount * heightPerNori;
+			float height = (int)CurrentAmount * heightPerNori;
 			Vector3 localScale = scaleNoriTf.localScale;
-			scaleNoriTf.localScale = new Vector3(localScale.x, num, localScale.z);
+			scaleNoriTf.localScale = new Vector3(localScale.x, height, localScale.z);
 		}
 	}
 }

@@ -60,11 +60,10 @@ public class OnigiriMold : InteractableBase
 	{
 		grabbableItem = GetComponent<GrabbableItem>();
 		itemStatus = GetComponent<ItemStatus>();
-		GameObject[] array = onigiriObjects;
 		// Every slot starts empty, whatever state the prefab was saved in.
-		foreach (GameObject obj in array)
+		foreach (GameObject onigiriObject in onigiriObjects)
 		{
-			obj.SetActive(value: false);
+			onigiriObject.SetActive(value: false);
 		}
 	}
 
