@@ -74,12 +74,11 @@ public class IngredientPackEmpty : InteractableBase
                 playerGrabbedItem.ForceRelease(playerGrabbedItem.transform.position, playerGrabbedItem.transform.rotation);
                 playerGrabbedItem.Destroy();
                 
-                // Local name shadows the field, so this.itemStackPf is needed to reach the prefab.
-                GameObject itemStackPf = Instantiate(this.itemStackPf, transform.position, transform.rotation);
-                itemStackPf.GetComponent<IStackableItem>().SetAmount(1);
+                GameObject itemStack = Instantiate(itemStackPf, transform.position, transform.rotation);
+                itemStack.GetComponent<IStackableItem>().SetAmount(1);
                 // Unlike pieces refilling a pack, this new stack is not forced into the hand; it
                 // is only briefly locked from grabbing.
-                itemStackPf.GetComponent<GrabbableItem>().DisableGrabbing(0.06f);
+                itemStack.GetComponent<GrabbableItem>().DisableGrabbing(0.06f);
                 
                 Destroy(gameObject);
             }

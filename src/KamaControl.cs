@@ -176,9 +176,9 @@ public class KamaControl : InteractableBase
             
             // Counts whole 150 portions; e.g. 700 cooked gives 4, capped by paddle room, and any
             // leftover under 150 stays.
-            var amount = Mathf.Min(toolKama.cookedRiceAmount / 150, ricePaddleLarge.RemainingAmountToMax);
+            var amount = Mathf.Min(toolKama.cookedRiceAmount / GameDefines.COOKED_RICE_UNIT, ricePaddleLarge.RemainingAmountToMax);
             ricePaddleLarge.AddRice(amount);
-            toolKama.UseCookedRice(amount * 150);
+            toolKama.UseCookedRice(amount * GameDefines.COOKED_RICE_UNIT);
             OnPointed(grabbedItem);
         }
     }

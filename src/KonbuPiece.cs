@@ -72,10 +72,10 @@ public class KonbuPiece : InteractableBase
             playerGrabbedItem.ForceRelease(playerGrabbedItem.transform.position, playerGrabbedItem.transform.rotation);
             playerGrabbedItem.Destroy();
             
-            GameObject itemStackPf = Instantiate(ingredientPackEmpty.ItemStackPf, transform.position, transform.rotation);
-            itemStackPf.GetComponent<IStackableItem>().SetAmount(1);
+            GameObject itemStack = Instantiate(ingredientPackEmpty.ItemStackPf, transform.position, transform.rotation);
+            itemStack.GetComponent<IStackableItem>().SetAmount(1);
             // The new stack is put straight into the player's hand.
-            itemStackPf.GetComponent<GrabbableItem>().ForceGrabbing(false);
+            itemStack.GetComponent<GrabbableItem>().ForceGrabbing(false);
             
             Destroy(gameObject);
         }

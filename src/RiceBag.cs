@@ -135,8 +135,7 @@ public class RiceBag : StackableItemBase<RiceBag>
     protected override void UpdateStackVisuals()
     {
         // AmountRate 0 puts the surface at riceMinPos and 1 at riceMaxPos. At 0.5 it sits halfway.
-        var vec = Vector3.Lerp(riceMinPos, riceMaxPos, AmountRate);
-        riceSurfaceObj.transform.localPosition = vec;
+        riceSurfaceObj.transform.localPosition = Vector3.Lerp(riceMinPos, riceMaxPos, AmountRate);
     }
 
     public void OpenBag(bool playSound = true)

@@ -251,7 +251,7 @@ public class ToolKama : ToolItemBase
         }
 
         // The event fires on every call once the pot is full, not only on the first fill.
-        if (waterAmount >= 1.0f)
+        if (waterAmount >= MAX_WATER_AMOUNT)
         {
             GameEventCenter.TriggerInteracted("add_water_to_pot");
         }
