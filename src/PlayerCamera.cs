@@ -53,7 +53,7 @@ public class PlayerCamera : MonoBehaviour
 
     private void HandleSettingClosed()
     {
-        cinemachineCam.Lens.FieldOfView = (float)SingletonMonoBehaviour<SettingManager>.Instance.fovSlider.value;
+        cinemachineCam.Lens.FieldOfView = SingletonMonoBehaviour<SettingManager>.Instance.fovSlider.value;
     }
 
     #endregion

@@ -96,9 +96,9 @@ public class PlayerMove : MonoBehaviour
             lookInput = lookAction.ReadValue<Vector2>();
             // When true, rotation is scaled by frame time. Otherwise a fixed 0.016 is used,
             // because pointer deltas already cover one frame.
-            bool isPointerDevice = playerInput.currentControlScheme == "Gamepad" || (playerInput.devices.Count > 0 && playerInput.devices[0] is Gamepad);
+            bool isGamepad = playerInput.currentControlScheme == "Gamepad" || (playerInput.devices.Count > 0 && playerInput.devices[0] is Gamepad);
             float rotate = lookInput.x * ROTATE_SPEED * SettingManager.Instance.SensitivityValue;
-            if (isPointerDevice) rotate *= Time.deltaTime;
+            if (isGamepad) rotate *= Time.deltaTime;
             else rotate *= 0.016f;
 
             transform.Rotate(Vector3.up, rotate);

@@ -93,7 +93,7 @@ public class SavableObject : MonoBehaviour
     {
         yield return null;
         transform.position = state.position;
-        float yAngle = (float)(state.angleYindex) * 45f;
+        float yAngle = state.angleYindex * 45f;
         transform.rotation = Quaternion.Euler(0f, yAngle, 0f);
         uniqueId = state.uniqueId;
         amount = state.remainingAmount;
