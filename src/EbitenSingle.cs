@@ -80,10 +80,10 @@ public class EbitenSingle : InteractableBase
             playerGrabbedItem.ForceRelease(playerGrabbedItem.transform.position, playerGrabbedItem.transform.rotation);
             playerGrabbedItem.Destroy();
             
-            GameObject itemStackPf = Instantiate(ingredientPackEmpty.ItemStackPf, transform.position, transform.rotation);
-            itemStackPf.GetComponent<IStackableItem>().SetAmount(1);
+            GameObject frozenStack = Instantiate(ingredientPackEmpty.ItemStackPf, transform.position, transform.rotation);
+            frozenStack.GetComponent<IStackableItem>().SetAmount(1);
             // The new stack goes into the player's hand in place of the destroyed pack.
-            itemStackPf.GetComponent<GrabbableItem>().ForceGrabbing(false);
+            frozenStack.GetComponent<GrabbableItem>().ForceGrabbing(false);
             
             Destroy(gameObject);
             return;

@@ -36,7 +36,7 @@ public class KorokkeSingle : InteractableBase
 		{
 			itemStatus.InteractKeyIfItemGrabbed = "guide.put_in";
 		}
-		else if (playerGrabbedItem.TryGetComponent<IngredientPackEmpty>(out var component) && component.IngredientToolData == toolItemBase.ToolData)
+		else if (playerGrabbedItem.TryGetComponent<IngredientPackEmpty>(out var ingredientPackEmpty) && ingredientPackEmpty.IngredientToolData == toolItemBase.ToolData)
 		{
 			itemStatus.InteractKeyIfItemGrabbed = "guide.put_in";
 		}
@@ -53,42 +53,42 @@ public class KorokkeSingle : InteractableBase
 		{
 			return;
 		}
-		if (playerGrabbedItem.TryGetComponent<KorokkeFrozenStack>(out var component))
+		if (playerGrabbedItem.TryGetComponent<KorokkeFrozenStack>(out var stack))
 		{
-			if (component.IsFull)
+			if (stack.IsFull)
 			{
 				SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText("msg.is_full"), true);
 				return;
 			}
 			// Full stacks are refused with a message and this croquette stays in the world.
-			component.AddAmount(1);
+			stack.AddAmount(1);
 			// Briefly blocks release so the same press that added the croquette does not also drop
 			// the stack.
 			playerGrabbedItem.DisableRelease(0.06f);
 			SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShot(GetComponent<GrabbableItem>().grabSound);
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
-		else if (playerGrabbedItem.TryGetComponent<IngredientPackEmpty>(out var component2) && component2.IngredientToolData == toolItemBase.ToolData)
+		else if (playerGrabbedItem.TryGetComponent<IngredientPackEmpty>(out var ingredientPackEmpty) && ingredientPackEmpty.IngredientToolData == toolItemBase.ToolData)
 		{
 			// The held empty pack is released and destroyed, then replaced by a one-item stack
 			// that the player grabs.
 			playerGrabbedItem.ForceRelease(playerGrabbedItem.transform.position, playerGrabbedItem.transform.rotation);
 			playerGrabbedItem.Destroy();
-			GameObject obj = UnityEngine.Object.Instantiate(component2.ItemStackPf, base.transform.position, base.transform.rotation);
-			obj.GetComponent<IStackableItem>().SetAmount(1);
-			obj.GetComponent<GrabbableItem>().ForceGrabbing(false);
+			GameObject frozenStack = UnityEngine.Object.Instantiate(ingredientPackEmpty.ItemStackPf, base.transform.position, base.transform.rotation);
+			frozenStack.GetComponent<IStackableItem>().SetAmount(1);
+			frozenStack.GetComponent<GrabbableItem>().ForceGrabbing(false);
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
-		else if (playerGrabbedItem.TryGetComponent<FriedFoodTray>(out var component3))
+		else if (playerGrabbedItem.TryGetComponent<FriedFoodTray>(out var tray))
 		{
-			if (component3.IsFullItem)
+			if (tray.IsFullItem)
 			{
 				SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText("msg.tray_is_full"), true);
 			}
 			else
 			{
 				// The tray takes this croquette's grabbable; this object is not destroyed here.
-				component3.PlaceItem(grabbableItem);
+				tray.PlaceItem(grabbableItem);
 			}
 		}
 	}
