@@ -60,11 +60,11 @@ public class DrinkCase : InteractableBase
                     playerGrabbedItem.ForceRelease(playerGrabbedItem.transform.position, playerGrabbedItem.transform.rotation);
                     playerGrabbedItem.Destroy();
                     
-                    GameObject itemStackPf = Instantiate(itemDef.Value.drinkCasePrefab, transform.position, transform.rotation);
-                    itemStackPf.GetComponent<DrinkCaseWithBottle>().SetAmount(1);
+                    GameObject filledCase = Instantiate(itemDef.Value.drinkCasePrefab, transform.position, transform.rotation);
+                    filledCase.GetComponent<DrinkCaseWithBottle>().SetAmount(1);
                     // Brief grab lock keeps the same press from picking up the new case
                     // immediately.
-                    itemStackPf.GetComponent<GrabbableItem>().DisableGrabbing(0.06f);
+                    filledCase.GetComponent<GrabbableItem>().DisableGrabbing(0.06f);
                     
                     // The empty case is replaced by the filled prefab.
                     Destroy(gameObject);

@@ -53,8 +53,8 @@ public class DrinkCaseWithBottle : StackableItemBase<DrinkBottle>
         if (playerGrabbedItem == null)
         {
             // Empty hands take one bottle out as a new grabbed object.
-            GameObject itemStackPf = Instantiate(spawnItemPrefab, transform.position, transform.rotation);
-            itemStackPf.GetComponent<GrabbableItem>().ForceGrabbing(true);
+            GameObject bottle = Instantiate(spawnItemPrefab, transform.position, transform.rotation);
+            bottle.GetComponent<GrabbableItem>().ForceGrabbing(true);
             
             AddAmount(-1);
             if (spawnSound != null)
@@ -142,8 +142,8 @@ public class DrinkCaseWithBottle : StackableItemBase<DrinkBottle>
             }
                 
             // A bottle is spawned and placed straight into the bag instead of into the hand.
-            GameObject itemStackPf = Instantiate(spawnItemPrefab, transform.position, transform.rotation);
-            paperBag.PutItemInBag(itemStackPf.GetComponent<GrabbableItem>());
+            GameObject bottle = Instantiate(spawnItemPrefab, transform.position, transform.rotation);
+            paperBag.PutItemInBag(bottle.GetComponent<GrabbableItem>());
             AddAmount(-1);
             // Release lock so the press does not also drop the held bag.
             playerGrabbedItem.DisableRelease(0.06f);

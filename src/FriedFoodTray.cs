@@ -94,10 +94,10 @@ public class FriedFoodTray : InteractableBase
 
         // Assumes a free slot; when full this is -1 and indexing would throw, so check IsFullItem
         // first.
-        int n = GetPlaceEnableIndex();
+        int placeIndex = GetPlaceEnableIndex();
 
 
-        item.transform.SetPositionAndRotation(placePositionTfs[n].position, placePositionTfs[n].rotation);
+        item.transform.SetPositionAndRotation(placePositionTfs[placeIndex].position, placePositionTfs[placeIndex].rotation);
 
         // No sound and no downward check, because the item is added to this tray by hand on the
         // next line.

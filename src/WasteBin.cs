@@ -37,7 +37,7 @@ public class WasteBin : InteractableBase
 
         // Oil cans get no key, yet Interact still shows them a message, because it checks for them
         // before the empty-key check.
-        if (grabbedItem.TryGetComponent(out FryingOilCan heatedFryingOil))
+        if (grabbedItem.TryGetComponent(out FryingOilCan fryingOilCan))
         {
             itemStatus.InteractKeyIfItemGrabbed = string.Empty;
 
@@ -124,9 +124,9 @@ public class WasteBin : InteractableBase
             return;
         }
 
-        if (grabbedItem.TryGetComponent(out ToolRicePaddle ricePlate))
+        if (grabbedItem.TryGetComponent(out ToolRicePaddle ricePaddle))
         {
-            if (ricePlate.isRiceBallActive == false)
+            if (ricePaddle.isRiceBallActive == false)
             {
                 itemStatus.InteractKeyIfItemGrabbed = "";
                 hasHoldInteract = false;
@@ -207,7 +207,7 @@ public class WasteBin : InteractableBase
         }
 
         // 調理用オイル缶
-        if (grabbedItem.TryGetComponent(out FryingOilCan heatedFryingOil))
+        if (grabbedItem.TryGetComponent(out FryingOilCan fryingOilCan))
         {
             SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText("msg.used_oil_can_waste_to_outside"), true);
             return;
@@ -298,9 +298,9 @@ public class WasteBin : InteractableBase
             return;
         }
 
-        if (grabbedItem.TryGetComponent(out ToolRicePaddle plate))
+        if (grabbedItem.TryGetComponent(out ToolRicePaddle ricePaddle))
         {
-            plate.ResetState();
+            ricePaddle.ResetState();
             SingletonMonoBehaviour<SoundManager>.Instance.PlayOneShot(wasteSound);
             OnPointed(grabbedItem);
             return;
