@@ -87,7 +87,7 @@ public class CustomerOrderManager : SingletonMonoBehaviour<CustomerOrderManager>
 
         // 注文する品目の数を難易度設定から決定
         int orderCount =
-            (int)SingletonMonoBehaviour<ResourceManager>.Instance.difficultySettings.
+            SingletonMonoBehaviour<ResourceManager>.Instance.difficultySettings.
             GetRandomOrderItemCount();
 
         // メニューのタイプでフィルタリング

@@ -94,7 +94,7 @@ public class SideMenuPack : InteractableBase
 
         // All contents start hidden; Interact turns them on as side dishes arrive.
         korokkeObj.SetActive(false);
-        ajifryObj.gameObject.SetActive(false);
+        ajifryObj.SetActive(false);
         for (int i = 0; i < ebitenObjects.Length; i++)
         {
             ebitenObjects[i].SetActive(false);
@@ -298,7 +298,7 @@ public class SideMenuPack : InteractableBase
                 return;
             }
             // At the tool's maxAmount the stack refuses more and this pack stays.
-            if ((int)sideMenuPackStack.CurrentAmount >= sideMenuPackStack.MaxAmount)
+            if (sideMenuPackStack.CurrentAmount >= sideMenuPackStack.MaxAmount)
             {
                 SingletonMonoBehaviour<DialogManager>.Instance.ShowCenterMsg(SingletonMonoBehaviour<ResourceManager>.Instance.localizeData.GetLocalizedText("msg.is_full_stack"));
                 return;
