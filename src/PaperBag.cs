@@ -152,7 +152,7 @@ public class PaperBag : InteractableBase
         // Refreshes the prompts for empty hands, because the item has just left the player's hand.
         OnPointed(null);
 
-        if (grabbedItem.TryGetComponent(out OnigiriPack onigiri))
+        if (grabbedItem.TryGetComponent(out OnigiriPack onigiriPack))
         {
             GameEventCenter.TriggerInteracted("onigiri_into_bag");
         }
