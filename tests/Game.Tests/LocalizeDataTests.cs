@@ -1,4 +1,4 @@
-// Issue 3: every localisation key used by the scripts and by the data assets has text in each
+// Every localisation key used by the scripts and by the data assets has text in each
 // language, and LocalizeData.Init accepts the table.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Job 3: the settings screen from the title and the pause menu, and the language choice.
+// The settings screen from the title and the pause menu, and the language choice.
 using System.Linq;
 using TMPro;
 using Unity.Cinemachine;

@@ -1,4 +1,4 @@
-// Job 1: the title scene, built as host/ builds it, ends at SteamPlatform's ownership check.
+// The title scene, built as host/ builds it, ends at SteamPlatform's ownership check.
 using UnityEngine;
 using Xunit;
 

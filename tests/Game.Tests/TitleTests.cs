@@ -1,4 +1,4 @@
-// Job 2: the title screen and the save slots, behind the ownership check.
+// The title screen and the save slots, behind the ownership check.
 using System;
 using System.IO;
 using System.Linq;
