@@ -1,4 +1,4 @@
-// Jobs 4 and 5: a day begins from a save (objects restored, the game started, the tutorial on day
+// A day begins from a save (objects restored, the game started, the tutorial on day
 // 0), and the player moves, looks, points at items, grabs, turns and places them.
 using System;
 using System.Linq;

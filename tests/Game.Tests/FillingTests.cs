@@ -1,4 +1,4 @@
-// Job 7: fillings from pieces, jars and metal trays, sesame salt, nori, soy sauce and grilled rice
+// Fillings from pieces, jars and metal trays, sesame salt, nori, soy sauce and grilled rice
 // balls, on rice balls the mould has left on the table.
 using System;
 using System.Linq;

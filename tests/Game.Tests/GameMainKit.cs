@@ -1,6 +1,6 @@
-// The game scene's common part as a test builds it: the managers every kitchen job needs and the
+// The game scene's common part as a test builds it: the managers every kitchen test needs and the
 // player (controller, input, camera, interact, grabber, release guide), on a floor, with the save
-// initialised behind the ownership check. Jobs add their own objects with Item().
+// initialised behind the ownership check. Tests add their own objects with Item().
 using System;
 using System.Linq;
 using TMPro;
@@ -235,7 +235,7 @@ namespace Game.Tests
         }
     }
 
-    // A job test in the game scene, with the player's hands and eyes as the job tests use them.
+    // A test in the game scene, with the player's hands and eyes as the tests use them.
     public abstract class GameMainTest : GameTest
     {
         protected GameMain main;

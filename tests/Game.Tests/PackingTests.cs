@@ -1,4 +1,4 @@
-// Job 9: packing. Finished rice balls and fried pieces go into packs, lids close with their label,
+// Packing. Finished rice balls and fried pieces go into packs, lids close with their label,
 // drinks go into cases, and closed packs and drinks go into paper bags; empties stack.
 using System;
 using System.Collections.Generic;
@@ -110,7 +110,7 @@ namespace Game.Tests
             return go.GetComponent<DrinkCase>();
         }
 
-        // The scene's table, then the job's objects.
+        // The scene's table, then the test's objects.
         void Start(Action objects)
         {
             main = GameMain.Start(() =>

@@ -1,4 +1,4 @@
-// Job 6: rice. The bag, the measuring box, the pot at the sink and in the rice cooker, the paddles
+// Rice. The bag, the measuring box, the pot at the sink and in the rice cooker, the paddles
 // and the rice-ball mould on a worktable, used as the player does.
 using System;
 using System.Linq;
