@@ -1,4 +1,4 @@
-// Job 10: customers and registers. The shop as the game scene holds it: the shutter, the day
+// Customers and registers. The shop as the game scene holds it: the shutter, the day
 // clock, a spawner with a customer prefab walking through the register search area and the door
 // chime, one register lane with its screen and bag drop, the kitchen monitor, the order manager
 // with the menu from Resources, and the bonus manager with a lucky cat.

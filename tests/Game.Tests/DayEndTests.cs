@@ -1,4 +1,4 @@
-// Job 12: the end of the day - the clock runs out (lights, reflection probe, closing music), the
+// The end of the day - the clock runs out (lights, reflection probe, closing music), the
 // shutter closes the shop, the bicycle's checks, the day's report, and the next day saved and the
 // scene reloaded.
 using System.Linq;

@@ -1,4 +1,4 @@
-// Job 8: frozen stacks, the fryer (power, oil, dirt, the oil change with cans), trays, the charcoal
+// Frozen stacks, the fryer (power, oil, dirt, the oil change with cans), trays, the charcoal
 // grill and the waste bins, played through the player's interact and grabber.
 using System;
 using System.Linq;

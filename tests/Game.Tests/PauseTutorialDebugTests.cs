@@ -1,4 +1,4 @@
-// Jobs 13-15: the pause menu, the tutorial and its panel, and the debug panel, in the game scene.
+// The pause menu, the tutorial and its panel, and the debug panel, in the game scene.
 using System.Collections.Generic;
 using System.Linq;
 using TMPro;

@@ -1,4 +1,4 @@
-// Job 11: the PC - the monitor and its pages, the market with its cart, the delivery truck and its
+// The PC - the monitor and its pages, the market with its cart, the delivery truck and its
 // boxes, bank loans, and the music page.
 using System;
 using System.Collections.Generic;
