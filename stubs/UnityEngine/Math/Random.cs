@@ -29,11 +29,11 @@ namespace UnityEngine
         {
             if (minInclusive < maxExclusive)
             {
-                return (int)(minInclusive + (long)(Next() % (uint)((long)maxExclusive - minInclusive)));
+                return (int)(minInclusive + Next() % (uint)((long)maxExclusive - minInclusive));
             }
             if (minInclusive > maxExclusive)
             {
-                return (int)(minInclusive - (long)(Next() % (uint)((long)minInclusive - maxExclusive)));
+                return (int)(minInclusive - Next() % (uint)((long)minInclusive - maxExclusive));
             }
             return minInclusive;
         }
