@@ -82,7 +82,7 @@ public class DeliveryManager : SingletonMonoBehaviour<DeliveryManager>
         // the last frame fell short.
         while (elapsedTime < moveDuration)
         {
-            float t = elapsedTime / moveDuration; // 0??1 の割合
+            float t = elapsedTime / moveDuration; // 0〜1 の割合
             truckObj.transform.position = Vector3.Lerp(truckModePosTfs[0].position, nextPos, truckMoveCurve.Evaluate(t));
             elapsedTime += Time.deltaTime;
             yield return null;

@@ -28,7 +28,7 @@ public class PlatformManager : MonoBehaviour
 
     #endregion
 
-    #region Unity Evnets
+    #region Unity Events
 
 
     /// <summary>
