@@ -5,7 +5,7 @@ public class ShopShutter : InteractableBase
     private float nextEnableTime;
 
     /// <summary>
-    /// Seconds of real time before the shutter can be toggled again.
+    /// Seconds of game time before the shutter can be toggled again.
     /// </summary>
     private const float ENABLE_DELAY = 4f; // 開閉する間隔
 
